@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class LakeIslandProcessor : BuildingProcessor, BuildingProcessor.BuildingInteractor
+{
+	public LakeIslandProcessor(IslandTileStruct relatedStruct)
+		: base(relatedStruct)
+	{
+		if (lakeDescPrefab == null)
+		{
+			lakeDescPrefab = (GameObject)Resources.Load("buildinginfo/lake", typeof(GameObject));
+		}
+	}
+
+	public BuildingOptionList getBuildingOptions()
+	{
+		BuildingOptionList options = new BuildingOptionList(TranslationHandler.Translate("lake_welcome_header"), tile);
+		return options;
+	}
+
+	public GameObject getDescriptor()
+	{
+		GameObject d = IxnenexPoolManager.Create(lakeDescPrefab, Vector3.zero, Quaternion.identity);
+		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lake_island");
+		return d;
+	}
+
+	public static GameObject lakeDescPrefab = null;
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ShipLoader : MonoBehaviour
+{
+    public ShipStruct[] defaultShips;
+
+    [System.Serializable]
+    public class ShipStruct
+    {
+        public string shipName;
+        public string shipSpritePath;
+        public Sprite shipSprite;
+    }
+    private List<ShipStruct> possibleResources;
+
+    public void InitResource(ShipStruct r)
+    {
+        // The path is relative to a Resources folder and always gets the "ships/" prefix, so
+        // shipSpritePath must not repeat it.
+        r.shipSprite = Resources.Load<Sprite>("ships/" + r.shipSpritePath);
+        // A missing sprite is only logged; shipSprite stays null and callers must cope with that.
+        if (r.shipSprite == null)
+        {
+            Debug.Log("Failed to load ship:" + r.shipSpritePath);
+        }
+    }
+
+
+    public void InitShips()
+    {
+        possibleResources = new List<ShipStruct>();
+
+        // Sprites are loaded in place on the serialized entries, so they are filled before any
+        // Start method runs.
+        for (int i = 0; i < defaultShips.Length; i++)
+            InitResource(defaultShips[i]);
+    }
+
+    void Awake()
+    {
+        InitShips();
+    }
+
+
+}
