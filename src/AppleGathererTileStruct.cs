@@ -29,14 +29,13 @@ public class AppleGathererTileStruct : IslandTileStruct {
                 farmingTraitChance = (int)(100f * Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.FARMER_SKILL_ID].getPercentageBasedOnLevelEffects());
             }
 
-            // Random.Range(1, 101) returns 1 to 100 and the test is strict, so a 30% chance
-            // succeeds on rolls 1 to 29.
-            if(UnityEngine.Random.Range(1,101) < farmingTraitChance)
+            // Random.Range(1, 101) returns 1 to 100, so a 30% chance succeeds on rolls 1 to 30.
+            if(UnityEngine.Random.Range(1,101) <= farmingTraitChance)
             {
                 basePickedApples *= 2;
             }
 
-            ProduceResource("res_apple", (buildingLevel +1) * basePickedApples);
+            ProduceResource("res_apple", (buildingLevel +1) * basePickedApples, true);
         }
     }
 }

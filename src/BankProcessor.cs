@@ -43,10 +43,9 @@ public class BankProcessor : BuildingProcessor, BuildingProcessor.BuildingIntera
         // The tile must be a BankTileStruct, or the investment access fails.
         BankTileStruct bankTile = tile as BankTileStruct;
 
-        // The player loses the truncated amount while the investment gains the exact fraction. For
-        // example, 15 gold at 10% costs 1 and adds 1.5.
+        // The investment gains the truncated amount the player pays: 15 gold at 10% costs and adds 1.
         p.activeSession.resources.ChangeMoneyBy((int)(-goldTaken));
-        bankTile.investment += goldTaken;
+        bankTile.investment += (int)goldTaken;
 
         BuildingInteractionMenu.activeMenu.CloseMenu(() =>
         {

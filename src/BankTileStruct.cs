@@ -58,7 +58,8 @@ public class BankTileStruct : IslandTileStruct {
 
     private void RefreshRate(float extra = 0)
     {
-        // Float Random.Range, so the rate falls between 1.01 and 1.05.
-        interestRate = UnityEngine.Random.Range(MIN_RATE, MAX_RATE);
+        // Float Random.Range, so the rate falls between 1.01 and 1.05, raised by the banking skill
+        // (0.01 per level).
+        interestRate = UnityEngine.Random.Range(MIN_RATE, MAX_RATE) + extra;
     }
 }

@@ -44,7 +44,7 @@ public class BottomActionMenu : MonoBehaviour
     /// Rebuilds the button row from scratch on every call. The order of the Add calls is the
     /// left-to-right gamepad order.
     /// </summary>
-    public void Refresh(bool showMenu, IslandMapStruct.Ownership ownership, bool mapMode)
+    public void Refresh(bool showMenu, IslandMapStruct.Ownership ownership, bool mapMode = false)
     {
         if (showMenu)
         {

@@ -19,6 +19,10 @@ public class BuildLighthouseWincondition : Wincondition
     {
     }
 
+    public BuildLighthouseWincondition() : this(MAX_LIGHTHOUSE_STEP_PROGRESS)
+    {
+    }
+
     public override string getProgress(GameSession session)
     {
         // Only the first island with a lighthouse is reported.

@@ -1,8 +1,6 @@
-using MapStuff.BuildingRequirements;
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using OptionSelectionDirectCallbacks;
 using UnityEngine.UI;
 using TMPro;
 using Rewired;

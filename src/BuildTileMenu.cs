@@ -1,6 +1,3 @@
-using MapStuff;
-using MapStuff.BuildingRequirements;
-using OptionSelectionDirectCallbacks;
 using Rewired;
 using System.Collections.Generic;
 using UnityEngine;

@@ -44,20 +44,20 @@ public class BuildingInteractionIcon : MonoBehaviour, ObserverEngine.ObserverLis
     public void ShowMenu()
     {
         Profile profile = Profile.getInstance();
-        // These checks enforce the tutorial order. Before WAITING only the fuel depot responds,
-        // then only the guild until GET_GUILD_TASK, and from SELL_A_COMPANY_GOD to TASK_SELL only
-        // the trade post.
-        if (profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.WAITING && islandTile.buildingType != "ixnenex_fueldepot")
+        // These checks enforce the tutorial order. Before GET_GUILD_TASK_WAIT only the fuel depot
+        // responds, then only the guild until GOT_GUILD_TASK, and from VISIT_MARKET to COMPLETE_QUEST
+        // only the trade post.
+        if (profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT && islandTile.buildingType != "ixnenex_fueldepot")
         {
             ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("fuel_the_ship_first"));
             return;
         }
-        else if (profile.activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.WAITING && profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.GET_GUILD_TASK && islandTile.buildingType != "ixnenex_tradeguild")
+        else if (profile.activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT && profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.GOT_GUILD_TASK && islandTile.buildingType != "ixnenex_tradeguild")
         {
             ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("get_the_guild_task_first"));
             return;
         }
-        else if (profile.activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.SELL_A_COMPANY_GOD && profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.TASK_SELL && islandTile.buildingType != "ixnenex_tradepost")
+        else if (profile.activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.VISIT_MARKET && profile.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.COMPLETE_QUEST && islandTile.buildingType != "ixnenex_tradepost")
         {
             ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("purchase_wood_at_the_trade_post"));
             return;
@@ -129,7 +129,7 @@ public class BuildingInteractionIcon : MonoBehaviour, ObserverEngine.ObserverLis
                         // The guild glows when any quest returns a completion state other than the
                         // enum default. The glow is never switched off while the quest list is not
                         // null.
-                        if (quests[i].CanComplete(profile) != default(QuestGenerator.Quest.CompletionState))
+                        if (quests[i].CanComplete(profile) != default(QuestGenerator.Quest.COMPLETION_STATUS))
                         {
                             glow.gameObject.SetActive(true);
                             glow.color = new Color(1, 1, 1, sr.color.a * (0.25f + 0.75f * Mathf.Abs(Mathf.Sin(Time.realtimeSinceStartup * 4))));

@@ -1,6 +1,3 @@
-using MapStuff;
-using MapStuff.BuildingRequirements;
-using OptionSelectionDirectCallbacks;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

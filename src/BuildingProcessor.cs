@@ -22,7 +22,7 @@ public class BuildingProcessor
   /// Passes if any one of the addons is fitted. When the check fails, the missing-module message
   /// names only addons[0], so list the preferred module first.
   /// </summary>
-  public bool gatheringValiditypassed(BuildingOptionList options, string resourceName, ShipData.SHIP_ADDON[] addons)
+  public bool gatheringValiditypassed(BuildingOptionList options, string resourceName, params ShipData.SHIP_ADDON[] addons)
   {
     bool hasAddon = false;
     for (int i = 0; i < addons.Length; i++)
@@ -63,7 +63,7 @@ public class BuildingProcessor
     }
     if (Profile.getInstance().activeSession.dailyActionTaken)
     {
-      options.options.Add(new BuildingOption(BuildingOption.ICON_TYPE.QUEST, TranslationHandler.Translate("come_back_tomorrow"), null, null, false));
+      options.options.Add(new BuildingOption(BuildingOption.ICON_TYPE.QUEST, TranslationHandler.Translate("come_back_tomorrow"), null, null, true));
       return false;
     }
     if (!Profile.getInstance().activeSession.getPlayerShip().mainShipContainer.CanAddItem(itemKey, 1, ResourceLoader.GetMaxStackSize(itemKey)))
@@ -132,7 +132,7 @@ public class BuildingProcessor
     public Callback clickCallback;
     public HoverCallback hoverCallback;
 
-    public BuildingOption(ICON_TYPE _icon, string _name, Callback _clickCallback, HoverCallback _hoverCallback, bool _blankText = false)
+    public BuildingOption(ICON_TYPE _icon, string _name, Callback _clickCallback, HoverCallback _hoverCallback = null, bool _blankText = false)
     {
       name = _name;
       icon = _icon;

@@ -103,6 +103,7 @@ public class BuildingRequirements
       REQUIRED_BUILDING_MISSING = 2,
       QUEST_FLAG_MISSING = 3,
       ALREADY_PRESENT = 4,
+      LOW_RESOURCES = 5,
     }
   }
 }

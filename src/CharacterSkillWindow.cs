@@ -1,7 +1,7 @@
 using UnityEngine;
 using TMPro;
 using Rewired;
-using ObserverEngine;
+using static ObserverEngine;
 
 /// <summary>
 /// Lists the captain's spare points and refreshes them whenever an EXP_GAINED message arrives.

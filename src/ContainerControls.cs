@@ -62,21 +62,21 @@ public class ContainerControls : MonoBehaviour
 		gameObject.transform.SetParent(mainCanvas.transform);
 		((RectTransform)gameObject.transform).anchoredPosition = canvasPos;
 		ResourceContainerUI component = gameObject.GetComponent<ResourceContainerUI>();
-		component.Init(header, container, resourceAssets, Profile.getInstance().activeSession.markedItems, maxW, onClick, OnRightClick, onHover, _confirm, _cancel, enableButtons, blockMouseOutEvent: false);
+		component.Init(header, container, resourceAssets, Profile.getInstance().activeSession.markedItems, maxW, onClick, OnRightClick, onHover, _confirm, _cancel, enableButtons);
 		// Pooled panels can still hold border events from an earlier use, so they are cleared here
 		// and callers link panels after opening them.
 		component.containerMenu.onRightBorderReached = null;
 		component.containerMenu.onLeftBorderReached = null;
 		component.containerMenu.onTopBorderReached = null;
 		component.containerMenu.onBottomBorderReached = null;
-		MenuManager.AttemptOpen(component.containerMenu, instantNavigate: true);
+		MenuManager.AttemptOpen(component.containerMenu, unique: true);
 		return component;
 	}
 
 	public void CloseContainer(ResourceContainerUI rcui)
 	{
 		// The menu is opened first so that AttemptClose acts on this container's menu.
-		MenuManager.AttemptOpen(rcui.containerMenu, instantNavigate: true);
+		MenuManager.AttemptOpen(rcui.containerMenu, unique: true);
 		MenuManager.AttemptClose(rcui.containerMenu);
 	}
 
@@ -114,12 +114,12 @@ public class ContainerControls : MonoBehaviour
 
 	public void OnShipMarketHover(ResourceContainerUI container, int slotNum, int amount)
 	{
-		EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), TranslationHandler.Translate("sell_item"), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+		EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), TranslationHandler.Translate("sell_item"), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 	}
 
 	public void OnMarketSoldItemHover(ResourceContainerUI container, int slotNum, int amount)
 	{
-		EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), activeTradePost.GetPrice(slotNum).ToString(), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+		EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), activeTradePost.GetPrice(slotNum).ToString(), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 	}
 
 	public void PressedXTradeIslandContainer(ResourceContainerUI container, int slotNum, int amount)
@@ -237,7 +237,7 @@ public class ContainerControls : MonoBehaviour
 		UnityEvent obj = new UnityEvent();
 		UnityAction call = delegate
 		{
-			MenuManager.AttemptOpen(targetMenu, instantNavigate: true);
+			MenuManager.AttemptOpen(targetMenu, unique: true);
 		};
 		obj.AddListener(call);
 		return obj;
@@ -294,11 +294,11 @@ public class ContainerControls : MonoBehaviour
 			if (activeStorage.tile.GetPriceRatio(itemAt.key) > 0f)
 			{
 				// The hint shows the hovered amount times the storage's current price.
-				EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key), (amount * activeStorage.getPrice(itemAt.key)).ToString(), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+				EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key), (amount * activeStorage.getPrice(itemAt.key)).ToString(), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 			}
 			else
 			{
-				EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.errorHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), TranslationHandler.Translate("cant_sell_here"), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+				EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.errorHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(container.currentContainer.GetItemAt(slotNum).key), TranslationHandler.Translate("cant_sell_here"), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 			}
 		}
 	}
@@ -313,7 +313,7 @@ public class ContainerControls : MonoBehaviour
 		exchangeInfo.gameObject.SetActive(value: true);
 		exchangeInfo.Set(TranslationHandler.Translate("storage_tooltip"), TranslationHandler.Translate("storage_desc"));
 		// The confirm callback is null here, so this storage view closes only through
-		// CloseStorage, and the exchange callbacks stored below are never called by it.
+		// CloseStorage, which calls the cancel callback stored below.
 		shipUi = OpenContainer(TranslationHandler.Translate("ship_storage"), mainShipContainer, shipCanvasPos, PressedXShipContainerStorageExchange, OnItemHover, null, CloseStorage, normalContainerPrefab, enableButtons: false, 5);
 		islandUi = OpenContainer(TranslationHandler.Translate("storage_container"), tradeContainerIsland, storageCanvasPos, PressedXStorageContainerStorageExchange, OnItemHover, null, CloseStorage, normalContainerPrefab, enableButtons: true);
 		shipUi.containerMenu.onRightBorderReached = PrepareNavigationEvent(islandUi.containerMenu);
@@ -327,7 +327,7 @@ public class ContainerControls : MonoBehaviour
 		ResourceContainer.StoredItem itemAt = container.currentContainer.GetItemAt(slotNum);
 		if (itemAt != null)
 		{
-			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key) + " (" + itemAt.amount + ")", (itemAt.amount * activeStorage.getPrice(itemAt.key)).ToString(), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key) + " (" + itemAt.amount + ")", (itemAt.amount * activeStorage.getPrice(itemAt.key)).ToString(), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 		}
 	}
 
@@ -336,7 +336,7 @@ public class ContainerControls : MonoBehaviour
 		ResourceContainer.StoredItem itemAt = container.currentContainer.GetItemAt(slotNum);
 		if (itemAt != null)
 		{
-			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.errorHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate("stored_item"), TranslationHandler.Translate(itemAt.key), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.errorHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate("stored_item"), TranslationHandler.Translate(itemAt.key), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 		}
 	}
 
@@ -345,7 +345,7 @@ public class ContainerControls : MonoBehaviour
 		ResourceContainer.StoredItem itemAt = container.currentContainer.GetItemAt(slotNum);
 		if (itemAt != null)
 		{
-			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key), (amount * activeStorage.getPrice(itemAt.key)).ToString(), placeUnderParentRect: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
+			EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.priceHintPrefab, EffectDirector.activeDirector.uiEffectHolder.transform as RectTransform, container.GetSlotButtonPosition(slotNum), TranslationHandler.Translate(itemAt.key), (amount * activeStorage.getPrice(itemAt.key)).ToString(), closePrevious: true, new Vector2(0.5f, 0f), container.GetButtonObject(slotNum).transform as RectTransform, new Vector2(0.5f, 1.25f));
 		}
 	}
 
@@ -367,6 +367,7 @@ public class ContainerControls : MonoBehaviour
 		IxnenexPoolManager.Return(shipUi.gameObject);
 		CloseContainer(islandUi);
 		IxnenexPoolManager.Return(islandUi.gameObject);
+		exchangeCancelledCallback(null, activeShip);
 	}
 
 	public void CloseTradeExchange()
@@ -401,7 +402,7 @@ public class ContainerControls : MonoBehaviour
 			{
 				// Each stack that has items gets its own flying text, raised 16 units above the
 				// one before, so the texts do not overlap.
-				EffectDirector.activeDirector.CreateFlyingText("+" + itemAt.amount, ResourceLoader.activeLoader.GetResource(itemAt.key).icon, Camera.main.WorldToScreenPoint(position + new Vector3(0f, 16 * num)));
+				EffectDirector.activeDirector.CreateFlyingText("+" + itemAt.amount, ResourceLoader.activeLoader.GetResource(itemAt.key).icon, Camera.main.WorldToScreenPoint(position + new Vector3(0f, 16 * num)), true);
 				num++;
 			}
 		}
@@ -411,7 +412,7 @@ public class ContainerControls : MonoBehaviour
 	{
 		TradePendingContainer component = exchangeContainerUIPlayerSelling.GetComponent<TradePendingContainer>();
 		Profile profile = Profile.getInstance();
-		MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.purchaseDoneSound, 1f, 1f, 0.5f, stayOnZoom: true, onlyInLocalMap: false, justPlayLoop: false, allowDuplicates: false, 0.1f);
+		MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.purchaseDoneSound, 1f, 1f, 0.5f, true, false, false, false, 0.1f);
 		// Both checks run before any item moves, so a refusal leaves every container and the gold
 		// untouched and the panel stays open.
 		if (!shipUi.currentContainer.CanMoveAllItemsFrom(exchangeContainerUIPlayerBuying.currentContainer))

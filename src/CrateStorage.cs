@@ -31,9 +31,12 @@ public class CrateStorage : MonoBehaviour
         Human human = visitingObject.GetComponent<Human>();
         if (human != null)
         {
-            // The human must be carrying something; TakeItem's result is dereferenced before the
-            // null check below.
+            // A human carrying nothing leaves no crate.
             Human.CarriedItem item = human.TakeItem();
+            if (item == null)
+            {
+                return;
+            }
 
             item.crateObject.transform.SetParent(this.transform);
 
@@ -49,11 +52,8 @@ public class CrateStorage : MonoBehaviour
 
             crates.Add(item.crateObject);
 
-            if (item != null)
-            {
-                // Stored amounts use the resource's own maxStackSize as stack limit.
-                relevantContainer.Add(item.itemData.key, item.itemData.amount, ResourceLoader.activeLoader.GetResource(item.itemData.key).maxStackSize);
-            }
+            // Stored amounts use the resource's own maxStackSize as stack limit.
+            relevantContainer.Add(item.itemData.key, item.itemData.amount, ResourceLoader.activeLoader.GetResource(item.itemData.key).maxStackSize);
         }
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameTerrainBlock;
 
 public class DuplicateQuestTracker
 {

@@ -59,7 +59,7 @@ public class ExistingPartButton : MonoBehaviour
         GameObject hint = null;
         if (idx < activeShip.addonSlotAmount)
         {
-            if (activeShip.addonSlots[idx].addon == ShipModuleHolder.SHIP_MODULE.NONE)
+            if (activeShip.addonSlots[idx].addon == ShipData.SHIP_ADDON.NONE)
             {
                 // Ship-info mode passes false for the last ShowHint argument, while upgrade mode
                 // passes true.

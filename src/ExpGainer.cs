@@ -51,9 +51,8 @@ public class ExpGainer {
 	public void GainExp(double expGained) {
 		exp += expGained;
 		bool hadLevelUp = false;
-		// The loop handles several level-ups from one large gain. Leftover exp equal to the cap
-		// does not level up, because the test is strict.
-		while ( exp > getMaxLevelExp() ) {
+		// The loop handles several level-ups from one large gain; reaching the cap levels up.
+		while ( exp >= getMaxLevelExp() ) {
 			exp -= getMaxLevelExp();
 			level += 1;
 			hadLevelUp = true;

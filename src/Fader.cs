@@ -24,7 +24,7 @@ public class Fader : SingletonTemplate<Fader> {
 		Fade(parent,initialAlpha, finalAlpha, time, blockClicks, eve);
 	}
 
-	public void Fade(RectTransform parent,float initialAlpha, float finalAlpha, float time, bool blockClicks, UnityEvent onFadeDone){
+	public void Fade(RectTransform parent,float initialAlpha, float finalAlpha, float time, bool blockClicks = true, UnityEvent onFadeDone = null){
 		setupFader();
 		
 		// The fader is stretched over the whole parent so it covers every inset.

@@ -17,6 +17,12 @@ public class FeedTheMonsterCondition : Wincondition
     {
     }
 
+    public FeedTheMonsterCondition() : base(ConditionType.FEED_THE_MONSTER, new List<KeyValuePair<ConditionLength, int>> {
+        new KeyValuePair<ConditionLength, int>(ConditionLength.SHORT, 100), new KeyValuePair<ConditionLength, int>(ConditionLength.MEDIUM, 200),
+        new KeyValuePair<ConditionLength, int>(ConditionLength.LONG, 400), new KeyValuePair<ConditionLength, int>(ConditionLength.VERY_LONG, 800) })
+    {
+    }
+
     public override string getProgress(GameSession session)
     {
         // Only the first island with the huge fish is reported; if none exists the fixed text "Not

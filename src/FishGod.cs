@@ -1,8 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using ObserverEngine;
-using Spine;
-using Spine.Unity;
+using static ObserverEngine;
 
 public class FishGod : MonoBehaviour, ObserverListener
 {
@@ -57,7 +55,7 @@ public class FishGod : MonoBehaviour, ObserverListener
         blush.gameObject.SetActive(false);
 
         // A "ship_info" message triggers the appearance in Receive.
-        SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("ship_info", this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener("ship_info", this);
     }
 
     const float FISH_APPEAR_TIME = 2f;
@@ -142,7 +140,7 @@ public class FishGod : MonoBehaviour, ObserverListener
                                             // the capped number of apples thrown.
                                             ObserverMessage om = new ObserverMessage("apples");
                                             om.data[0] = doneAmount;
-                                            SingletonTemplate<ObserverEngine.ObserverEngine>.instance.SendGameMessage("monster", om);
+                                            SingletonTemplate<ObserverEngine>.instance.SendGameMessage("monster", om);
                                         });
 
                                 });

@@ -81,10 +81,9 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 		int halfCost = (int)Mathf.Round ((tile as FuelDepotTileStruct).costPerFuel * ship.getFuelNeeded () / 2f);
 		if (halfCost >= Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD)) {
 			// Integer division before the float conversion, so 10 gold at 3 per fuel buys 3 fuel
-			// and the leftover gold is still spent.
+			// for 9 gold and the leftover gold is kept.
 			float fuelAmount = Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD) / (tile as FuelDepotTileStruct).costPerFuel;
-			// Takes all the player's gold, not just the cost of the fuel bought.
-			Profile.getInstance ().activeSession.resources.ChangeMoneyBy (-Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD));
+			Profile.getInstance ().activeSession.resources.ChangeMoneyBy (-(int)fuelAmount * (tile as FuelDepotTileStruct).costPerFuel);
 			ship.AddFuel (fuelAmount, false);
 			PlayRechargeAnim (3);
 		}

@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ObserverEngine;
+using static ObserverEngine;
 
 /// <summary>
 /// Shows the fuel amount and a fill bar driven by "fuel" observer messages.
@@ -46,7 +46,7 @@ public class FuelInfoDisplay : MonoBehaviour, ObserverListener
 
     void Awake()
     {
-        SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("fuel", this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener("fuel", this);
 
         displayText.text = ((int)Profile.getInstance().activeSession.ships[0].currentFuel).ToString();
 

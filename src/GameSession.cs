@@ -135,14 +135,13 @@ public class GameSession
     {
         //try to fill in an empty quest position
         bool success = false;
-        // The loop does not stop after the first fill, so every null slot in range receives the
-        // same quest.
         for (int a = 0; a < questList.Count && a < MAX_QUEST_AMOUNT; a++)
         {
             if (questList[a] == null)
             {
                 questList[a] = quest;
                 success = true;
+                break;
             }
         }
         if (!success && questList.Count < MAX_QUEST_AMOUNT)

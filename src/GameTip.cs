@@ -1,4 +1,3 @@
-using MouseCursor;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -572,7 +572,7 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
     /// adding to row 3 of a 1-row menu creates rows 1 to 3. The entry's x is its new position at
     /// the end of that row.
     /// </summary>
-    public void Add(Selectable newButton, int rowIndex)
+    public void Add(Selectable newButton, int rowIndex = 0)
     {
         if (rows.Length <= rowIndex)
         {
@@ -611,7 +611,7 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
     /// This always leaves rows empty. Entries are pooled or destroyed only when
     /// actuallyRemoveButtons is true, and are otherwise just dropped from the menu.
     /// </summary>
-    public void ClearButtons(bool actuallyRemoveButtons, bool returnToPool)
+    public void ClearButtons(bool actuallyRemoveButtons = false, bool returnToPool = false)
     {
         for (int i = 0; i < rows.Length; i++)
         {

@@ -1,9 +1,17 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Simple accumulation to targed.
 /// </summary>
 public class GatherGoldWincondition : Wincondition
 {
     public GatherGoldWincondition(int targetAmount) : base(ConditionType.GET_RICH, targetAmount)
+    {
+    }
+
+    public GatherGoldWincondition() : base(ConditionType.GET_RICH, new List<KeyValuePair<ConditionLength, int>> {
+        new KeyValuePair<ConditionLength, int>(ConditionLength.SHORT, 2500), new KeyValuePair<ConditionLength, int>(ConditionLength.MEDIUM, 5000),
+        new KeyValuePair<ConditionLength, int>(ConditionLength.LONG, 10000), new KeyValuePair<ConditionLength, int>(ConditionLength.VERY_LONG, 20000) })
     {
     }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 using TMPro;
 
 /// <summary>

@@ -19,7 +19,7 @@ public class GraduallyFillingText : MonoBehaviour {
     private float defaultCharDelay = .0625f;
     private OnDone onDone;
     public GraduallyFillingText opposingText;
-    public void Init(string _plannedText, bool _disableOnDone, OnDone _onDone, float _charDelay = .0625f) {
+    public void Init(string _plannedText, bool _disableOnDone, OnDone _onDone = null, float _charDelay = .0625f) {
         activeSymbol = 0;
         plannedText = _plannedText;
         message.text = string.Empty;

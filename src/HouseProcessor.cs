@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 using TMPro;
 using DG.Tweening;
 using System.Collections.Generic;
@@ -80,7 +79,7 @@ public class HouseProcessor : BuildingProcessor, BuildingProcessor.BuildingInter
 		
 		GameObject houseTilevis = LocalMapScene.instance.islandRenderer.getTileWithType ("ixnenex_house");
 		// Path from the house tile to the docked ship; a visitor is spawned at its first waypoint.
-		List<Waypoint> path = LocalMapScene.instance.islandRenderer.waypointConnector.GetPathTo (houseTilevis, LocalMapScene.instance.dockingShip.gameObject);
+		List<Waypoint> path = LocalMapScene.instance.islandRenderer.waypointConnector.GetPathTo (houseTilevis, LocalMapScene.instance.dockingShip.gameObject, false);
 		LocalMapScene.instance.crewRenderer.CreateCustomer (path, path[0].transform.position, delegate(GameObject obj) {
 			IxnenexPoolManager.Return(obj);
 		});
@@ -111,7 +110,7 @@ public class HouseProcessor : BuildingProcessor, BuildingProcessor.BuildingInter
 		for (int i = 0; i < toCreate; i++) {
 			// The path is taken inside the loop so each callback captures its own list.
 			GameObject houseTilevis = LocalMapScene.instance.islandRenderer.getTileWithType ("ixnenex_house");
-			List<Waypoint> path = LocalMapScene.instance.islandRenderer.waypointConnector.GetPathTo (houseTilevis, LocalMapScene.instance.dockingShip.gameObject);
+			List<Waypoint> path = LocalMapScene.instance.islandRenderer.waypointConnector.GetPathTo (houseTilevis, LocalMapScene.instance.dockingShip.gameObject, false);
 			// Crew walkers are spawned 0.2 s apart rather than all at once.
 			createSeq.AppendInterval (0.2f).AppendCallback (()=>{
 				LocalMapScene.instance.crewRenderer.CreateCustomer (path, path[0].transform.position, delegate(GameObject obj) {

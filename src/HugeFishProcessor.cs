@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 using TMPro;
 
 /// <summary>
@@ -41,7 +40,7 @@ public class HugeFishProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 			GameSession session = Profile.getInstance().activeSession;
 			// Removes at most the remaining win-condition progress in apples; the amount actually
 			// removed is returned.
-			int amountUsed = session.getPlayerShip().mainShipContainer.RemoveItem(MONSTER_FOOD,session.currentMap.gamemodeSettings.wincondition.getRemainingProgress());
+			int amountUsed = session.getPlayerShip().mainShipContainer.RemoveItem(MONSTER_FOOD,session.currentMap.gamemodeSettings.wincondition.getRemainingProgress(), false);
 			// At least 1 is always passed on, even if nothing was removed.
 			if(amountUsed <=0)
 				amountUsed = 1;

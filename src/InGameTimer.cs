@@ -73,9 +73,7 @@ public class InGameTimer
                 week++;
             }
             SendDayAdvanceMessage();
-            // Because this checks > 4, week reaches 5 before the month advances, so a month spans
-            // five weeks at four weeks' label.
-            if(week > WEEKS_IN_MONTH)
+            if(week >= WEEKS_IN_MONTH)
             {
                 week = 0;
                 month++;

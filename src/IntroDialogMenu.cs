@@ -1,4 +1,3 @@
-using BasicDataTypes;
 using UnityEngine;
 using Rewired;
 using TMPro;

@@ -110,9 +110,7 @@ public class IslandDescriptor : MonoBehaviour
 			{
 				if (graphic.gameObject != gameObject)
 				{
-					// The first three children are set straight to alpha 0. The fade to 0 that
-					// follows does not change how they look.
-					graphic.color = new Color(graphic.color.r, graphic.color.g, graphic.color.b, 0f);
+					// The first three children fade out with the rest.
 					graphic.DOFade(0f, FADE_TIME);
 				}
 			}

@@ -40,7 +40,7 @@ public class ItemCraft
     }
     /// <summary>
     /// This is a dry run: it really removes and adds items, then undoes both, leaving the container
-    /// as before aside from extraAmount.
+    /// as before; extraAmount is added to each result of a craft that makes anything.
     /// </summary>
     public static CraftResultRecord DetermineCraftResult(Recipe recipe, int requestedAmount, ResourceContainer activeContainer, ResourceLoader activeLoader, int extraAmount )
     {
@@ -75,7 +75,7 @@ public class ItemCraft
 
             for (int j = 0; j < recipe.results.Length; j++)
             {
-                int amount = recipe.results[j].amount * calculatedAmountForRequest;
+                int amount = recipe.results[j].amount * calculatedAmountForRequest + extraAmount;
                 ResourceContainer.AddRecord record =
                     activeContainer.Add(recipe.results[j].key, amount, activeLoader.GetStackSize(recipe.results[j].key));
                 // If a result cannot be placed at all, crafting stops; earlier results stay in
@@ -101,9 +101,7 @@ public class ItemCraft
         }
         for (int j = 0; j < returnable.takenItems.Count; j++)
         {
-            // extraAmount is added to each restored requirement, so a nonzero value changes the
-            // container during the dry run.
-            activeContainer.Add(returnable.takenItems[j].key, returnable.takenItems[j].amount + extraAmount, activeLoader.GetStackSize(returnable.takenItems[j].key));
+            activeContainer.Add(returnable.takenItems[j].key, returnable.takenItems[j].amount, activeLoader.GetStackSize(returnable.takenItems[j].key));
         }
 
         return returnable;

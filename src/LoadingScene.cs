@@ -68,7 +68,7 @@ public class LoadingScene : MonoBehaviour {
                 }
                 // loadInProgress guards against restarting the fade on later frames while it is
                 // still running.
-                if (anyButtonPanel.gameObject.activeInHierarchy && ControllerEngine.instance.activeControllerType[0] != ControllerEngine.BUTTON_TYPE.NONE && !loadInProgress)
+                if (anyButtonPanel.gameObject.activeInHierarchy && ControllerEngine.instance.activeControllerType[0] != ControllerEngine.CONTROL_TYPE.UNDETERMINED && !loadInProgress)
                 {
                     LoadingIndicator.Show();
                     anyButtonPanel.gameObject.SetActive(false);

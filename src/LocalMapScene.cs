@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JalveVel.Router;
 using DG.Tweening;
 using UnityEngine;
 
@@ -175,7 +174,7 @@ public class LocalMapScene : MonoBehaviour {
             
             // The island purchase tip is shown once per profile, and only on free islands; the
             // flag is set before Show so it is not shown again.
-            if (!Profile.getInstance().islandPurchaseTipShown && activeIslandStruct.ownership == IslandMapStruct.Ownership.Free)
+            if (!Profile.getInstance().islandPurchaseTipShown && activeIslandStruct.ownership == IslandMapStruct.Ownership.Purchasable)
             {
                 Profile.getInstance().islandPurchaseTipShown = true;
                 gameTip.Show();
@@ -189,7 +188,7 @@ public class LocalMapScene : MonoBehaviour {
     {
         // Ownership is checked before island type, so a free or player owned market island plays a
         // random purchasable island track and not the market track.
-        if (activeIslandStruct.ownership == IslandMapStruct.Ownership.Free || activeIslandStruct.ownership == IslandMapStruct.Ownership.ByPlayer)
+        if (activeIslandStruct.ownership == IslandMapStruct.Ownership.Purchasable || activeIslandStruct.ownership == IslandMapStruct.Ownership.ByPlayer)
         {   
             // Random.Range with int bounds excludes the upper bound, so any index into the array
             // can be picked. The array must not be empty.
@@ -244,7 +243,7 @@ public class LocalMapScene : MonoBehaviour {
             if(freshlyDiscovered && activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.VISIT_MARKET)
             {   
                 playedDiscoveryMessage = true;
-                ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("new_trade_post_discovered"));
+                ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("new_trade_post_discovered"), true);
             }
         }
         
@@ -276,10 +275,7 @@ public class LocalMapScene : MonoBehaviour {
                             int possibleRechargeAmount = (int)(currentGold / newFuelDepotTile.costPerFuel);
                             newFuelTotalCost = possibleRechargeAmount * newFuelDepotTile.costPerFuel;
                             
-                            // The refuel amount is one more than the count of units that was paid
-                            // for: with 25 gold at 10 per unit, 20 gold is charged and 3 units are
-                            // added.
-                            Profile.getInstance().activeSession.getPlayerShip().AddFuel(possibleRechargeAmount+1);
+                            Profile.getInstance().activeSession.getPlayerShip().AddFuel(possibleRechargeAmount);
                             FuelDepotProcessor.PlayRechargeAnim(3);
                         }
                         else
@@ -293,7 +289,7 @@ public class LocalMapScene : MonoBehaviour {
                         // takes priority over the refuel message.
                         if (!playedDiscoveryMessage)
                         {
-                            ToastPanel.activeToastPanel.Show(string.Format(TranslationHandler.Translate("refueled_your_ship"), newFuelTotalCost));
+                            ToastPanel.activeToastPanel.Show(string.Format(TranslationHandler.Translate("refueled_your_ship"), newFuelTotalCost), true);
                         }
                     }
                 }
@@ -319,7 +315,7 @@ public class LocalMapScene : MonoBehaviour {
             CheckShowNewTradepost();
             CheckShowTutorial();
             
-            if (!Profile.getInstance().islandPurchaseTipShown && activeIslandStruct.ownership == IslandMapStruct.Ownership.Free)
+            if (!Profile.getInstance().islandPurchaseTipShown && activeIslandStruct.ownership == IslandMapStruct.Ownership.Purchasable)
             {
                 Profile.getInstance().islandPurchaseTipShown = true;
                 gameTip.Show();
@@ -430,7 +426,7 @@ public class LocalMapScene : MonoBehaviour {
         
         Profile.getInstance().activeSession.dailyActionTaken = true;
         
-        if (moduleResponse.brokenModule != ShipData.MODULE.NONE)
+        if (moduleResponse.brokenModule != ShipData.SHIP_ADDON.NONE)
         {
             ToastPanel.activeToastPanel.Show(string.Format(TranslationHandler.Translate("module_broke"), TranslationHandler.Translate(ShipData.MODULE_PURCHASE_REQUIREMENTS[moduleResponse.brokenModule].name)), false);
         }
@@ -543,14 +539,14 @@ public class LocalMapScene : MonoBehaviour {
                 // This step needs the island to have a fuel depot tile that holds a
                 // BuildingInteractionIcon.
                 uiNavHelper.Init(islandRenderer.getTileWithType("ixnenex_fueldepot").
-                    GetComponentInChildren<BuildingInteractionIcon>().transform.position);
+                    GetComponentInChildren<BuildingInteractionIcon>().transform.position, false);
 
                 profile.activeSession.tutorialStep = GameSession.TUTORIAL_STEP.FUEL_THE_SHIP_WAIT;
                 break;
 
             case GameSession.TUTORIAL_STEP.GET_GUILD_TASK:
                 uiNavHelper.Init(islandRenderer.getTileWithType("ixnenex_tradeguild").
-                    GetComponentInChildren<BuildingInteractionIcon>().transform.position);
+                    GetComponentInChildren<BuildingInteractionIcon>().transform.position, false);
 
                 profile.activeSession.tutorialStep = GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT;
                 sceneControls.tutorialIntroMenu.Show(TranslationHandler.Translate("uncle_tutorial_name"),
@@ -560,7 +556,7 @@ public class LocalMapScene : MonoBehaviour {
             
             case GameSession.TUTORIAL_STEP.GOT_GUILD_TASK:
                 uiNavHelper.Init(islandRenderer.getTileWithType("ixnenex_tradepost").
-                    GetComponentInChildren<BuildingInteractionIcon>().transform.position);
+                    GetComponentInChildren<BuildingInteractionIcon>().transform.position, false);
 
                 profile.activeSession.tutorialStep = GameSession.TUTORIAL_STEP.VISIT_MARKET;
                 sceneControls.tutorialIntroMenu.Show(TranslationHandler.Translate("uncle_tutorial_name"),

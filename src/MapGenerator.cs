@@ -202,11 +202,11 @@ public static class MapGenerator
         startingTile.preDefinedTiles.Add("ixnenex_tradeguild");
 
 
-        // Calls here and below pass (xMin, xMax, yMin, yMax) in that order. In this call the
-        // second and third arguments are H / 2 - 1 and W / 2 + 2.
+        // Calls here and below pass (xMin, xMax, yMin, yMax) in that order. In this call they bound
+        // the 3x3 block around the capital, which the fish island avoids.
         if (settings.wincondition != null && settings.wincondition.conditionType == Wincondition.ConditionType.FEED_THE_MONSTER)
         {
-            AddPredefinedTileToUniqueRandomCoordinates(ref preDefinedTiles, W / 2 - 1, H / 2 - 1, W / 2 + 2, H / 2 + 2, IslandMapStruct.IslandType.HugeFish, IslandMapStruct.Ownership.ByAiNonPurchasable, new InverseSettings(W, H));
+            AddPredefinedTileToUniqueRandomCoordinates(ref preDefinedTiles, W / 2 - 1, W / 2 + 2, H / 2 - 1, H / 2 + 2, IslandMapStruct.IslandType.HugeFish, IslandMapStruct.Ownership.ByAiNonPurchasable, new InverseSettings(W, H));
             AddPredefinedTileToUniqueRandomCoordinates(ref preDefinedTiles, 0, W, 0, H, IslandMapStruct.IslandType.Apples, IslandMapStruct.Ownership.Purchasable);
             AddPredefinedTileToUniqueRandomCoordinates(ref preDefinedTiles, 0, W, 0, H, IslandMapStruct.IslandType.Apples, IslandMapStruct.Ownership.Purchasable);
         }

@@ -171,7 +171,7 @@ public class MenuManager : MonoBehaviour
     /**
      * "Hey, here's a generic 'open a menu' function that supports a full-screen overlay if you care to have it
      */
-    public static void OpenWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 startPos, OnActionCallback openCallback)
+    public static void OpenWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 startPos, OnActionCallback openCallback = null)
     {
         OpenWithOverlay(menuOverlay, menuContainer, activeMenu, startPos, openCallback, Vector2.zero, true);
     }
@@ -206,7 +206,7 @@ public class MenuManager : MonoBehaviour
     /// The menu stays in the stack until the slide ends. Until then hasMenuOpen is still true, so
     /// scheduled actions and building clicks stay blocked.
     /// </summary>
-    public static void CloseWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 finalPos, OnActionCallback closeCallback, float closeTime = 0.33f, bool fadeBg = true)
+    public static void CloseWithOverlay(GameObject menuOverlay, GameObject menuContainer, Menu activeMenu, Vector2 finalPos, OnActionCallback closeCallback = null, float closeTime = 0.33f, bool fadeBg = true)
     {
         if (fadeBg)
         {

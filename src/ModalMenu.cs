@@ -25,7 +25,7 @@ public class ModalMenu : MonoBehaviour, MenuManager.Menu {
     public bool interactable = true;
     public bool setAsCurrent = true;
 
-	public void Show(string _text, string _yesBtnText, string _noBtnText, OnButtonPress yesBtn, OnButtonPress noBtn){
+	public void Show(string _text, string _yesBtnText, string _noBtnText, OnButtonPress yesBtn, OnButtonPress noBtn = null){
         gameObject.SetActive(true);
         MenuManager.AttemptOpen(this, false);
 

@@ -211,10 +211,7 @@ public class MusicHandler : MonoBehaviour
             audioSource.Play();
 
         
-        // The volume is set straight to endVolume right after the fade starts, so the source plays
-        // at full level at once.
         audioSource.DOFade(endVolume, fadeTime);
-        audioSource.volume = endVolume;
     }
     
     

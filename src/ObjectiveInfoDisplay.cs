@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ObserverEngine;
+using static ObserverEngine;
 
 /// <summary>
 /// Shows objective progress for the map's win condition and feeds observer data into it.
@@ -61,16 +61,16 @@ public class ObjectiveInfoDisplay : MonoBehaviour, ObserverListener
                 case Wincondition.ConditionType.GET_RICH:
                     profile.activeSession.currentMap.gamemodeSettings.wincondition.SetProgress(Profile.getInstance().activeSession.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
                     // The listener key here is "resources", while Receive handles "resource".
-                    SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("resources", this);
+                    SingletonTemplate<ObserverEngine>.instance.AddListener("resources", this);
                         break;
                 case Wincondition.ConditionType.FEED_THE_MONSTER:
                     // The listener key here is "monster", while Receive handles "apples".
-                    SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("monster", this);
+                    SingletonTemplate<ObserverEngine>.instance.AddListener("monster", this);
                         break;
                 case Wincondition.ConditionType.BUILD_A_LIGHTHOUSE:
                     // The listener key here is "lighthouse", while Receive handles
                     // "buildprogress".
-                    SingletonTemplate<ObserverEngine.ObserverEngine>.instance.AddListener("lighthouse", this);
+                    SingletonTemplate<ObserverEngine>.instance.AddListener("lighthouse", this);
                     break;
             }
 

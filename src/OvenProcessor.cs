@@ -65,7 +65,7 @@ public class OvenProcessor : BuildingProcessor, BuildingProcessor.BuildingIntera
 	public void ExplainBread()
 	{
 		ExplainAction(string.Format((ovenTile.breadProductionOn ? TranslationHandler.Translate("turn_item_production_off") : TranslationHandler.Translate("turn_item_production_on")), TranslationHandler.Translate(ResourceLoader.RES_BREAD)),
-				string.Format(TranslationHandler.Translate("bread_production_description"), (tile.buildingLevel + 1) * 3, tile.buildingLevel + 1));
+				string.Format(TranslationHandler.Translate("bread_production_description"), (tile.buildingLevel + 1) * 5, (tile.buildingLevel + 1) * 2));
 	}
 
 	public void ExplainBricks()

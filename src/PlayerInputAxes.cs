@@ -55,7 +55,7 @@ public class PlayerInputAxes
     /// <summary>
     /// The player number is ignored, and every player uses the same action name.
     /// </summary>
-    public static string GetConfirmButtonName(int playerNum)
+    public static string GetConfirmButtonName(int playerNum = 0)
     {
         return "Confirm";
     }

@@ -279,12 +279,12 @@ public class QuestGenerator
 
             for (int i = 0; i < steps.Length; i++)
             {
-                // Steps already passed are wrapped in strike-through tags; every line uses the
-                // quest's target island name, not the step's own island.
+                // Steps already passed are wrapped in strike-through tags; each line uses its
+                // step's own island name.
                 if (i < currentStep)
-                    desc += "<s>" + (i + 1) + ") " + string.Format(TranslationHandler.Translate(steps[i].name), m.islands[targetIslandId].name) + "</s>\n";
+                    desc += "<s>" + (i + 1) + ") " + string.Format(TranslationHandler.Translate(steps[i].name), m.islands[steps[i].targetIsland].name) + "</s>\n";
                 else
-                    desc += (i + 1) + ") " + string.Format(TranslationHandler.Translate(steps[i].name), m.islands[targetIslandId].name) + "\n";
+                    desc += (i + 1) + ") " + string.Format(TranslationHandler.Translate(steps[i].name), m.islands[steps[i].targetIsland].name) + "\n";
             }
 
             return desc;

@@ -75,7 +75,7 @@ public class ResourceGatheringPoint : MonoBehaviour {
         if(human != null) {
             var carriedItem = human.TakeItem();
             if (carriedItem != null) {
-                var flyingIcon = IxnenexPoolManager.Create(EffectDirector.activeDirector.flyingTextPrefab, Camera.main.WorldToScreenPoint(crewMan.transform.position));
+                var flyingIcon = IxnenexPoolManager.Create(EffectDirector.activeDirector.flyingTextPrefab, Camera.main.WorldToScreenPoint(crewMan.transform.position), Quaternion.identity);
                 flyingIcon.GetComponent<FlyUpText>().Init("+" + carriedItem.itemData.amount.ToString(), 
                     ResourceLoader.activeLoader.GetResource(carriedItem.itemData.key).icon, false, null);
                 flyingIcon.transform.SetParent(EffectDirector.activeDirector.uiEffectHolder.transform);
@@ -169,7 +169,7 @@ public class ResourceGatheringPoint : MonoBehaviour {
                         if (randomIndex != -1) {
                             var taken = preDefinedGatherContainer.RemoveAt(randomIndex, 1);
                             var it = new Human.CarriedItem();
-                            it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f));
+                            it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
                             it.itemData = taken;
                             human.GetComponent<Human>().Take(it);
                         }
@@ -179,7 +179,7 @@ public class ResourceGatheringPoint : MonoBehaviour {
                         // excludes its max; min 2 and max 4 gives 2, 3 or 4.
                         var taken = new ResourceContainer.StoredItem(resource_type, UnityEngine.Random.Range(amountPerPieceMin, amountPerPieceMax+1));
                         var it = new Human.CarriedItem();
-                        it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f));
+                        it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
                         it.itemData = taken;
                         human.GetComponent<Human>().Take(it);
                     }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Com.LuisPedroFonseca.ProCamera2D;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
@@ -251,13 +249,13 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
     }
 
     /// <summary>
-    /// Leaving needs the intro tutorial finished, and also fuel unless this island has no
+    /// Leaving needs the tutorial past VISIT_MARKET, and also fuel unless this island has no
     /// "ixnenex_fueldepot" tile. Music and screen fade over 0.5 s, and the navigation scene loads
     /// when the fade completes.
     /// </summary>
     public void BackToNavigation() {
         GameSession session = Profile.getInstance().activeSession;
-        if (session.tutorialStep > GameSession.TUTORIAL_STEP.INTRO_FINISHED) {
+        if (session.tutorialStep > GameSession.TUTORIAL_STEP.VISIT_MARKET) {
             if (Profile.getInstance().activeSession.getPlayerShip().hasFuel() || !session.currentMap.islands[session.islandId].HasTile("ixnenex_fueldepot")) {
                 EffectDirector.activeDirector.HideHint();
 
@@ -410,7 +408,7 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
                 IslandTileStruct newTile = BuildingProcessorFactory.CreateTileStruct(tileName, 0, p.activeSession.islandId);
 
                 p.activeSession.currentMap.islands[p.activeSession.islandId].AddTile(newTile);
-                LocalMapScene.instance.islandRenderer.AddTile(newTile);
+                LocalMapScene.instance.islandRenderer.AddTile(newTile, true);
                 // The border has to be re-read after AddTile so the new building is within the
                 // camera clamp. The camera then tweens to the last building over 0.25 s.
                 rightBorder = LocalMapScene.instance.islandRenderer.rightBorder;

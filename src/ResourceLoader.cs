@@ -7,6 +7,20 @@ using UnityEngine;
 /// activeLoader.
 /// </summary>
 public class ResourceLoader : MonoBehaviour {
+    public const string RES_APPLE = "res_apple";
+    public const string RES_BOTTLE = "res_bottle";
+    public const string RES_BREAD = "res_bread";
+    public const string RES_BRICK = "res_brick";
+    public const string RES_DYES = "res_dyes";
+    public const string RES_GEAR = "res_gear";
+    public const string RES_GEM = "res_gem";
+    public const string RES_GLASS = "res_glass";
+    public const string RES_IRON = "res_iron";
+    public const string RES_IRON_INGOT = "res_iron_ingot";
+    public const string RES_LUMBER = "res_lumber";
+    public const string RES_SAND = "res_sand";
+    public const string RES_STONE = "res_stone";
+    public const string RES_WOOD = "res_wood";
     [Serializable]
     public class Resource {
         public string resourceName;

@@ -41,8 +41,8 @@ public class ResourceSlotUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The press and right-click callbacks are not cleared, so a reused blank slot keeps the ones
-	/// from its last filled state.
+	/// The press and right-click callbacks are cleared, so a reused blank slot does nothing when
+	/// pressed.
 	/// </summary>
 	public void InitBlank(OnClick _hoverCallback)
 	{
@@ -50,6 +50,8 @@ public class ResourceSlotUI : MonoBehaviour
 		activeDisplay.gameObject.SetActive(false);
 		markImage.gameObject.SetActive(false);
 		activeHoverCallback = _hoverCallback;
+		pressCallback = null;
+		rightClickCallback = null;
 		GetComponent<Button>().interactable = true;
 	}
 

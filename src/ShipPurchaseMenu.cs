@@ -110,14 +110,14 @@ public class ShipPurchaseMenu : MonoBehaviour {
     /// The idx argument is not read; the price always comes from the current index.
     /// </summary>
     public int getShipPrice(int idx) {
-        // Friend with the shop faction gives 30% off and Neutral gives 15% off, so a 1000 price
+        // Relationship tier 2 with the shop faction gives 30% off and tier 1 gives 15% off, so a 1000 price
         // becomes 700 or 850; any other level pays full price.
         if( Profile.getInstance().activeSession.currentMap.factions.availableFactions.ContainsKey("ixnenex_shipshop")) {
             
             FactionRelationship.Faction f = Profile.getInstance().activeSession.currentMap.factions.availableFactions["ixnenex_shipshop"];
-            if ( f.relationshipLevel == FactionRelationship.FACTION_RELATIONSHIP.Friend ) {
+            if ( f.relationshipLevel == 2 ) {
                 return Mathf.RoundToInt(soldShips[index].shipPrice *0.7f);
-            } else if ( f.relationshipLevel == FactionRelationship.FACTION_RELATIONSHIP.Neutral ) {
+            } else if ( f.relationshipLevel == 1 ) {
                 return Mathf.RoundToInt(soldShips[index].shipPrice * 0.85f);
             }
         }

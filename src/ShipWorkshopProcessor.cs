@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Interaction handler for the ship workshop. It offers one menu entry that opens the ship upgrade
@@ -58,13 +56,13 @@ public class ShipWorkshopProcessor:BuildingProcessor,BuildingProcessor.BuildingI
                 // order of the list is the order passed to OpenShipUpgrade.
                 allShipUpgrades.Add(ShipData.SHIP_ADDON.NONE);
 
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.BIGGER_MAST);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.AXES);
 
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.BETTER_SAILS);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.SAILS);
 
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.FASTER_MOTORS);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.SHOVELS);
 
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.LARGER_STORAGE);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.BASKETS);
                 allShipUpgrades.Add(ShipData.SHIP_ADDON.IRON_PICKAXES);
                 allShipUpgrades.Add(ShipData.SHIP_ADDON.STEEL_PICKAXES);
 

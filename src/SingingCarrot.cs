@@ -50,7 +50,7 @@ public class SingingCarrot : MonoBehaviour, ObserverEngine.ObserverListener {
     public static string[][] POSSIBLE_REWARDS = {
         new string[]{"res_apple", "res_stone", "res_wood" },
         new string[]{"res_sand", "res_stone", "res_wood" },
-        new string[]{"res_spice", "res_stone", "res_wood" },
+        new string[]{"res_spices", "res_stone", "res_wood" },
         new string[]{"res_iron", "res_stone", "res_wood" }
     };
     const float NOTE_INTERVAL = 0.8f;
@@ -233,8 +233,8 @@ public class SingingCarrot : MonoBehaviour, ObserverEngine.ObserverListener {
         else lastNoteTime = PLAYER_NOTE_INTERVAL + PLAYER_NOTE_INTERVAL * 0.8f;
         
         for (int i = 0; i < generatedSequence.Length; i++) {
-            // stepNum only reaches maxSongSteps - 1, so this branch never matches as called here.
-            if (stepNum == maxSongSteps && i== generatedSequence.Length-1)
+            // The final step (maxSongSteps - 1) ends on note 0.
+            if (stepNum == maxSongSteps - 1 && i== generatedSequence.Length-1)
                 generatedSequence[i] = 0;
             else generatedSequence[i] = UnityEngine.Random.Range(0, carrotVoice.Length);
         }
@@ -279,7 +279,7 @@ public class SingingCarrot : MonoBehaviour, ObserverEngine.ObserverListener {
                 s.AppendInterval(0.25f);
 
                 s.AppendCallback(() => {
-                    var reward = IxnenexPoolManager.Create(rewardPrefab, transform.position);
+                    var reward = IxnenexPoolManager.Create(rewardPrefab, transform.position, Quaternion.identity);
                     var fa = reward.GetComponent<FeedingApple>();
                     fa.Init(LocalMapScene.instance.dockingShip.transform.position, 0.9f);
                     fa.rewardClip = MusicHolder.instance.gainSound;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Same flow as ShipWorkshopProcessor, but it offers the special addons. It reuses the ship
@@ -49,13 +47,14 @@ public class SpecialShipWorkshopProcessor:BuildingProcessor,BuildingProcessor.Bu
 
                 List<ShipData.SHIP_ADDON> allShipUpgrades = new List<ShipData.SHIP_ADDON>();
 
-                // NONE comes first, then the four special addons in display order.
+                // NONE comes first, then the five special addons in display order.
                 allShipUpgrades.Add(ShipData.SHIP_ADDON.NONE);
 
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.CANNONS_SPECIAL);
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.ARMOR_STEEL_SPECIAL);
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.ARMOR_SHADOW_SPECIAL);
-                allShipUpgrades.Add(ShipData.SHIP_ADDON.MOTORS_SPECIAL);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.STURDY_SHOVELS);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.STURDY_PICKAXES);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.SPYGLASS);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.AUTOCHARGER);
+                allShipUpgrades.Add(ShipData.SHIP_ADDON.SAILS_2);
 
                 localScene.OpenShipUpgrade(tileId, allShipUpgrades);
 

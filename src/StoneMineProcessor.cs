@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Stone mine handler. Scouting mode offers a pre-rolled resource pickup. Otherwise, mining wears
@@ -58,7 +56,7 @@ public class StoneMineProcessor:BuildingProcessor,BuildingProcessor.BuildingInte
         else
         {
             // Mining is offered if any one of the three pickaxe types passes the gathering check.
-            if (gatheringValiditypassed(optionList, ResourceLibrary.RES_STONE, new ShipData.SHIP_ADDON[] { ShipData.SHIP_ADDON.IRON_PICKAXES, ShipData.SHIP_ADDON.STEEL_PICKAXES, ShipData.SHIP_ADDON.STURDY_PICKAXES }))
+            if (gatheringValiditypassed(optionList, ResourceLoader.RES_STONE, new ShipData.SHIP_ADDON[] { ShipData.SHIP_ADDON.IRON_PICKAXES, ShipData.SHIP_ADDON.STEEL_PICKAXES, ShipData.SHIP_ADDON.STURDY_PICKAXES }))
             {
                 optionList.options.Add(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.TRADE, TranslationHandler.Translate("start_mining_stone"), StartMining, null));
             }
@@ -127,7 +125,7 @@ public class StoneMineProcessor:BuildingProcessor,BuildingProcessor.BuildingInte
     public void GenerateScoutedItems()
     {
         scoutedItemContainer = new ResourceContainer(1);
-        scoutedItemContainer.Add(ResourceLibrary.RES_STONE, UnityEngine.Random.Range(1, 5) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level , ResourceLoader.GetMaxStackSize(ResourceLibrary.RES_STONE));
+        scoutedItemContainer.Add(ResourceLoader.RES_STONE, UnityEngine.Random.Range(1, 5) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level , ResourceLoader.GetMaxStackSize(ResourceLoader.RES_STONE));
     }
 
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Quarry handler. It has a description card but an empty action menu.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Storage handler. Its one action opens the item exchange for this tile.
@@ -47,7 +45,7 @@ public class StorageProcessor:BuildingProcessor,BuildingProcessor.BuildingIntera
 	{
 		BuildingInteractionMenu.activeMenu.CloseMenu(delegate()
 			{
-				LocalMapScene.instance.OpenStorage(tile.tileId);
+				LocalMapScene.instance.OpenStorage(tile.tileId, 0);
 			}
 		);
 	}

@@ -58,7 +58,7 @@ public class ToastPanel : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
             Close();
     }
 
-    public void Show(string _text, bool isPositive, bool block = false) {
+    public void Show(string _text, bool isPositive = false, bool block = false) {
         gameObject.SetActive(true);
         // Integer division: each full 15 characters adds one second before the 1.5 second timer
         // starts counting, so 40 characters give -2.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Tool workshop handler. It lets the player switch bottle and gear production on or off.
@@ -31,7 +29,7 @@ public class ToolWorkshopProcessor:BuildingProcessor,BuildingProcessor.BuildingI
 	/// </summary>
 	public BuildingProcessor.BuildingOptionList getBuildingOptions()
 	{
-		BuildingProcessor.BuildingOptionList optionList = new BuildingProcessor.BuildingOptionList(TranslationHandler.Translate("ixnenex_oven"),tile);
+		BuildingProcessor.BuildingOptionList optionList = new BuildingProcessor.BuildingOptionList(TranslationHandler.Translate("ixnenex_tool_workshop"),tile);
 
 		optionList.options.Add(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.MINE,string.Format(TranslationHandler.Translate("bottle_production_status"),(toolWorkshopTile.bottleProductionOn ? TranslationHandler.Translate("on") : TranslationHandler.Translate("off"))),ToggleBottleProduction,ExplainBottleProduction));
 
@@ -57,14 +55,14 @@ public class ToolWorkshopProcessor:BuildingProcessor,BuildingProcessor.BuildingI
 	public void ToggleBottleProduction()
 	{
 		toolWorkshopTile.bottleProductionOn = !toolWorkshopTile.bottleProductionOn;
-		BuildingInteractionMenu.activeMenu.Refresh(getBuildingOptions());
+		BuildingInteractionMenu.activeMenu.Refresh(getBuildingOptions(), true);
 		ExplainBottleProduction();
 	}
 
 	public void ToggleGearProduction()
 	{
 		toolWorkshopTile.gearProductionOn = !toolWorkshopTile.gearProductionOn;
-		BuildingInteractionMenu.activeMenu.Refresh(getBuildingOptions());
+		BuildingInteractionMenu.activeMenu.Refresh(getBuildingOptions(), true);
 		ExplainGearProduction();
 	}
 
@@ -75,14 +73,14 @@ public class ToolWorkshopProcessor:BuildingProcessor,BuildingProcessor.BuildingI
 	public void ExplainBottleProduction()
 	{
 		ExplainAction(
-			string.Format(toolWorkshopTile.bottleProductionOn ? TranslationHandler.Translate("turn_item_production_off") : TranslationHandler.Translate("turn_item_production_on"),TranslationHandler.Translate(ResourceLibrary.RES_BOTTLE)),
+			string.Format(toolWorkshopTile.bottleProductionOn ? TranslationHandler.Translate("turn_item_production_off") : TranslationHandler.Translate("turn_item_production_on"),TranslationHandler.Translate(ResourceLoader.RES_BOTTLE)),
 			string.Format(TranslationHandler.Translate("bottle_production_description"),(tile.buildingLevel+1),(tile.buildingLevel+1)*3));
 	}
 
 	public void ExplainGearProduction()
 	{
 		ExplainAction(
-			string.Format(toolWorkshopTile.gearProductionOn ? TranslationHandler.Translate("turn_item_production_off") : TranslationHandler.Translate("turn_item_production_on"),TranslationHandler.Translate(ResourceLibrary.RES_GEAR)),
+			string.Format(toolWorkshopTile.gearProductionOn ? TranslationHandler.Translate("turn_item_production_off") : TranslationHandler.Translate("turn_item_production_on"),TranslationHandler.Translate(ResourceLoader.RES_GEAR)),
 			string.Format(TranslationHandler.Translate("gear_production_description"),(tile.buildingLevel+1),(tile.buildingLevel+1)*3));
 	}
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Valsanix.Emails;
-using CodeStage.AntiCheat.ObscuredTypes;
 using System.Linq;
 
 /// <summary>
@@ -56,7 +54,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 			{
 				// During the tutorial, the destination must have a trade post that sells wood.
 				// When several islands match, the last one in the list wins.
-				if ((int)theProfile.activeSession.tutorialStep < (int)SceneGoals.TUTORIAL_STEP.COMPLETED)
+				if ((int)theProfile.activeSession.tutorialStep < (int)GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY)
 				{
 					bool errorFlag = true;
 
@@ -69,7 +67,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
 							for (int j = 0; j < concreteCandidateTP.tradeableItems.Length; j++)
 							{
-								if (concreteCandidateTP.tradeableItems[j].key == ResourceLibrary.RES_WOOD)
+								if (concreteCandidateTP.tradeableItems[j].key == ResourceLoader.RES_WOOD)
 								{
 									if(islandsWithSpecificBuilding[i].islandId != relatedStruct.islandId)
 									{
@@ -107,7 +105,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
 						concreteCandidateTP.tradeableItems[concreteCandidateTP.tradeableItems.Length - 1] = new TradePostTileStruct.ItemSaleRecord();
 
-						concreteCandidateTP.tradeableItems[concreteCandidateTP.tradeableItems.Length-1].key = ResourceLibrary.RES_WOOD;
+						concreteCandidateTP.tradeableItems[concreteCandidateTP.tradeableItems.Length-1].key = ResourceLoader.RES_WOOD;
 						concreteCandidateTP.tradeableItems[concreteCandidateTP.tradeableItems.Length - 1].priceIndex = 2;
 					}
 				}
@@ -257,10 +255,10 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
 			switch(roll)
 			{
-				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_WOOD,5*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
-			    case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_APPLE,8*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
-				case 2: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_STONE,4*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
-				case 3: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_SAND,10*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_WOOD,5*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+			    case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_APPLE,8*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 2: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_STONE,4*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 3: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_SAND,10*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
 			}
 
 			// The amount is clamped so that each requested item fits in one stack.
@@ -298,10 +296,10 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
 			switch(roll)
 			{
-				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_BRICK,5*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
-				case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_IRON_INGOT,2*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
-				case 2: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_GLASS,6*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
-				case 3: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_BREAD,12*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_BRICK,5*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
+				case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_IRON_INGOT,2*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 2: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_GLASS,6*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
+				case 3: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_BREAD,12*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
 			}
 
 			int fullStackAmount = ResourceLoader.GetMaxStackSize(possibleItemsForQuest [i].key);
@@ -338,8 +336,8 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
 			switch(roll)
 			{
-				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_BOTTLE,10*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
-				case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLibrary.RES_GEAR,5*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
+				case 0: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_BOTTLE,10*UnityEngine.Random.Range(1,4)/possibleItemsForQuest.Length); break;
+				case 1: possibleItemsForQuest[i] = new ResourceContainer.StoredItem(ResourceLoader.RES_GEAR,5*UnityEngine.Random.Range(1,5)/possibleItemsForQuest.Length); break;
 			}
 
 			int fullStackAmount = ResourceLoader.GetMaxStackSize(possibleItemsForQuest [i].key);

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using MapLib;
-using GameTerrainBlock;
 
 public class TradePostProcessor : BuildingProcessor, BuildingProcessor.BuildingInteractor {
 	public static GameObject tradePostDescPrefab = null;

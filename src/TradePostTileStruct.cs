@@ -105,8 +105,8 @@ public class TradePostTileStruct : IslandTileStruct
         // The integer Random.Range excludes its upper bound, hence the + 1: a post gets 3 to 5
         // items.
         tradeableItems = new ItemSaleRecord[UnityEngine.Random.Range(MIN_ITEMS_FOR_TRADE, MAX_ITEMS_FOR_TRADE + 1)];
-        // No + 1 here, so the tax falls between 15 and 24 percent.
-        incomeTax = UnityEngine.Random.Range(MIN_POSSIBLE_TAX, MAX_POSSIBLE_TAX);
+        // Likewise the tax falls between 15 and 25 percent.
+        incomeTax = UnityEngine.Random.Range(MIN_POSSIBLE_TAX, MAX_POSSIBLE_TAX + 1);
 
         // A capital resets the shared pool to wood alone, so its first item is always wood.
         if (isCapital)
@@ -270,7 +270,7 @@ public class TradePostTileStruct : IslandTileStruct
         {
             // The extra passed is 1 plus the skill percentage, so a regular restock at least
             // doubles the range from the constructor's first fill.
-            Refresh(1 + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.UPGRADE_EFFICIENCY_SKILL_ID].getPercentageBasedOnLevelEffects());
+            Refresh(1 + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.PLENTIFUL_SKILL_ID].getPercentageBasedOnLevelEffects());
         }
     }
 

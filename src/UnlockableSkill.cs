@@ -19,9 +19,9 @@ public class UnlockableSkill
     /// </summary>
     public UnlockableSkill(string skill_hash, string _name, string _desc, int _dependency, int _max_level, ref Dictionary<int, UnlockableSkill> skill_list, ref int skill_id, int[] _levelEffects = null)
     {
-        // string.GetHashCode is not guaranteed stable across runtimes or processes, so these
-        // hashes should not be saved and reloaded.
-        hash = skill_hash.GetHashCode();
+        // A fixed string hash (not string.GetHashCode, which varies per process), so saved ids
+        // still match after a reload.
+        hash = GetHashCode(skill_hash);
         skill_id = hash;
         name = _name;
         desc = _desc;
@@ -35,7 +35,12 @@ public class UnlockableSkill
 
     public static int GetHashCode(string skillname)
     {
-        return skillname.GetHashCode();
+        int hash = 0;
+        foreach (char c in skillname)
+        {
+            hash = unchecked(hash * 31 + c);
+        }
+        return hash;
     }
 
 

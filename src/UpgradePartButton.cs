@@ -24,13 +24,13 @@ public class UpgradePartButton : MonoBehaviour {
 
     public void OnSelect() {
         Debug.Log("Upgrade part button selected");
-        // The BACK entry gets a taller hint pivot (0.75 instead of 0.6).
-        GameObject hintRoot = EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.resourceCostHintPrefab, transform.parent as RectTransform, transform.position, "", "", true, new Vector2(1f, upgrade_key != ShipData.SHIP_ADDON.BACK ? 0.6f : 0.75f), (transform.parent).transform.parent as RectTransform, new Vector2(0f, 0f), true);
+        // The NONE (back) entry gets a taller hint pivot (0.75 instead of 0.6).
+        GameObject hintRoot = EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.resourceCostHintPrefab, transform.parent as RectTransform, transform.position, "", "", true, new Vector2(1f, upgrade_key != ShipData.SHIP_ADDON.NONE ? 0.6f : 0.75f), (transform.parent).transform.parent as RectTransform, new Vector2(0f, 0f), true);
         string desc = string.Format(TranslationHandler.Translate("install_module"), TranslationHandler.Translate(ShipData.MODULE_PURCHASE_REQUIREMENTS[upgrade_key].name), TranslationHandler.Translate(ShipData.MODULE_PURCHASE_REQUIREMENTS[upgrade_key].name + "_desc"));
 
-        // BACK replaces the install text with a go-back line but still shows its requirement
+        // NONE (back) replaces the install text with a go-back line but still shows its requirement
         // entry's name and costs.
-        if (upgrade_key == ShipData.SHIP_ADDON.BACK) {
+        if (upgrade_key == ShipData.SHIP_ADDON.NONE) {
             desc = TranslationHandler.Translate("modules_go_back");
         }
 

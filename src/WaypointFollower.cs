@@ -152,7 +152,7 @@ public class WaypointFollower : MonoBehaviour
 	/// Stops movement for the given time with animation off, then turns animation back on and calls
 	/// the callback once.
 	/// </summary>
-	public void HoldUp(float _holdUpTime, OnLastWaypointCallback _holdupCallback)
+	public void HoldUp(float _holdUpTime, OnLastWaypointCallback _holdupCallback = null)
 	{
 		holdupCallback = _holdupCallback;
 		holdupTime = _holdUpTime;

@@ -1,0 +1,34 @@
+// The tests' host: a save folder of their own, and a fresh start (no objects, no profile, no
+// save file) for each test. Tests run one at a time, as the game's state is static.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestHost
+{
+    public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+    [ModuleInitializer]
+    internal static void PointSavesAtTempFolder()
+    {
+        Directory.CreateDirectory(SaveFolder);
+        Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, SaveFolder);
+    }
+
+    /// <summary>Destroys every object, forgets the profile and deletes the save files.</summary>
+    public static void Fresh()
+    {
+        EngineLoop.Reset();
+        ForgetProfile();
+        foreach (string f in Directory.GetFiles(SaveFolder)) File.Delete(f);
+    }
+
+    /// <summary>As in a new run of the game: the next Profile.getInstance() reads the save file.</summary>
+    public static void ForgetProfile() =>
+        typeof(Profile).GetField("profileInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+}
