@@ -20,11 +20,21 @@ public static class TestHost
         Environment.SetEnvironmentVariable(Application.PersistentDataPathVariable, SaveFolder);
     }
 
-    /// <summary>Destroys every object, forgets the profile and deletes the save files.</summary>
+    /// <summary>
+    /// As a new run of the game: destroys every object, forgets the profile and the quitting
+    /// state of the singletons, and deletes the save files.
+    /// </summary>
     public static void Fresh()
     {
         EngineLoop.Reset();
         ForgetProfile();
+        foreach (Type t in typeof(Profile).Assembly.GetTypes())
+        {
+            if (t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(SingletonTemplate<>))
+            {
+                t.BaseType.GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
+        }
         foreach (string f in Directory.GetFiles(SaveFolder)) File.Delete(f);
     }
 
