@@ -14,7 +14,7 @@ public class ExpGainer {
 	public const int LEVEL_VALUE_KEY = 1;
 	public const int CURRENT_EXP_KEY = 2;
 
-	private const float MARGINAL_PERCENT_INCREASE_EXP = 0.1f;
+	private const double MARGINAL_PERCENT_INCREASE_EXP = 0.1;
 
 	private double exp;
 	private int level;
