@@ -143,6 +143,16 @@ namespace UnityEngine
                     IList listCopy = (IList)Activator.CreateInstance(value.GetType());
                     foreach (object item in list) listCopy.Add(Remap(item, map));
                     return listCopy;
+                case object data when data.GetType().IsDefined(typeof(SerializableAttribute), false) && !(data is Delegate)
+                    && !data.GetType().IsPrimitive && !data.GetType().IsEnum && data.GetType().Assembly != typeof(object).Assembly:
+                    // As Unity does, a [Serializable] class or struct is copied by value, with the
+                    // references inside it remapped to the copies.
+                    object dataCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(data, null);
+                    foreach (FieldInfo f in data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    {
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized) f.SetValue(dataCopy, Remap(f.GetValue(data), map));
+                    }
+                    return dataCopy;
                 default:
                     return value;
             }

@@ -1,0 +1,72 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class IslandVisitTests
+{
+    [Fact]
+    public void ArrivingShipDocksAfterItsFlightAndANewTradePostIsAnnounced()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        s.getPlayerShip().docked = false;
+        IslandScene scene = IslandScene.Load(tutorialOver: true);
+        IslandMapStruct island = s.currentMap.islands[s.islandId];
+
+        Assert.Equal(island.tiles, scene.renderer.islandList.Select(b => b.GetComponentInChildren<BuildingInteractionIcon>().islandTile));
+        EngineLoop.RunFrames(60);
+        Assert.False(s.getPlayerShip().docked);
+        Assert.Empty(s.priceDiscovery.discoveredTowns);
+
+        Assert.True(EngineLoop.RunUntil(() => s.getPlayerShip().docked, 300));
+        Assert.Equal(new[] { island.islandId }, s.priceDiscovery.discoveredTowns);
+        Assert.Equal(TranslationHandler.Translate("new_trade_post_discovered"), IslandScene.Toast());
+        Assert.Equal(scene.renderer.rightBorder, scene.controls.rightBorder);
+    }
+
+    [Fact]
+    public void TradePostDiscoveryIsSilentBeforeTheMarketStepAndOnLaterVisits()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandScene.FollowSceneLoads();
+        s.tutorialStep = GameSession.TUTORIAL_STEP.GET_GUILD_TASK_WAIT;
+        IslandScene first = IslandScene.Load();
+        EngineLoop.Frame();
+        Assert.Contains(s.islandId, s.priceDiscovery.discoveredTowns);
+        Assert.Equal("", IslandScene.Toast());
+
+        s.tutorialStep = GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY;
+        SceneManager.LoadScene("MapScene");
+        EngineLoop.RunFrames(2);
+        Assert.NotSame(first, IslandScene.current);
+        Assert.Equal("", IslandScene.Toast());
+    }
+
+    [Fact]
+    public void AutochargerRefuelsWhatTheGoldPaysForAndChargesExactlyThat()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandScene.FollowSceneLoads();
+        IslandMapStruct capital = s.currentMap.capitalIsland;
+        s.priceDiscovery.Discover(capital.GetFirstTileWithType("ixnenex_tradepost") as TradePostTileStruct);
+        ((FuelDepotTileStruct)capital.GetFirstTileWithType("ixnenex_fueldepot")).costPerFuel = 3;
+        ShipData ship = s.getPlayerShip();
+        ship.addonSlots[0] = new ShipData.ShipAddonSlot(ShipData.SHIP_ADDON.AUTOCHARGER, 1);
+        ship.currentFuel = 0;
+        IslandScene.SetGold(10);
+        IslandScene.Load(tutorialOver: true);
+        EngineLoop.Frame();
+        Assert.Equal(3f, ship.currentFuel);
+        Assert.Equal(1, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.Equal(string.Format(TranslationHandler.Translate("refueled_your_ship"), 9), IslandScene.Toast());
+
+        IslandScene.SetGold(100);
+        SceneManager.LoadScene("MapScene");
+        EngineLoop.RunFrames(2);
+        Assert.Equal(ship.maxFuel, ship.currentFuel);
+        Assert.Equal(100 - 3 * 2, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+    }
+}
