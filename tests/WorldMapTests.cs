@@ -53,7 +53,7 @@ public class WorldMapTests
         IslandMapStruct depot = s.currentMap.islands.Where(i => i != capital && i.HasTile("ixnenex_fueldepot"))
             .OrderBy(i => Vector2.Distance(i.mapPos, capital.mapPos)).First();
         Vector2 way = depot.mapPos - capital.mapPos;
-        WorldMapScene.ClickMap(Ship + way * (300 / way.magnitude));
+        WorldMapScene.ClickMap(Ship + way * (300 / Vector2.Distance(depot.mapPos, capital.mapPos)));
         Assert.True(EngineLoop.RunUntil(() => !ship.HasFuelInStorage(), 60));
         Assert.Equal(2f, ship.currentFuel, 0.05f);
         Assert.True(WorldMapScene.toastPanel.gameObject.activeInHierarchy);
