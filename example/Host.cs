@@ -37,12 +37,7 @@ public static class Host
     public static void LoadMainMenuScene()
     {
         new GameObject("Main Camera").AddComponent<Camera>();
-        GameObject sound = Inactive("MusicHandler");
-        MusicHandler music = sound.AddComponent<MusicHandler>();
-        music.musicSource = sound.AddComponent<AudioSource>();
-        new GameObject("SoundPlayer").transform.SetParent(sound.transform);
-        sound.transform.Find("SoundPlayer").gameObject.AddComponent<AudioSource>();
-        sound.SetActive(true);
+        Music(1);
         new GameObject("MusicHolder").AddComponent<MusicHolder>();
         new GameObject("MenuManager").AddComponent<MenuManager>();
         LoadResourceTable(Inactive("ResourceLoader")).gameObject.SetActive(true);
@@ -64,6 +59,19 @@ public static class Host
         string json = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "defaultResources.json"));
         loader.defaultResources = JsonSerializer.Deserialize<ResourceLoader.Resource[]>(json, new JsonSerializerOptions { IncludeFields = true });
         return loader;
+    }
+
+    /// <summary>The scene-held music handler, its "SoundPlayer" child holding the sound channels.</summary>
+    public static MusicHandler Music(int channels)
+    {
+        GameObject sound = Inactive("MusicHandler");
+        MusicHandler music = sound.AddComponent<MusicHandler>();
+        music.musicSource = sound.AddComponent<AudioSource>();
+        GameObject player = new GameObject("SoundPlayer");
+        player.transform.SetParent(sound.transform);
+        for (int i = 0; i < channels; i++) player.AddComponent<AudioSource>();
+        sound.SetActive(true);
+        return music;
     }
 
     /// <summary>A menu with one column of buttons and a selection indicator.</summary>
@@ -97,9 +105,10 @@ public static class Host
         return o;
     }
 
-    private static GameObject Inactive(string name)
+    /// <summary>An object to fill before it wakes: a UI object under a parent, else a plain one.</summary>
+    public static GameObject Inactive(string name, GameObject parent = null)
     {
-        GameObject o = new GameObject(name);
+        GameObject o = parent == null ? new GameObject(name) : UI(name, parent);
         o.SetActive(false);
         return o;
     }

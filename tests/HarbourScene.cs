@@ -15,30 +15,37 @@ public static class HarbourScene
     /// <summary>The quest offer window, as LocalMapScene.questWindow.</summary>
     public static QuestOfferWindow QuestWindow(IslandScene scene)
     {
-        GameObject o = Node("QuestOfferWindow", scene.canvas);
+        GameObject o = Host.UI("QuestOfferWindow", scene.canvas);
         o.SetActive(false);
         QuestOfferWindow w = scene.local.questWindow = o.AddComponent<QuestOfferWindow>();
-        w.questMenu = Menu("QuestMenu", o);
-        w.questDisplay = Node("QuestDisplay", o).AddComponent<QuestDataDisplay>();
-        w.questDisplay.questName = Text("Name", w.questDisplay.gameObject);
-        w.questDisplay.description = Text("Description", w.questDisplay.gameObject);
-        w.questDisplay.reward = Text("Reward", w.questDisplay.gameObject);
-        w.questDisplay.ticketReward = Text("Tickets", w.questDisplay.gameObject);
-        w.acceptMask = Node("AcceptMask", o).transform as RectTransform;
-        w.declineMask = Node("DeclineMask", o).transform as RectTransform;
+        w.questMenu = Host.Menu("QuestMenu", o, 2);
+        w.questDisplay = QuestData(w.questMenu.gameObject);
+        w.acceptMask = Host.UI("AcceptMask", w.questMenu.gameObject).transform as RectTransform;
+        w.declineMask = Host.UI("DeclineMask", w.questMenu.gameObject).transform as RectTransform;
         return w;
+    }
+
+    /// <summary>A quest's name, description and rewards, as the offer window and the quest log show them.</summary>
+    public static QuestDataDisplay QuestData(GameObject parent)
+    {
+        QuestDataDisplay d = Host.UI("QuestData", parent).AddComponent<QuestDataDisplay>();
+        d.questName = Text("Name", d.gameObject);
+        d.description = Text("Description", d.gameObject);
+        d.reward = Text("Gold", d.gameObject);
+        d.ticketReward = Text("Tickets", d.gameObject);
+        return d;
     }
 
     /// <summary>The ship purchase menu, as the scene controls' shipPurchaseMenu.</summary>
     public static ShipPurchaseMenu PurchaseMenu(IslandScene scene)
     {
-        GameObject o = Node("ShipPurchaseMenu", scene.canvas);
+        GameObject o = Host.UI("ShipPurchaseMenu", scene.canvas);
         o.SetActive(false);
         ShipPurchaseMenu m = scene.controls.shipPurchaseMenu = o.AddComponent<ShipPurchaseMenu>();
         m.canvas = scene.canvas.GetComponent<Canvas>();
-        m.shipMenu = Menu("ShipMenu", o);
-        m.shipImage = Node("Ship", o).AddComponent<Image>();
-        ShipStatsDisplay stats = m.shipStatsDisplay = Node("Stats", o).AddComponent<ShipStatsDisplay>();
+        m.shipMenu = IslandScene.Menu("ShipMenu", o);
+        m.shipImage = Host.UI("Ship", o).AddComponent<Image>();
+        ShipStatsDisplay stats = m.shipStatsDisplay = Host.UI("Stats", o).AddComponent<ShipStatsDisplay>();
         stats.shipSize = Text("Size", stats.gameObject);
         stats.maxShipFuel = Text("Fuel", stats.gameObject);
         stats.fuelConsumption = Text("Consumption", stats.gameObject);
@@ -53,24 +60,24 @@ public static class HarbourScene
     /// <summary>The ship module menu, as the scene controls' shipUpgradeMenu, with its slot and module button prefabs.</summary>
     public static ShipModuleUpgradeMenu UpgradeMenu(IslandScene scene)
     {
-        GameObject o = Node("ShipModuleUpgradeMenu", scene.canvas);
+        GameObject o = Host.UI("ShipModuleUpgradeMenu", scene.canvas);
         o.SetActive(false);
         ShipModuleUpgradeMenu m = scene.controls.shipUpgradeMenu = o.AddComponent<ShipModuleUpgradeMenu>();
         m.canvas = scene.canvas.GetComponent<Canvas>();
-        m.shipImage = Node("Ship", o).AddComponent<Image>();
-        m.slotMenu = Menu("Slots", o);
-        m.moduleMenu = Menu("Modules", o);
+        m.shipImage = Host.UI("Ship", o).AddComponent<Image>();
+        m.slotMenu = IslandScene.Menu("Slots", o);
+        m.moduleMenu = IslandScene.Menu("Modules", o);
         m.moduleMenu.gameObject.SetActive(false);
 
         GameObject slot = Button("Slot", scene.prefabs);
         ExistingPartButton part = slot.AddComponent<ExistingPartButton>();
-        part.partImage = Node("Part", slot).AddComponent<Image>();
-        part.barFill = Node("Fill", Node("Bar", slot)).AddComponent<Image>();
+        part.partImage = Host.UI("Part", slot).AddComponent<Image>();
+        part.barFill = Host.UI("Fill", Host.UI("Bar", slot)).AddComponent<Image>();
         m.slotPrefab = slot;
         GameObject module = Button("Module", scene.prefabs);
         UpgradePartButton upgrade = module.AddComponent<UpgradePartButton>();
         upgrade.upgradeName = Text("Name", module);
-        upgrade.upgradeImage = Node("Icon", module).AddComponent<Image>();
+        upgrade.upgradeImage = Host.UI("Icon", module).AddComponent<Image>();
         m.modulePrefab = module;
         return m;
     }
@@ -88,29 +95,14 @@ public static class HarbourScene
         ModalMenu.currentMenu.Confirm();
     }
 
-    private static GameObject Node(string name, GameObject parent)
-    {
-        GameObject o = new GameObject(name, typeof(RectTransform));
-        o.transform.SetParent(parent.transform);
-        return o;
-    }
-
-    private static TextMeshProUGUI Text(string name, GameObject parent) => Node(name, parent).AddComponent<TextMeshProUGUI>();
+    private static TextMeshProUGUI Text(string name, GameObject parent) => Host.UI(name, parent).AddComponent<TextMeshProUGUI>();
 
     private static GameObject Button(string name, GameObject parent)
     {
-        GameObject o = Node(name, parent);
+        GameObject o = Host.UI(name, parent);
         o.AddComponent<Image>();
         o.AddComponent<Button>();
         o.AddComponent<MultirowMenuButton>();
         return o;
-    }
-
-    private static GamepadMultiRowMenu Menu(string name, GameObject parent)
-    {
-        GamepadMultiRowMenu menu = Node(name, parent).AddComponent<GamepadMultiRowMenu>();
-        menu.selectionIndicator = Node("SelectionIndicator", menu.gameObject).transform as RectTransform;
-        menu.selectionIndicator.gameObject.AddComponent<Selector>();
-        return menu;
     }
 }

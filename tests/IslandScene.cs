@@ -501,7 +501,7 @@ public class IslandScene
     }
 
     /// <summary>A menu with a selection indicator and no buttons; the scripts add theirs.</summary>
-    private static GamepadMultiRowMenu Menu(string name, GameObject parent)
+    internal static GamepadMultiRowMenu Menu(string name, GameObject parent)
     {
         GamepadMultiRowMenu menu = Node(name, parent).AddComponent<GamepadMultiRowMenu>();
         menu.selectionIndicator = Node("SelectionIndicator", menu.gameObject).transform as RectTransform;

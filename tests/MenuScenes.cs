@@ -91,15 +91,7 @@ public static class MenuScenes
     /// </summary>
     public static MusicHandler Singletons(Settings settings)
     {
-        GameObject sound = new GameObject("MusicHandler");
-        sound.SetActive(false);
-        MusicHandler music = sound.AddComponent<MusicHandler>();
-        music.musicSource = sound.AddComponent<AudioSource>();
-        GameObject player = new GameObject("SoundPlayer");
-        player.transform.SetParent(sound.transform);
-        player.AddComponent<AudioSource>();
-        player.AddComponent<AudioSource>();
-        sound.SetActive(true);
+        MusicHandler music = Host.Music(2);
         new GameObject("MusicHolder").AddComponent<MusicHolder>();
         new GameObject("MenuManager").AddComponent<MenuManager>();
         music.Connect(settings);

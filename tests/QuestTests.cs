@@ -20,34 +20,17 @@ public class QuestTests
 
     private static GameObject UI(string name, GameObject parent) => Host.UI(name, parent);
 
-    private static QuestDataDisplay DataDisplay(GameObject parent)
-    {
-        QuestDataDisplay d = UI("QuestData", parent).AddComponent<QuestDataDisplay>();
-        d.questName = UI("Name", d.gameObject).AddComponent<TextMeshProUGUI>();
-        d.description = UI("Description", d.gameObject).AddComponent<TextMeshProUGUI>();
-        d.reward = UI("Gold", d.gameObject).AddComponent<TextMeshProUGUI>();
-        d.ticketReward = UI("Tickets", d.gameObject).AddComponent<TextMeshProUGUI>();
-        return d;
-    }
-
     /// <summary>The island scene's quest offer window and quest log, which IslandScene leaves out.</summary>
     private static (QuestOfferWindow, QuestList) QuestMenus(IslandScene scene)
     {
-        GameObject windowObject = UI("QuestOfferWindow", scene.canvas);
-        windowObject.SetActive(false);
-        QuestOfferWindow window = windowObject.AddComponent<QuestOfferWindow>();
-        window.questMenu = Host.Menu("QuestMenu", windowObject, 2);
-        window.questDisplay = DataDisplay(window.questMenu.gameObject);
-        window.acceptMask = UI("AcceptMask", window.questMenu.gameObject).transform as RectTransform;
-        window.declineMask = UI("DeclineMask", window.questMenu.gameObject).transform as RectTransform;
-        scene.local.questWindow = window;
+        QuestOfferWindow window = HarbourScene.QuestWindow(scene);
 
         GameObject listObject = UI("QuestList", scene.canvas);
         listObject.SetActive(false);
         QuestList list = listObject.AddComponent<QuestList>();
         list.menu = Host.Menu("QuestLog", listObject, 0);
         list.questListContainer = UI("Rows", list.menu.gameObject).transform as RectTransform;
-        list.questInfo = DataDisplay(list.menu.gameObject);
+        list.questInfo = HarbourScene.QuestData(list.menu.gameObject);
         GameObject row = UI("QuestRow", scene.prefabs);
         row.AddComponent<Button>();
         row.AddComponent<MultirowMenuButton>();

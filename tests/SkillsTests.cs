@@ -22,24 +22,19 @@ public class SkillsTests
     private static CharacterSkillWindow SkillWindow(params string[] skillIds)
     {
         StartSession();
-        GameObject sound = Inactive("MusicHandler", null);
-        MusicHandler music = sound.AddComponent<MusicHandler>();
-        music.musicSource = sound.AddComponent<AudioSource>();
-        new GameObject("SoundPlayer").transform.SetParent(sound.transform);
-        sound.transform.Find("SoundPlayer").gameObject.AddComponent<AudioSource>();
-        sound.SetActive(true);
+        MusicHandler music = Host.Music(1);
         music.Connect(Profile.getInstance().settings);
         new GameObject("MusicHolder").AddComponent<MusicHolder>();
         new GameObject("MenuManager").AddComponent<MenuManager>();
 
         GameObject canvas = Host.UI("Canvas", null);
-        GameObject toastObject = Inactive("ToastPanel", canvas);
+        GameObject toastObject = Host.Inactive("ToastPanel", canvas);
         ToastPanel toast = toastObject.AddComponent<ToastPanel>();
         toast.img = toastObject.AddComponent<Image>();
         toast.toastText = Host.UI("Text", toastObject).AddComponent<TextMeshProUGUI>();
         toastObject.SetActive(true);
 
-        GameObject windowObject = Inactive("CharacterSkillWindow", canvas);
+        GameObject windowObject = Host.Inactive("CharacterSkillWindow", canvas);
         CharacterSkillWindow window = windowObject.AddComponent<CharacterSkillWindow>();
         window.spareKnwoledgePoints = Host.UI("SparePoints", windowObject).AddComponent<TextMeshProUGUI>();
         window.characterMenu = Host.Menu("SkillMenu", windowObject, skillIds.Length);
@@ -56,23 +51,17 @@ public class SkillsTests
     private static void StartSession()
     {
         TestHost.Fresh();
-        Host.LoadResourceTable(Inactive("ResourceLoader", null)).gameObject.SetActive(true);
+        Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         Profile.getInstance().SetSession(0);
     }
 
-    private static GameObject Inactive(string name, GameObject parent)
-    {
-        GameObject o = parent == null ? new GameObject(name) : Host.UI(name, parent);
-        o.SetActive(false);
-        return o;
-    }
 
     [Fact]
     public void AtTheGiantsAPressedSkillSpendsTheSparePointOfALevelGained()
     {
         CharacterSkillWindow window = SkillWindow("travel_time");
         Captain captain = Profile.getInstance().activeSession.captain;
-        GameObject badgeObject = Inactive("UnspentSkillpoints", null);
+        GameObject badgeObject = Host.Inactive("UnspentSkillpoints");
         UnspentSkillpointDisplay badge = badgeObject.AddComponent<UnspentSkillpointDisplay>();
         badge.displayText = Host.UI("Text", badgeObject).AddComponent<TextMeshProUGUI>();
         badgeObject.SetActive(true);

@@ -53,20 +53,15 @@ public static class WorldMapScene
             NewGame();
         }
 
-        GameObject sound = Inactive("MusicHandler", null);
-        MusicHandler music = sound.AddComponent<MusicHandler>();
-        music.musicSource = sound.AddComponent<AudioSource>();
-        new GameObject("SoundPlayer").transform.SetParent(sound.transform);
-        sound.transform.Find("SoundPlayer").gameObject.AddComponent<AudioSource>();
-        sound.SetActive(true);
-        GameObject holder = Inactive("MusicHolder", null);
+        MusicHandler music = Host.Music(1);
+        GameObject holder = Host.Inactive("MusicHolder");
         holder.AddComponent<MusicHolder>().mapSoundtracks = new AudioClip[] { new AudioClip() };
         holder.SetActive(true);
         new GameObject("MenuManager").AddComponent<MenuManager>();
 
         // Prefab templates: active themselves, kept out of the scene under an inactive holder.
-        GameObject prefabs = Inactive("Prefabs", null);
-        GameObject canvasObject = Inactive("Canvas", null);
+        GameObject prefabs = Host.Inactive("Prefabs");
+        GameObject canvasObject = Host.Inactive("Canvas");
         Canvas canvas = canvasObject.AddComponent<Canvas>();
 
         mapWindow = UI("MapWindow", canvasObject).AddComponent<MapWindow>();
@@ -117,7 +112,7 @@ public static class WorldMapScene
         bottom.manageIslandButton = UI("ManageIslandButton", bottom.bottomMenu.gameObject).AddComponent<Button>();
         bottom.travelButton = UI("TravelButton", bottom.bottomMenu.gameObject).AddComponent<Button>();
 
-        newWeekDisplay = Inactive("NewWeekDisplay", canvasObject).AddComponent<NewWeekDisplay>();
+        newWeekDisplay = Host.Inactive("NewWeekDisplay", canvasObject).AddComponent<NewWeekDisplay>();
         newWeekDisplay.menu = Host.Menu("Menu", newWeekDisplay.gameObject, 1);
         newWeekDisplay.crewSalaries = UI("CrewSalaries", newWeekDisplay.menu.gameObject).AddComponent<TextMeshProUGUI>();
         newWeekDisplay.maintenanceFees = UI("MaintenanceFees", newWeekDisplay.menu.gameObject).AddComponent<TextMeshProUGUI>();
@@ -135,15 +130,15 @@ public static class WorldMapScene
         flyingText.rText = UI("Text", flyingText.gameObject).AddComponent<TextMeshProUGUI>();
         effects.flyingTextPrefab = flyingText.gameObject;
 
-        defeatMenu = Inactive("DefeatOverlay", canvasObject).AddComponent<DefeatMenu>();
+        defeatMenu = Host.Inactive("DefeatOverlay", canvasObject).AddComponent<DefeatMenu>();
         defeatMenu.canvas = canvas;
         defeatMenu.defeatMenuContainer = UI("Container", defeatMenu.gameObject);
         defeatMenu.defeatMenu = Host.Menu("DefeatMenu", defeatMenu.defeatMenuContainer, 1);
         defeatMenu.defeatMessage = UI("Message", defeatMenu.defeatMenuContainer).AddComponent<TextMeshProUGUI>();
-        MajorGameEvents events = Inactive("MajorGameEvents", null).AddComponent<MajorGameEvents>();
+        MajorGameEvents events = Host.Inactive("MajorGameEvents").AddComponent<MajorGameEvents>();
         events.defeatMenu = defeatMenu;
 
-        controls = Inactive("NavigationSceneControls", null).AddComponent<NavigationSceneControls>();
+        controls = Host.Inactive("NavigationSceneControls").AddComponent<NavigationSceneControls>();
         controls.mapWindow = mapWindow;
         controls.mainCanvas = canvas;
         controls.newWeekDisplay = newWeekDisplay;
@@ -178,16 +173,10 @@ public static class WorldMapScene
     {
         if (ResourceLoader.activeLoader == null)
         {
-            Host.LoadResourceTable(Inactive("ResourceLoader", null)).gameObject.SetActive(true);
+            Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         }
     }
 
     private static GameObject UI(string name, GameObject parent) => Host.UI(name, parent);
 
-    private static GameObject Inactive(string name, GameObject parent)
-    {
-        GameObject o = parent == null ? new GameObject(name) : Host.UI(name, parent);
-        o.SetActive(false);
-        return o;
-    }
 }
