@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 16: the bank: invest a tenth or half, withdraw, interest and the banking skill.</summary>
+/// <summary>The bank: invest a tenth or half, withdraw, interest and the banking skill.</summary>
 public class BankTests
 {
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 7 (issue 5): the world map's fog, revealed by the ship and saved with the session.</summary>
+/// <summary>The world map's fog, revealed by the ship and saved with the session.</summary>
 public class FogOfWarTests
 {
     private static Vector2 Ship => WorldMapScene.mapWindow.shipImage.rectTransform.anchoredPosition;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: the fuel depot: refuel fully, half or with all the gold; bankruptcy.</summary>
+/// <summary>The fuel depot: refuel fully, half or with all the gold; bankruptcy.</summary>
 public class FuelDepotTests
 {
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8: days and weeks on the world map, the weekly bill and the defeat check.</summary>
+/// <summary>Days and weeks on the world map, the weekly bill and the defeat check.</summary>
 public class GameTimeTests
 {
     private class Recorder : ObserverEngine.ObserverListener

@@ -1,4 +1,4 @@
-// Job 20: scouting and gathering at forests, mines, sand pits and apple gardens.
+// Scouting and gathering at forests, mines, sand pits and apple gardens.
 using System.Linq;
 using TMPro;
 using UnityEngine;

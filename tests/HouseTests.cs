@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 18: houses: hire crew one or all at a time, take a tourist on board.</summary>
+/// <summary>Houses: hire crew one or all at a time, take a tourist on board.</summary>
 public class HouseTests
 {
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);

@@ -1,5 +1,5 @@
-// Job 23: the fish god, the carrot's song, the giant hands and the lighthouse (issue 7 items 14, 15);
-// also learning at the giants (the giants' menu leads to the skill window, job 22).
+// The fish god, the carrot's song, the giant hands and the lighthouse;
+// also learning at the giants (the giants' menu leads to the skill window).
 using System.Linq;
 using TMPro;
 using UnityEngine;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using T = IslandMapStruct.IslandType;
 
-/// <summary>Job 6: map generation, as a new game calls it (MapGenerator.Generate(6, 6, settings)).</summary>
+/// <summary>Map generation, as a new game calls it (MapGenerator.Generate(6, 6, settings)).</summary>
 public class MapGeneratorTests
 {
     private static GameMap Generate(Wincondition goal)

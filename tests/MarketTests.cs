@@ -1,4 +1,4 @@
-// Job 14, the market: the player offers goods at a price of their choosing and customers buy
+// The market: the player offers goods at a price of their choosing and customers buy
 // them over time, once per visit (src/MarketProcessor.cs, src/ContainerControls.cs, src/PriceSetter.cs,
 // src/Market.cs, src/Customer.cs).
 using TMPro;

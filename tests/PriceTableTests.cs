@@ -1,4 +1,4 @@
-// Job 26, the price table: a row per discovered town and a column per discovered good, each
+// The price table: a row per discovered town and a column per discovered good, each
 // cell the price as the player perceives it (src/PriceComparer.cs, src/PriceDiscovery.cs).
 using System.Linq;
 using TMPro;

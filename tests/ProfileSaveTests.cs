@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 5: the profile and its sessions saved to the save folder and read back in a new run.</summary>
+/// <summary>The profile and its sessions saved to the save folder and read back in a new run.</summary>
 public class ProfileSaveTests
 {
     private static string[] Names(GameSession s) => s.currentMap.islands.Select(i => i.name).ToArray();

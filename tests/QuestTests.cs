@@ -1,4 +1,4 @@
-// Job 21: guild quests offered, accepted, handed in and listed (issue 7 item 18).
+// Guild quests offered, accepted, handed in and listed.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;

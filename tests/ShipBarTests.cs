@@ -1,4 +1,4 @@
-// Job 26, the ship bar: fuel, module slots, the hold and the crew, opened by R1 or its button
+// The ship bar: fuel, module slots, the hold and the crew, opened by R1 or its button
 // (src/ShipInfoMenu.cs, src/HumanDisplayUI.cs, src/FuelInfoDisplay.cs).
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: the ship shop: buy a ship at the shipwright's price; the shipwright's quests.</summary>
+/// <summary>The ship shop: buy a ship at the shipwright's price; the shipwright's quests.</summary>
 public class ShipShopTests
 {
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);

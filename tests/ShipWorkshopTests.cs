@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Addon = ShipData.SHIP_ADDON;
 
-/// <summary>Job 19: the workshops: choose a slot, buy a module and install it.</summary>
+/// <summary>The workshops: choose a slot, buy a module and install it.</summary>
 public class ShipWorkshopTests
 {
     private static int Funds(GameSession s, ResourceHolder.RESOURCE_TYPE type) => s.resources.GetValue(type);

@@ -1,4 +1,4 @@
-// Job 22: the captain's experience and skills (issue 7 items 2, 3 and 4).
+// The captain's experience and skills.
 using System;
 using System.Collections.Generic;
 using System.IO;

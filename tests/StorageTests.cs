@@ -1,4 +1,4 @@
-// Job 15, the storage building: goods move between the ship's hold and the storage; closing
+// The storage building: goods move between the ship's hold and the storage; closing
 // the exchange unlocks the ship bar again (src/StorageProcessor.cs, src/LocalMapScene.cs,
 // src/ContainerControls.cs, src/ResourceSlotUI.cs).
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Job 13, the trade post: buy and sell through the exchange panels, the tax and its reduction,
+// The trade post: buy and sell through the exchange panels, the tax and its reduction,
 // the weekly restock (src/TradePostProcessor.cs, src/ContainerControls.cs, src/TradePostTileStruct.cs).
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 24: reaching the goal opens the victory menu, which leads back to the main menu
+// Reaching the goal opens the victory menu, which leads back to the main menu
 // (defeat: tests/GameTimeTests.cs).
 using System.Collections.Generic;
 using System.Reflection;

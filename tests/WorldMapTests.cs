@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 7: sailing the world map (fog: FogOfWarTests).</summary>
+/// <summary>Sailing the world map (fog: FogOfWarTests).</summary>
 public class WorldMapTests
 {
     // Game seconds into the current week (5 days of 10 s).
