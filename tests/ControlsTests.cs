@@ -5,12 +5,6 @@ using Xunit;
 
 public class ControlsTests
 {
-    private class Recorder : ObserverEngine.ObserverListener
-    {
-        public readonly List<ObserverEngine.ObserverMessage> messages = new List<ObserverEngine.ObserverMessage>();
-        public void Receive(ObserverEngine.ObserverMessage message) => messages.Add(message);
-    }
-
     [Fact]
     public void AKeyPressSwitchesToMouseAndKeyboardOnceAndTellsTheButtonPrompts()
     {
@@ -22,7 +16,7 @@ public class ControlsTests
         prompt.NormalTooltip = new Sprite(1, 1);
         Image image = promptObject.AddComponent<Image>();
         promptObject.SetActive(true);
-        Recorder recorder = new Recorder();
+        MessageRecorder recorder = new MessageRecorder();
         SingletonTemplate<ObserverEngine>.instance.AddListener(ControllerEngine.CONTROLLER_CHANNEL, recorder);
         EngineLoop.RunFrames(2);
         Assert.Equal(ControllerEngine.CONTROL_TYPE.UNDETERMINED, engine.activeControllerType[0]);

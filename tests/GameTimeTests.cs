@@ -6,13 +6,6 @@ using Xunit;
 /// <summary>Days and weeks on the world map, the weekly bill and the defeat check.</summary>
 public class GameTimeTests
 {
-    private class Recorder : ObserverEngine.ObserverListener
-    {
-        public readonly List<string> heard = new List<string>();
-
-        public void Receive(ObserverEngine.ObserverMessage message) => heard.Add(message.key + " " + message.data[0]);
-    }
-
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
 
     /// <summary>Fast-forwards the world map until the week's bill opens and has slid in.</summary>
@@ -29,15 +22,15 @@ public class GameTimeTests
     {
         TestHost.Fresh();
         InGameTimer timer = WorldMapScene.NewGame().timer;
-        Recorder r = new Recorder();
+        MessageRecorder r = new MessageRecorder();
         SingletonTemplate<ObserverEngine>.instance.AddListener(InGameTimer.TIMER_DAY_CHANNEL, r);
 
         timer.Advance(10);
-        Assert.Empty(r.heard);
+        Assert.Empty(r.messages);
         timer.Advance(190.01f);
         List<string> expected = Enumerable.Range(1, 20).Select(d => "IN_GAME_TIMER_NEW_DAY " + d % 5).ToList();
         expected.Add("IN_GAME_TIMER_NEW_MONTH 1");
-        Assert.Equal(expected, r.heard);
+        Assert.Equal(expected, r.messages.Select(m => m.key + " " + m.data[0]));
     }
 
     [Fact]

@@ -10,12 +10,6 @@ using Step = QuestGenerator.MultiLayerQuest.INTERMEDIATE_STEP;
 
 public class QuestTests
 {
-    private class Heard : ObserverEngine.ObserverListener
-    {
-        public readonly List<string> keys = new List<string>();
-        public void Receive(ObserverEngine.ObserverMessage message) => keys.Add(message.key);
-    }
-
     private static string T(string key) => TranslationHandler.Translate(key);
 
     private static GameObject UI(string name, GameObject parent) => Host.UI(name, parent);
@@ -40,9 +34,9 @@ public class QuestTests
         return (window, list);
     }
 
-    private static Heard Listen()
+    private static MessageRecorder Listen()
     {
-        Heard heard = new Heard();
+        MessageRecorder heard = new MessageRecorder();
         ObserverEngine.instance.AddListener(QuestGenerator.QUEST_CHANNEL, heard);
         return heard;
     }
@@ -56,7 +50,7 @@ public class QuestTests
         IslandScene scene = IslandScene.Load(tutorialOver: true);
         EngineLoop.Frame();
         (QuestOfferWindow window, QuestList log) = QuestMenus(scene);
-        Heard heard = Listen();
+        MessageRecorder heard = Listen();
 
         scene.OpenMenu("ixnenex_tradeguild");
         QuestGenerator.Quest letter = TradeGuildProcessor.proposedQuest;
@@ -70,7 +64,7 @@ public class QuestTests
         window.TakeQuest();
         Assert.True(IslandScene.MenusClosed());
         Assert.Equal(new[] { letter }, s.questList);
-        Assert.Equal(new[] { QuestGenerator.QUEST_ACCEPTED_KEY }, heard.keys);
+        Assert.Equal(new[] { QuestGenerator.QUEST_ACCEPTED_KEY }, heard.messages.Select(m => m.key));
 
         scene.OpenMenu("ixnenex_tradeguild");
         Assert.Equal(new[] { T("cancel_interaction") }, scene.Options());
@@ -95,7 +89,7 @@ public class QuestTests
         scene.Press(string.Format(T("complete_quest"), letter.GetName()));
 
         Assert.Empty(s.questList);
-        Assert.Equal(new[] { QuestGenerator.QUEST_COMPLETED_KEY }, heard.keys);
+        Assert.Equal(new[] { QuestGenerator.QUEST_COMPLETED_KEY }, heard.messages.Select(m => m.key));
         Assert.Equal(gold + letter.goldReward, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
         Assert.Equal(1, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GUILD_TICKET));
         Assert.Equal(1, s.captain.captainExp.getLevel());

@@ -9,12 +9,6 @@ using Xunit;
 
 public class SkillsTests
 {
-    private class Heard : ObserverEngine.ObserverListener
-    {
-        public readonly List<ObserverEngine.ObserverMessage> messages = new List<ObserverEngine.ObserverMessage>();
-        public void Receive(ObserverEngine.ObserverMessage message) => messages.Add(message);
-    }
-
     /// <summary>
     /// The island scene's part for the skill window: the profile with its first session active,
     /// sound, the toast panel, the menu manager and the window, one skill button per id.
@@ -119,7 +113,7 @@ public class SkillsTests
     public void OneLargeGainLevelsUpSeveralTimesAndSendsOneExpMessage()
     {
         TestHost.Fresh();
-        Heard heard = new Heard();
+        MessageRecorder heard = new MessageRecorder();
         ObserverEngine.instance.AddListener(ExpGainer.EXP_CHANNEL, heard);
         ExpGainer exp = new ExpGainer();
 

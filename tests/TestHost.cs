@@ -1,6 +1,7 @@
 // The tests' host: a save folder of their own, and a fresh start (no objects, no profile, no
 // save file) for each test. Tests run one at a time, as the game's state is static.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -41,4 +42,12 @@ public static class TestHost
     /// <summary>As in a new run of the game: the next Profile.getInstance() reads the save file.</summary>
     public static void ForgetProfile() =>
         typeof(Profile).GetField("profileInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+}
+
+/// <summary>Keeps every observer message it receives, in order.</summary>
+public class MessageRecorder : ObserverEngine.ObserverListener
+{
+    public readonly List<ObserverEngine.ObserverMessage> messages = new List<ObserverEngine.ObserverMessage>();
+
+    public void Receive(ObserverEngine.ObserverMessage message) => messages.Add(message);
 }
