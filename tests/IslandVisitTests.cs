@@ -26,6 +26,22 @@ public class IslandVisitTests
     }
 
     [Fact]
+    public void WithMouseAndKeyboardTheViewScrollsOnlyWhileThePointerIsInAnEdgeStrip()
+    {
+        TestHost.Fresh();
+        IslandScene.Load(tutorialOver: true);
+        SingletonTemplate<ControllerEngine>.instance.AssignNewControlType(0, ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD);
+        EngineLoop.Frame();
+        Camera.main.transform.position = new Vector3(100, 0, 0);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(100f, Camera.main.transform.position.x);
+
+        EngineLoop.PointAt(new Vector3(Screen.width - 1, Screen.height / 2f));
+        EngineLoop.RunFrames(30);
+        Assert.True(Camera.main.transform.position.x > 100f);
+    }
+
+    [Fact]
     public void TradePostDiscoveryIsSilentBeforeTheMarketStepAndOnLaterVisits()
     {
         TestHost.Fresh();

@@ -39,6 +39,18 @@ public class MusicTests
     }
 
     [Fact]
+    public void AOneShotSoundFreesItsChannelByTheNextFrameWhileALoopingOneKeepsIt()
+    {
+        TestHost.Fresh();
+        MusicHandler music = MenuScenes.Singletons(new Settings());
+        Assert.Equal(0, music.PlayAudio(new AudioClip(), looping: true));
+        Assert.Equal(1, music.PlayAudio(new AudioClip()));
+        EngineLoop.Frame();
+        Assert.Equal(1, music.PlayAudio(new AudioClip()));
+        Assert.True(music.sfxSource[0].isPlaying);
+    }
+
+    [Fact]
     public void MusicHolderFadesNewMusicInFromSilenceToTheMusicVolume()
     {
         TestHost.Fresh();

@@ -38,6 +38,23 @@ public class WorldMapTests
     }
 
     [Fact]
+    public void WithMouseAndKeyboardAClickedIslandMarkerIsWhereTheShipHeads()
+    {
+        TestHost.Fresh();
+        GameSession s = WorldMapScene.NewGame();
+        WorldMapScene.Load();
+        EngineLoop.Frame();
+        SingletonTemplate<ControllerEngine>.instance.AssignNewControlType(0, ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD);
+        IslandMapStruct island = s.currentMap.islands.Where(i => i != s.currentMap.capitalIsland)
+            .OrderBy(i => Vector2.Distance(i.mapPos, Ship)).First();
+        MapIcon marker = WorldMapScene.Marker(island.islandId);
+
+        EngineLoop.PointAt(marker.transform.position);
+        marker.OnClick();
+        Assert.True(EngineLoop.RunUntil(() => Vector2.Distance(Ship, island.mapPos) < 1, 2000));
+    }
+
+    [Fact]
     public void AnEmptyTankTakesBatteriesFromTheHoldThenOffersAPaidTowToTheNearestVisitedDepot()
     {
         TestHost.Fresh();

@@ -26,12 +26,12 @@ namespace Rewired
         public bool GetKeyDown(KeyCode key) => Input.GetKeyDown(key);
     }
 
-    /// <summary>The mouse never moves or clicks.</summary>
+    /// <summary>The mouse never clicks; it is where the host points (Input.mousePosition).</summary>
     public class Mouse : Controller
     {
         internal Mouse() : base(ControllerType.Mouse) { }
 
-        public Vector2 screenPosition => Vector2.zero;
+        public Vector2 screenPosition => Input.mousePosition;
     }
 
     public class Joystick : Controller

@@ -125,10 +125,10 @@ namespace UnityEngine
 
     public enum KeyCode { None, Return, Space, G, H }
 
-    /// <summary>The console's keyboard: Return is pressed once for each line typed; no mouse moves.</summary>
+    /// <summary>The console's keyboard: Return is pressed once for each line typed. The pointer is where the host points (EngineLoop.PointAt).</summary>
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => EngineLoop.pointer;
 
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Return && EngineLoop.returnPressedThisFrame;
 
@@ -287,20 +287,24 @@ namespace UnityEngine
         public void Emit(EmitParams emitParams, int count) => emitted += count;
     }
 
-    /// <summary>Plays a clip until stopped; there is no sound device.</summary>
+    /// <summary>
+    /// Plays a clip; there is no sound device. Clips are blank (no length): one that does not loop
+    /// has played by the next frame, a looping one plays until stopped.
+    /// </summary>
     public class AudioSource : Behaviour
     {
         private bool playing;
         private bool paused;
+        private int playFrame;
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
         public float pitch { get; set; } = 1f;
         public float volume { get; set; } = 1f;
-        public bool isPlaying => playing && !paused && clip != null;
+        public bool isPlaying => playing && !paused && clip != null && (loop || playFrame == EngineLoop.frameCount);
 
-        public void Play() { playing = true; paused = false; }
+        public void Play() { playing = true; paused = false; playFrame = EngineLoop.frameCount; }
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
         public void Stop() { playing = false; paused = false; }

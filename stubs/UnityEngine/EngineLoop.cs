@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop: the registry of live objects, the script messages found by
-// name, coroutines, deferred Destroy, scene changes and the keyboard. The host (the example, the
-// tests) drives it a frame at a time, as Unity's player would.
+// name, coroutines, deferred Destroy, scene changes, the keyboard and the pointer. The host (the
+// example, the tests) drives it a frame at a time, as Unity's player would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +29,13 @@ namespace UnityEngine
 
         internal static bool returnPressedThisFrame;
 
+        /// <summary>Frames run so far.</summary>
+        internal static int frameCount;
+
+        /// <summary>The pointer's screen position: outside the window until the host points somewhere.</summary>
+        private static readonly Vector3 NoPointer = new Vector3(-1, -1, 0);
+        internal static Vector3 pointer = NoPointer;
+
         /// <summary>While set, new objects are prefab assets rather than scene objects.</summary>
         internal static bool creatingAssets;
 
@@ -38,6 +45,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, tweens, LateUpdate, Destroy, scene change.</summary>
         public static void Frame()
         {
+            frameCount++;
             Time.Advance();
             lock (pressLock)
             {
@@ -92,6 +100,9 @@ namespace UnityEngine
             lock (pressLock) queuedPresses++;
         }
 
+        /// <summary>Puts the pointer at that screen position, where the player points or clicks.</summary>
+        public static void PointAt(Vector3 screenPosition) => pointer = screenPosition;
+
         /// <summary>From now on every line typed on standard input is one press of Return.</summary>
         public static void ReadConsoleInput()
         {
@@ -115,6 +126,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             lock (pressLock) queuedPresses = 0;
             returnPressedThisFrame = false;
+            pointer = NoPointer;
             quitRequested = false;
             Time.Reset();
             SceneManager.Reset();
