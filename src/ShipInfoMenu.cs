@@ -45,6 +45,7 @@ public class ShipInfoMenu : MonoBehaviour, ObserverEngine.ObserverListener
     private void Start()
     {
         SingletonTemplate<ObserverEngine>.instance.AddListener("fuel", this);
+        SingletonTemplate<ObserverEngine>.instance.AddListener("crew", this);
 
         Profile p = Profile.getInstance();
 
@@ -68,10 +69,14 @@ public class ShipInfoMenu : MonoBehaviour, ObserverEngine.ObserverListener
 
     public void Receive(ObserverEngine.ObserverMessage message)
     {
-        // Also handles "module", although only "fuel" is registered here.
+        // Also handles "module", although only "fuel" and "crew" are registered here.
         if(message.key == "fuel" || message.key == "module")
         {
             Refresh();
+        }
+        else if(message.key == "crew" && humanDisplay.isActiveAndEnabled)
+        {
+            humanDisplay.Init(activeShip);
         }
     }
     

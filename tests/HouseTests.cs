@@ -12,7 +12,7 @@ public class HouseTests
     private static string HireOne(int gold) => string.Format(TranslationHandler.Translate("action_hire_one"), gold);
 
     /// <summary>At a house hiring for 10 gold, with the ship's crew at 2 of 5, the island scene loaded.</summary>
-    private static IslandScene AtTheHouse(GameSession s, int gold)
+    internal static IslandScene AtTheHouse(GameSession s, int gold)
     {
         IslandMapStruct island = IslandScene.IslandWith("ixnenex_house");
         ((HouseTileStruct)island.GetFirstTileWithType("ixnenex_house")).costToHire = 10;

@@ -361,6 +361,12 @@ public class IslandScene
         c.selectedBuildingDisplay.rt = c.selectedBuildingDisplay.transform as RectTransform;
         c.selectedBuildingDisplay.title = Text("Title", c.selectedBuildingDisplay.gameObject);
         c.shipInfoMenu = Node("ShipInfoMenu", canvas).AddComponent<ShipInfoMenu>();
+        GameObject crew = Node("Crew", c.shipInfoMenu.gameObject);
+        crew.SetActive(false);
+        HumanDisplayUI human = c.shipInfoMenu.humanDisplay = crew.AddComponent<HumanDisplayUI>();
+        human.crewOnBoard = Text("OnBoard", crew);
+        human.crewNeeded = Text("Needed", crew);
+        human.crewMax = Text("Max", crew);
 
         BottomActionMenu bar = c.bottomActionMenu = Node("BottomActionMenu", canvas).AddComponent<BottomActionMenu>();
         bar.bottomMenu = Menu("Buttons", bar.gameObject);

@@ -8,7 +8,7 @@ using static TradeScene;
 
 public class ShipBarTests
 {
-    /// <summary>The island scene's ship bar with its texts, button, hold panel, crew panel and module slot prefab.</summary>
+    /// <summary>The island scene's ship bar with its texts, button, hold panel and module slot prefab (the crew panel is the scene's).</summary>
     private static ShipInfoMenu LoadShipBar(IslandScene scene)
     {
         ShipInfoMenu bar = scene.controls.shipInfoMenu;
@@ -19,12 +19,6 @@ public class ShipBarTests
         bar.closeMenuSprite = new Sprite(16, 16);
         bar.storage = Object.Instantiate(scene.controls.containerControls.normalContainerPrefab, bar.transform).GetComponent<ResourceContainerUI>();
         bar.storage.gameObject.SetActive(false);
-        GameObject crew = Ui("Crew", bar.gameObject);
-        crew.SetActive(false);
-        bar.humanDisplay = crew.AddComponent<HumanDisplayUI>();
-        bar.humanDisplay.crewOnBoard = Ui<TextMeshProUGUI>("OnBoard", crew);
-        bar.humanDisplay.crewNeeded = Ui<TextMeshProUGUI>("Needed", crew);
-        bar.humanDisplay.crewMax = Ui<TextMeshProUGUI>("Max", crew);
         ExistingPartButton slot = Ui<ExistingPartButton>("ModuleSlot", scene.prefabs);
         slot.partImage = slot.gameObject.AddComponent<Image>();
         slot.barFill = Ui<Image>("Fill", Ui("Bar", slot.gameObject));
@@ -65,6 +59,24 @@ public class ShipBarTests
         Assert.True(EngineLoop.RunUntil(() => !bar.isOpen, 60));
         Assert.Equal((false, false, false), (shown.bottomShipMenuOpen, shown.bottomShipStorageOpen, shown.bottomShipCrewOpen));
         Assert.Same(bar.openMenuSprite, bar.toggleButtonImage.image.sprite);
+    }
+
+    [Fact]
+    public void TheOpenCrewPanelShowsEachSailorHiredAtAHouseAtOnce()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandScene scene = HouseTests.AtTheHouse(s, 100);
+        ShipInfoMenu bar = LoadShipBar(scene);
+        bar.Toggle();
+        Assert.True(EngineLoop.RunUntil(() => bar.isOpen, 60));
+        bar.ToggleHumanDisplay();
+
+        scene.OpenMenu("ixnenex_house");
+        scene.Press(scene.Options()[1]);
+        Assert.Equal("3", bar.humanDisplay.crewOnBoard.text);
+        scene.Press(scene.Options()[0]);
+        Assert.Equal("5", bar.humanDisplay.crewOnBoard.text);
     }
 
     [Fact]
