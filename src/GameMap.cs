@@ -84,8 +84,8 @@ public class GameMap : ObserverEngine.ObserverListener
 
 		int capitalIslandId = reader.ReadInt32();
 		// The capital is stored as a list index, so it depends on islands being loaded in saved
-		// order.
-		capitalIsland = islands[capitalIslandId];
+		// order; -1 is a map with no capital.
+		capitalIsland = capitalIslandId >= 0 ? islands[capitalIslandId] : null;
 
 
 		factions = new FactionRelationship();

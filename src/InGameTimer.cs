@@ -57,13 +57,13 @@ public class InGameTimer
     }
 
     /// <summary>
-    /// Uses strict &gt;, so a day rolls over only once time exceeds timeInADay; with 10 seconds,
-    /// exactly 10 leaves the day unchanged until more time arrives.
+    /// A day rolls over once time reaches timeInADay; with 10 seconds, exactly 10 starts the next
+    /// day.
     /// </summary>
     public void Advance(float time)
     {
         currentDayTime += time;
-        while(currentDayTime > timeInADay)
+        while(currentDayTime >= timeInADay)
         {
             currentDayTime -= timeInADay;
             day++;
@@ -117,8 +117,7 @@ public class InGameTimer
     }
 
     /// <summary>
-    /// Passing exactly timeInADay does not cross the strict &gt; threshold unless some time has
-    /// already accumulated.
+    /// Always starts the next day, keeping the time already passed in the current one.
     /// </summary>
     public void AdvanceByDay()
     {

@@ -185,11 +185,12 @@ public class Profile
 			if (hasSaveFile())
 			{
 				Debug.Log("Has save file, trying to read it");
-				// The reader is closed only at the end of LoadData; an exception partway leaves
-				// the stream open.
-				BinaryReader reader = new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open));
-				success = LoadData(reader);
-				return success;
+				// The reader is closed also when a read partway through throws.
+				using (BinaryReader reader = new BinaryReader(new FileStream(GetFileSavePath(), FileMode.Open)))
+				{
+					success = LoadData(reader);
+					return success;
+				}
 			}
 		}
 		catch (Exception e)
@@ -217,8 +218,10 @@ public class Profile
 		{
 			// FileMode.Create truncates the existing file, which is why the .old copy is taken
 			// first.
-			BinaryWriter writer = new BinaryWriter(new FileStream(GetFileSavePath(), FileMode.Create), System.Text.Encoding.UTF8);
-			WriteGameData(writer);
+			using (BinaryWriter writer = new BinaryWriter(new FileStream(GetFileSavePath(), FileMode.Create), System.Text.Encoding.UTF8))
+			{
+				WriteGameData(writer);
+			}
 			saveInProgress = false;
 		}
 		catch (System.Exception e)

@@ -56,7 +56,7 @@ public class ResourceContainer
     {
         // The capacity is written first, then the stored list length. Slots past the list length,
         // or saved as an empty key or zero amount, load as null placeholders. After loading, the
-        // list always holds exactly capacity entries.
+        // list holds capacity entries, or the saved length if that is larger.
         int num = reader.ReadInt32();
 
         int totalItems = reader.ReadInt32();
@@ -65,7 +65,7 @@ public class ResourceContainer
         currentItems = new List<StoredItem>();
         storageCapacity = num;
 
-        for (int i = 0; i < storageCapacity; i++)
+        for (int i = 0; i < Math.Max(storageCapacity, totalItems); i++)
         {
             string key = string.Empty;
             int amount = 0;
@@ -543,16 +543,25 @@ public class ResourceContainer
     public void MoveItems(ResourceContainer originalContainer)
     {
         StoredItem container = null;
+        List<StoredItem> notMoved = new List<StoredItem>();
         do
         {
-            // The loop takes whole stacks from this container until it is empty. The return value
-            // of Add is ignored, so items that do not fit in the target are lost.
+            // The loop takes whole stacks from this container until it is empty. Whatever does
+            // not fit in the target is put back here afterwards.
             container = RemoveNextItemFromStack(true);
             if (container != null)
             { //Put this item stack into the new storage location.
-                originalContainer.Add(container.key, container.amount, ResourceLoader.GetMaxStackSize(container.key));
+                container.amount = originalContainer.Add(container.key, container.amount, ResourceLoader.GetMaxStackSize(container.key)).notAdded;
+                if (container.amount > 0)
+                {
+                    notMoved.Add(container);
+                }
             }
         } while (container != null);
+        foreach (StoredItem item in notMoved)
+        {
+            Add(item.key, item.amount, ResourceLoader.GetMaxStackSize(item.key));
+        }
     }
 
     /// <summary>
@@ -565,9 +574,8 @@ public class ResourceContainer
         writer.Write(currentItems.Count);
 
         // One key and amount pair is written per existing slot, with null saved as an empty key
-        // and 0. The loop stops at the smaller of the capacity and the list length, which matches
-        // the constructor's count.
-        for (int i = 0; i < storageCapacity; i++)
+        // and 0. Slots past a lowered capacity are written too, as the constructor reads them.
+        for (int i = 0; i < Math.Max(storageCapacity, currentItems.Count); i++)
         {
             if (currentItems.Count > i)
             {

@@ -25,8 +25,9 @@ public class GameTimeTests
         MessageRecorder r = new MessageRecorder();
         SingletonTemplate<ObserverEngine>.instance.AddListener(InGameTimer.TIMER_DAY_CHANNEL, r);
 
-        timer.Advance(10);
-        Assert.Empty(r.messages);
+        // Skipping a day at the very start of a day still starts the next one.
+        timer.AdvanceByDay();
+        Assert.Single(r.messages);
         timer.Advance(190.01f);
         List<string> expected = Enumerable.Range(1, 20).Select(d => "IN_GAME_TIMER_NEW_DAY " + d % 5).ToList();
         expected.Add("IN_GAME_TIMER_NEW_MONTH 1");

@@ -79,5 +79,19 @@ public class ProfileSaveTests
         Assert.All(q.sessions, f => Assert.Equal(150, f.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD)));
         Assert.All(q.sessions, f => Assert.NotEmpty(f.currentMap.islands));
         Assert.All(q.sessions, f => Assert.False(f.gameStarted));
+        // The failed read let go of the file.
+        File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+    }
+
+    [Fact]
+    public void AMapSavedBeforeItHasACapitalIsReadBackWithoutOne()
+    {
+        MemoryStream stream = new MemoryStream();
+        new GameMap(6, 6, new GameMap.MapSettings()).Save(new BinaryWriter(stream));
+        stream.Position = 0;
+
+        GameMap loaded = new GameMap(new BinaryReader(stream), 6);
+        Assert.Equal(stream.Length, stream.Position);
+        Assert.Null(loaded.capitalIsland);
     }
 }

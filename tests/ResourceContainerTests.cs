@@ -73,6 +73,25 @@ public class ResourceContainerTests
     }
 
     [Fact]
+    public void MoveItemsKeepsInTheSourceWhatTheTargetHasNoRoomFor()
+    {
+        TestHost.Fresh();
+        GameObject loader = new GameObject("ResourceLoader");
+        loader.SetActive(false);
+        Host.LoadResourceTable(loader);
+        loader.SetActive(true);
+        ResourceContainer ship = new ResourceContainer(1);
+        ship.Add("res_apple", 20, 30);
+        ResourceContainer bought = new ResourceContainer(2);
+        bought.Add("res_apple", 25, 30);
+        bought.Add("res_wood", 5, 20);
+
+        bought.MoveItems(ship);
+        Assert.Equal(new[] { 30 }, Amounts(ship));
+        Assert.Equal((15, 5), (bought.CountAmount("res_apple"), bought.CountAmount("res_wood")));
+    }
+
+    [Fact]
     public void SaveAndLoadKeepEachItemInItsSlotAndTheCapacity()
     {
         ResourceContainer c = new ResourceContainer(4);
@@ -91,5 +110,14 @@ public class ResourceContainerTests
         Assert.Equal(new[] { "res_apple", null, "res_gem", null }, loaded.currentItems.Select(i => i?.key));
         Assert.Equal(new[] { 30, 0, 3, 0 }, Amounts(loaded));
         Assert.Equal(1, loaded.Add("res_wood", 5, 20).firstIndex);
+
+        // Slots past a capacity lowered below them are saved and read back too.
+        loaded.Expand(2);
+        stream = new MemoryStream();
+        loaded.Save(new BinaryWriter(stream));
+        stream.Position = 0;
+        loaded = new ResourceContainer(new BinaryReader(stream), 6);
+        Assert.Equal(stream.Length, stream.Position);
+        Assert.Equal(new[] { 30, 5, 3, 0 }, Amounts(loaded));
     }
 }
