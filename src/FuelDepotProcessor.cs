@@ -60,12 +60,12 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 
 	public void Refuel ()
 	{
-		AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 		ShipData ship = Profile.getInstance ().activeSession.ships [0];
 		// Recomputed rather than reused from the menu, since gold or fuel may have changed since
 		// the list was built.
 		int cost = (tile as FuelDepotTileStruct).costPerFuel * ship.getFuelNeeded ();
 		if (cost <= Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD)) {
+			AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 			Profile.getInstance ().activeSession.resources.ChangeMoneyBy (-cost);
 			ship.TotalRefill ();
 			PlayRechargeAnim (FUEL_PARTICLE_AMOUNT);

@@ -245,6 +245,10 @@ public class Market : MonoBehaviour
                 timeSinceLastCrewSent += Time.deltaTime;
             }
         }
+        else
+        {
+            CheckDoneTrade();
+        }
     }
 
     /// <summary>

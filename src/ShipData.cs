@@ -239,9 +239,8 @@ public class ShipData
 	public bool RemoveFuel(float _fuel)
     {
 		bool isFuelEnough = true;
-        // Only a request larger than the whole tank empties it and reports failure; smaller
-        // requests can push currentFuel below zero.
-        if (_fuel > maxFuel)
+        // A request larger than what is left empties the tank and reports failure.
+        if (_fuel > currentFuel)
         {
 			isFuelEnough = false;
 			_fuel = maxFuel;
@@ -354,8 +353,8 @@ public class ShipData
 	}
 	public void RemoveCrew(int amount)
 	{
-		// Crew never drops below 1, but the message reports the requested amount, not the actual
-		// change.
+		// Crew never drops below 1, but the message reports the requested amount as a loss, not
+		// the actual change.
 		if (this.crew - amount < 1)
 		{
 			this.crew = 1;
@@ -364,7 +363,7 @@ public class ShipData
 		{
 			this.crew -= amount;
 		}
-		SendCrewMessage(amount);
+		SendCrewMessage(-amount);
 	}
 
 	public static string ShipTypeToSizeString(ShipData.SHIP_TYPE shipType)

@@ -1,9 +1,14 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The fuel depot: refuel fully, half or with all the gold; bankruptcy.</summary>
 public class FuelDepotTests
 {
+    private static HashSet<string> SteamAchievements() => (HashSet<string>)typeof(Steamworks.SteamUserStats)
+        .GetField("achievements", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
     private static int Gold(GameSession s) => s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD);
 
     private static string Text(string key, object arg) => string.Format(TranslationHandler.Translate(key), arg);
@@ -38,20 +43,23 @@ public class FuelDepotTests
     }
 
     [Fact]
-    public void HalfATankCostsHalfThePriceRoundedAndAFullTankTooDearIsRefused()
+    public void HalfATankCostsHalfThePriceRoundedAndAFullTankTooDearIsRefusedWithoutTheFuelingAchievement()
     {
         TestHost.Fresh();
         GameSession s = IslandScene.Session();
         IslandScene scene = AtTheDepot(s, 10);
+        SteamAchievements().Clear();
 
         scene.Press(Text("action_refuel", 15));
         Assert.True(IslandScene.MenusClosed());
         Assert.Equal((10, 0f), (Gold(s), s.getPlayerShip().currentFuel));
+        Assert.Empty(SteamAchievements());
 
         scene.OpenMenu("ixnenex_fueldepot");
         scene.Press(Text("action_refuel_half", 8));
         Assert.True(IslandScene.MenusClosed());
         Assert.Equal((2, 2.5f), (Gold(s), s.getPlayerShip().currentFuel));
+        Assert.Equal(new[] { "achievement_ship_fueled" }, SteamAchievements());
     }
 
     [Fact]

@@ -69,7 +69,7 @@ public class IslandBuildingTests
     }
 
     [Fact]
-    public void SendingWorkersMovesCrewFromTheShipToTheBuilding()
+    public void SendingWorkersMovesCrewFromTheShipToTheBuildingAndReportsItAsALossOfCrew()
     {
         TestHost.Fresh();
         GameSession s = IslandScene.Session();
@@ -77,11 +77,14 @@ public class IslandBuildingTests
         s.getPlayerShip().crew = 4;
         IslandScene scene = IslandScene.Load(tutorialOver: true);
         EngineLoop.Frame();
+        MessageRecorder heard = new MessageRecorder();
+        ObserverEngine.instance.AddListener(ShipData.CREW_CHANNEL, heard);
 
         scene.OpenMenu("ixnenex_lumberjack");
         scene.Press(TranslationHandler.Translate("send_one_worker"));
         Assert.True(IslandScene.MenusClosed());
         Assert.Equal((3, 1), (s.getPlayerShip().crew, lumberjack.peopleAssigned));
+        Assert.Equal((-1, 3), ((int)heard.messages[0].data[ShipData.CREW_ADDITION_KEY], (int)heard.messages[0].data[ShipData.CREW_TOTAL_VALUE_KEY]));
 
         scene.OpenMenu("ixnenex_lumberjack");
         scene.Press(TranslationHandler.Translate("send_all_necessary_workers"));

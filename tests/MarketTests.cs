@@ -76,6 +76,27 @@ public class MarketTests
     }
 
     [Fact]
+    public void OnADayWithNoCrowdTheTradeEndsWithNoSaleAndTheGoodsGoBackAboard()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandScene.SetGold(0);
+        SetHold(("res_wood", 3));
+        IslandScene scene = LoadMarket(out Market market, out PriceSetter setter);
+        ((MarketTileStruct)s.currentMap.islands[s.islandId].GetFirstTileWithType("ixnenex_market")).peopleIndicator = new[] { 0, 0, 0, 0, 0 };
+
+        scene.OpenMenu("ixnenex_market");
+        scene.Press(TranslationHandler.Translate("start_selling_items"));
+        Assert.True(EngineLoop.RunUntil(() => Panel(market.resourceContainer) != null, 60));
+        Press(Hold(), 0);
+        SetPrice(setter, 0);
+        Panel(market.resourceContainer).ConfirmAction();
+
+        Assert.True(EngineLoop.RunUntil(() => scene.local.canLeave, 3600));
+        Assert.Equal((3, 0), (Hold().CountAmount("res_wood"), Gold()));
+    }
+
+    [Fact]
     public void CancellingThePriceOrTheTradePutsTheGoodsBackAndGoodsAlreadyOnSaleAskNoNewPrice()
     {
         TestHost.Fresh();

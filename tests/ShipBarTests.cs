@@ -92,7 +92,7 @@ public class ShipBarTests
     }
 
     [Fact]
-    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstant()
+    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstantAndDrawingMoreThanIsLeftEmptiesTheTank()
     {
         TestHost.Fresh();
         GameSession s = IslandScene.Session();
@@ -120,5 +120,10 @@ public class ShipBarTests
         ship.AddFuel(1, true);
         Assert.Equal(1f, gauge.fillImage.fillAmount);
         Assert.Equal("4.0/4.0", bar.fuelIndicatorExplanation.text);
+
+        Assert.True(ship.RemoveFuel(3));
+        Assert.False(ship.RemoveFuel(2));
+        Assert.Equal(("0", 0f), (gauge.displayText.text, gauge.fillImage.fillAmount));
+        Assert.Equal("0.0/4.0", bar.fuelIndicatorExplanation.text);
     }
 }
