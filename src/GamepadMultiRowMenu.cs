@@ -247,7 +247,7 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
             // cancel, pause, X special, Y special.
             if (inputHandler.GetButtonDown(PlayerInputAxes.GetConfirmButtonName(pNum)))
             {
-                if (rows[indexY].buttons.Length <= indexX)
+                if (rows.Length <= indexY || rows[indexY].buttons.Length <= indexX)
                 {
                     return;
                 }
@@ -558,9 +558,9 @@ public class GamepadMultiRowMenu : MonoBehaviour, MenuManager.Menu
             selectionIndicator.gameObject.SetActive(false);
         }
         TurnOff();
-        // Because of the "|| hideOnMinimize", a minimize still deactivates the object whenever
-        // hideOnMinimize is set, even if hideOnTurnOff is false.
-        if (((!minimizing) && hideOnTurnOff) || hideOnMinimize)
+        // A close deactivates the object only when hideOnTurnOff is set, a minimize only when
+        // hideOnMinimize is set.
+        if (((!minimizing) && hideOnTurnOff) || (minimizing && hideOnMinimize))
         {
             gameObject.SetActive(false);
         }

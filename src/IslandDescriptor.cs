@@ -65,6 +65,9 @@ public class IslandDescriptor : MonoBehaviour
 		{
 			if (graphic.gameObject != gameObject)
 			{
+				// A header fade-out left running by HideAll would otherwise override the alpha set
+				// here.
+				graphic.DOKill();
 				graphic.enabled = true;
 				if (instant)
 				{

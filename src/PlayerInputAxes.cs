@@ -242,6 +242,10 @@ public class PlayerInputAxes
             return result;
         }
         Controller lastActiveController = playerInputs[0].controllers.GetLastActiveController();
+        if (lastActiveController == null)
+        {
+            lastActiveController = playerInputs[0].controllers.GetController<Keyboard>(1);
+        }
         switch (lastActiveController.type)
         {
             case ControllerType.Mouse:

@@ -51,6 +51,7 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 	/// </summary>
 	public void Init(string _header, ResourceContainer baseContainer, ResourceLoader _assetList, List<string> _markedItems, int _maxW, ResourceContainerAction onClickCallback, ResourceContainerAction onRightClickCallback, ResourceContainerAction _hoverCallback, NormalButtonCallback _confirmCallback, NormalButtonCallback _cancelCallback, bool _enableButtons, bool isDisplay = false)
 	{
+		SingletonTemplate<ObserverEngine>.instance.RemoveListener(RC_UI_CHANNEL, this);
 		SingletonTemplate<ObserverEngine>.instance.AddListener(RC_UI_CHANNEL, this);
 		header.text = _header;
 		markedList = _markedItems;
@@ -68,6 +69,10 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 		if (containerMenu == null)
 		{
 			containerMenu = GetComponent<GamepadMultiRowMenu>();
+		}
+		if (currentContainer != null)
+		{
+			currentContainer.onContainerChanged.RemoveListener(RefreshSlots);
 		}
 		currentContainer = baseContainer;
 		Refresh();
@@ -89,8 +94,8 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 		{
 			CloseButton.gameObject.SetActive(true);
 		}
-		// Adds a listener on every Init call, so initialising the same container twice makes
-		// RefreshSlots run twice per change.
+		// The listener on the container shown before was removed above, so each change runs
+		// RefreshSlots once.
 		baseContainer.onContainerChanged.AddListener(new UnityAction(RefreshSlots));
 		if (isDisplay)
 		{
@@ -251,7 +256,7 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 		bool mouseAndKeyboard = SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] == ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD;
 		if ((mouseAndKeyboard && Input.GetMouseButtonUp(1)) || !mouseAndKeyboard)
 		{
-			if (y < h && rightClickCallback != null && currentContainer.currentItems[x + w * y] != null)
+			if (y < h && rightClickCallback != null && currentContainer.GetItemAt(x + w * y) != null)
 			{
 				rightClickCallback(this, x + w * y, Mathf.Min(GetStackAmount(), currentContainer.currentItems[x + w * y].amount));
 			}
@@ -302,5 +307,12 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 	public void Receive(ObserverEngine.ObserverMessage message)
 	{
 		RefreshSlots();
+	}
+	private void OnDestroy()
+	{
+		if (currentContainer != null)
+		{
+			currentContainer.onContainerChanged.RemoveListener(RefreshSlots);
+		}
 	}
 }

@@ -136,4 +136,25 @@ public class ControlsTests
         EngineLoop.Frame();
         Assert.Equal(new[] { "first", "second" }, ran);
     }
+
+    [Fact]
+    public void AClosedMenuStaysShownWhenItIsNotToHideOnTurnOff()
+    {
+        TestHost.Fresh();
+        new GameObject("MenuManager").AddComponent<MenuManager>();
+        GamepadMultiRowMenu menu = Host.Menu("Menu", null, 1);
+        menu.hideOnTurnOff = false;
+
+        MenuManager.AttemptOpen(menu);
+        MenuManager.AttemptClose(menu);
+        Assert.True(menu.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ASinglePlayersButtonLabelNamesTheKeyboardKeyBeforeAnyControllerWasUsed()
+    {
+        TestHost.Fresh();
+        Rewired.Player[] players = { Rewired.ReInput.players.GetPlayer(0) };
+        Assert.Equal("Return", PlayerInputAxes.GetButtonIconName(PlayerInputAxes.GetConfirmButtonName(), players));
+    }
 }

@@ -76,4 +76,19 @@ public class StorageTests
         Assert.Equal((3, 0), (Hold().CountAmount("res_wood"), Storage(island).ItemAmount()));
         Assert.Empty(Profile.getInstance().activeSession.markedItems);
     }
+
+    [Fact]
+    public void AGamepadMarkOnABlankSlotPastTheStoredItemsDoesNothingAndOnAnItemMarksIt()
+    {
+        TestHost.Fresh();
+        IslandScene.Session();
+        IslandMapStruct island = IslandScene.Own(IslandMapStruct.IslandType.Forest, "ixnenex_storage");
+        SetHold(("res_wood", 3));
+        TradeScene.Load().local.OpenStorage(island.GetFirstTileWithType("ixnenex_storage").tileId, 0);
+
+        Panel(Storage(island)).MarkAction();
+        Assert.Empty(Profile.getInstance().activeSession.markedItems);
+        Panel(Hold()).MarkAction();
+        Assert.Equal(new[] { "res_wood" }, Profile.getInstance().activeSession.markedItems);
+    }
 }

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static TradeScene;
 
@@ -105,6 +106,29 @@ public class TradePostTests
         Confirm();
         Assert.Equal(TranslationHandler.Translate("cant_afford_to_buy_items"), IslandScene.Toast());
         Assert.Equal((WoodPrice - 1, 0), (Gold(), Hold().CountAmount("res_wood")));
+    }
+
+    [Fact]
+    public void TheHoldStillTakesGoodsInTheNextSceneAfterExchangesHereShowedIt()
+    {
+        TestHost.Fresh();
+        IslandScene.Session();
+        SetHold(("res_wood", 4));
+        TradePostTileStruct post = CapitalPost();
+        int stack = ResourceLoader.GetMaxStackSize("res_wood");
+        TradeScene.Load();
+        // The second exchange gives the pooled panel that showed the hold another container.
+        for (int i = 0; i < 2; i++)
+        {
+            OpenExchange(post);
+            Controls().exchangeContainerUIPlayerSelling.CloseAction();
+            Assert.True(IslandScene.MenusClosed());
+        }
+        SceneManager.LoadScene("WorldMap");
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "WorldMap", 10));
+
+        Hold().Add("res_wood", 1, stack);
+        Assert.Equal(5, Hold().CountAmount("res_wood"));
     }
 
     [Fact]

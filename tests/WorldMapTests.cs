@@ -151,4 +151,20 @@ public class WorldMapTests
         Assert.True(other.visited);
         Assert.True(System.IO.File.Exists(Profile.GetFileSavePath())); // the world map saves as it closes
     }
+
+    [Fact]
+    public void ANewDayRedrawingTheCardWhileATowHidesItKeepsTheIslandNameVisible()
+    {
+        TestHost.Fresh();
+        GameSession s = WorldMapScene.NewGame();
+        MapWindow map = WorldMapScene.Load();
+        EngineLoop.Frame();
+        WorldMapScene.ShipTouches(s.currentMap.capitalIsland.islandId);
+        EngineLoop.RunFrames(60);
+
+        map.TowToPort();
+        map.Receive(new ObserverEngine.ObserverMessage(InGameTimer.TIMER_DAY_MESSAGE_KEY));
+        EngineLoop.RunFrames(50);
+        Assert.Equal(1f, map.islandInfoDisplay.islandName.color.a);
+    }
 }

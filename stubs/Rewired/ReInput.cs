@@ -14,7 +14,7 @@ namespace Rewired
         public static TouchInputHelper touch { get; } = new TouchInputHelper();
 
         /// <summary>Set once a frame has had a press of Return: from then on the keyboard is the last active controller.</summary>
-        private static bool keyboardUsed;
+        internal static bool keyboardUsed;
 
         static ReInput()
         {

@@ -126,6 +126,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             lock (pressLock) queuedPresses = 0;
             returnPressedThisFrame = false;
+            Rewired.ReInput.keyboardUsed = false;
             pointer = NoPointer;
             quitRequested = false;
             Time.Reset();
