@@ -92,10 +92,14 @@ public class FloatingElement : MonoBehaviour, ParallaxBackground.BGElement
                     transform.position = new Vector3(topLeftMoveBorder.x, topLeftMoveBorder.y, transform.position.z);
                 }
             }
-            // Slow vertical movers get a random height; faster ones keep the corner's y.
+            // Slow vertical movers get a random height; faster ones start on the border they move
+            // away from.
             if (Mathf.Abs(dy) < 1)
             {
                 transform.position = new Vector3(transform.position.x, Random.Range(bottomRightMoveBorder.y, topLeftMoveBorder.y), transform.position.z);
+            } else
+            {
+                transform.position = new Vector3(transform.position.x, dy > 0 ? bottomRightMoveBorder.y : topLeftMoveBorder.y, transform.position.z);
             }
         }
     }

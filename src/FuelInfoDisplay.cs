@@ -34,11 +34,13 @@ public class FuelInfoDisplay : MonoBehaviour, ObserverListener
                 }
                 else
                 {
-                    DOTween.Sequence().AppendInterval(FUEL_FILL_DELAY).Append(fillImage.DOFillAmount((float)message.data[0], 0.5f));
+                    DOTween.Sequence().SetTarget(fillImage).AppendInterval(FUEL_FILL_DELAY).Append(fillImage.DOFillAmount((float)message.data[0], 0.5f));
                 }
             }
             else
             {
+                // A fill still pending from an earlier increase must not overwrite the lower value.
+                fillImage.DOKill();
                 fillImage.fillAmount = (float)message.data[0];
             }
         }

@@ -25,8 +25,8 @@ public class GenericInfoDisplay : MonoBehaviour{
         (shownInfo.transform as RectTransform).anchoredPosition = (transform as RectTransform).sizeDelta / 2;
         (transform as RectTransform).anchoredPosition = anchoredPos;
 
-        // The info copies the holder's scale so it matches however the holder is currently scaled.
-        shownInfo.transform.localScale = transform.localScale;
+        // The info keeps unit scale inside the holder, so it shows at whatever scale the holder has.
+        shownInfo.transform.localScale = Vector3.one;
     }
     public void Hide()
     {

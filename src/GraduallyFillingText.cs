@@ -21,6 +21,7 @@ public class GraduallyFillingText : MonoBehaviour {
     public GraduallyFillingText opposingText;
     public void Init(string _plannedText, bool _disableOnDone, OnDone _onDone = null, float _charDelay = .0625f) {
         activeSymbol = 0;
+        lastCharPostedTime = 0;
         plannedText = _plannedText;
         message.text = string.Empty;
         charDelay = _charDelay;

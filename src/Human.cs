@@ -17,13 +17,12 @@ public class Human : MonoBehaviour {
 	}
 
 	public void Update() {
-		// Facing follows horizontal movement; standing still also counts as facing left, since the
-		// test is strict.
+		// Facing follows horizontal movement; standing still keeps the facing it has.
 		if ( lastX < transform.position.x ) {
 			transform.localScale = Vector3.one;
 			if ( carriedItem!=null )
 				carriedItem.crateObject.transform.localScale = new Vector3(1,1);
-		} else {
+		} else if ( lastX > transform.position.x ) {
 			transform.localScale = new Vector3(-1,1);
 			if ( carriedItem!=null )
 				carriedItem.crateObject.transform.localScale = new Vector3(-1,1);

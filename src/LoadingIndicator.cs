@@ -42,6 +42,7 @@ public class LoadingIndicator : MonoBehaviour
 				instance.basePos = (instance.transform as RectTransform).anchoredPosition;
 			}
 			instance.parentCanvas.enabled = false;
+			instance.gameObject.SetActive(true);
 			instance.loadingIcon.gameObject.SetActive(true);
 			instance.loadingText.gameObject.SetActive(true);
 			if (text != string.Empty)
@@ -53,7 +54,8 @@ public class LoadingIndicator : MonoBehaviour
 				instance.loadingText.text = string.Empty;
 			}
 			// With a limited show time, a Hide call is deferred until one second of showing has
-			// elapsed.
+			// elapsed. A new showing drops a Hide still pending from the last one.
+			instance.shouldHide = false;
 			if (limitedShowTime)
 			{
 				instance.showTime = 1f;
@@ -92,21 +94,19 @@ public class LoadingIndicator : MonoBehaviour
 	private void Update()
 	{
 		(transform as RectTransform).anchoredPosition = basePos + new Vector2(0f, 100f * Mathf.Abs(Mathf.Sin(Time.realtimeSinceStartup * 1.25f)));
-		if (shouldHide)
+		// The show time counts down from Show, so a deferred Hide waits only for what is left.
+		if (unscaledTime)
 		{
-			if (unscaledTime)
-			{
-				showTime -= Time.unscaledDeltaTime;
-			}
-			else
-			{
-				showTime -= Time.deltaTime;
-			}
-			if (showTime <= 0f)
-			{
-				shouldHide = false;
-				Hide();
-			}
+			showTime -= Time.unscaledDeltaTime;
+		}
+		else
+		{
+			showTime -= Time.deltaTime;
+		}
+		if (shouldHide && showTime <= 0f)
+		{
+			shouldHide = false;
+			Hide();
 		}
 	}
 }

@@ -80,10 +80,12 @@ public class MusicHolder : MonoBehaviour
 
     public void PlayRandomSoundtrack(float fadeInSpeed = 4f)
     {
-        MusicHandler.currentHandler.PlayMusic(soundtracks[Random.Range(0, soundtracks.Length)], 1f, true);
-        // After PlayMusic, the track restarts from zero volume and fades in over fadeInSpeed
-        // seconds.
-        if (MusicHandler.currentHandler.activeInterface.isMusicOn())
+        AudioClip clip = soundtracks[Random.Range(0, soundtracks.Length)];
+        bool newClip = MusicHandler.currentHandler.musicSource.clip != clip;
+        MusicHandler.currentHandler.PlayMusic(clip, 1f, true);
+        // After PlayMusic, a new track starts from zero volume and fades in over fadeInSpeed
+        // seconds; the track already playing goes on as it is.
+        if (newClip && MusicHandler.currentHandler.activeInterface.isMusicOn())
             MusicHandler.FadeIn(MusicHandler.currentHandler.musicSource, 
                 0f, 
                 MusicHandler.currentHandler.activeInterface.getMusicVolume(), 
@@ -92,8 +94,9 @@ public class MusicHolder : MonoBehaviour
 
     public void PlayMusic(AudioClip clip, float fadeInSpeed = 4f)
     {
+        bool newClip = MusicHandler.currentHandler.musicSource.clip != clip;
         MusicHandler.currentHandler.PlayMusic(clip, 1f, true);
-        if (MusicHandler.currentHandler.activeInterface.isMusicOn())
+        if (newClip && MusicHandler.currentHandler.activeInterface.isMusicOn())
             MusicHandler.FadeIn(MusicHandler.currentHandler.musicSource,
                 0f,
                 MusicHandler.currentHandler.activeInterface.getMusicVolume(),

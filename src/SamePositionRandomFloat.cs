@@ -34,7 +34,7 @@ public class SamePositionRandomFloat : MonoBehaviour
             DOTween.Complete(gameObject);
             // The offset eases to (dx, dy) from the base rather than adding to the previous
             // offset.
-            DOTween.To(() => extraPos, x => extraPos = x, new Vector3(dx, dy), time);
+            DOTween.To(() => extraPos, x => extraPos = x, new Vector3(dx, dy), time).SetTarget(gameObject);
         }
     }
 }

@@ -32,7 +32,9 @@ public class SingletonTemplate<T> : MonoBehaviour where T : MonoBehaviour
 	protected virtual void Awake() {
 
 		// Keeps the first instance and destroys any later duplicate together with its GameObject.
-		if (currentInstance != null && this != currentInstance) {
+		if (currentInstance == null) {
+			currentInstance = this as T;
+		} else if (this != currentInstance) {
 			GameObject iedO = this.gameObject;
 			Destroy(this);
 			Destroy(iedO);

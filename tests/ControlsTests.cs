@@ -33,6 +33,17 @@ public class ControlsTests
     }
 
     [Fact]
+    public void ASecondControllerEngineDestroysItselfAndTheFirstStaysTheInstance()
+    {
+        TestHost.Fresh();
+        ControllerEngine first = new GameObject("ControllerEngine").AddComponent<ControllerEngine>();
+        ControllerEngine second = new GameObject("ControllerEngine").AddComponent<ControllerEngine>();
+        EngineLoop.Frame();
+        Assert.True(second == null);
+        Assert.Same(first, SingletonTemplate<ControllerEngine>.instance);
+    }
+
+    [Fact]
     public void AMenuTakesInputOnlyAfterItsOpenSlideAndConfirmPressesTheSelectedButton()
     {
         TestHost.Fresh();

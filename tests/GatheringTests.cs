@@ -1,4 +1,5 @@
 // Scouting and gathering at forests, mines, sand pits and apple gardens.
+using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -31,7 +32,7 @@ public class GatheringTests
     private static ResourceContainer Hold() => Profile.getInstance().activeSession.getPlayerShip().mainShipContainer;
 
     [Fact]
-    public void ScoutingIsFreeOnceAndTheCrewCarriesTheScoutedWoodToTheHold()
+    public void ScoutingIsFreeOnceAndTheCrewCarriesTheScoutedWoodToTheHoldFacingTheWayItLastWalkedWhileStill()
     {
         IslandScene scene = Visit(IslandMapStruct.IslandType.Forest);
         GameSession s = Profile.getInstance().activeSession;
@@ -45,7 +46,24 @@ public class GatheringTests
         Assert.False(scene.local.canLeave);
         Assert.Equal(0, Hold().CountAmount("res_wood"));
 
-        Assert.True(EngineLoop.RunUntil(() => scene.local.canLeave, 3000));
+        // A crew member standing still (the same x for two frames) keeps the facing it had.
+        Dictionary<Human, (float before, float x, float facing)> seen = new Dictionary<Human, (float, float, float)>();
+        int stillFrames = 0;
+        Assert.True(EngineLoop.RunUntil(() =>
+        {
+            foreach (Human h in Object.FindObjectsOfType<Human>())
+            {
+                float x = h.transform.position.x;
+                if (seen.TryGetValue(h, out var last) && last.before == x && last.x == x)
+                {
+                    stillFrames++;
+                    Assert.Equal(last.facing, h.transform.localScale.x);
+                }
+                seen[h] = (seen.TryGetValue(h, out last) ? last.x : float.NaN, x, h.transform.localScale.x);
+            }
+            return scene.local.canLeave;
+        }, 3000));
+        Assert.True(stillFrames > 0);
         Assert.InRange(Hold().CountAmount("res_wood"), 2, 5);
         Assert.Equal(50, s.captain.captainExp.getExp(), 3);
 

@@ -85,4 +85,21 @@ public class IslandVisitTests
         Assert.Equal(ship.maxFuel, ship.currentFuel);
         Assert.Equal(100 - 3 * 2, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
     }
+
+    [Fact]
+    public void AFastRisingCloudThatDriftsOutRightComesBackFromTheBottomLeftAndDriftsOn()
+    {
+        TestHost.Fresh();
+        GameObject o = new GameObject("Cloud");
+        o.AddComponent<SpriteRenderer>();
+        FloatingElement cloud = o.AddComponent<FloatingElement>();
+        cloud.randomSign = false;
+        cloud.minDx = cloud.maxDx = 30f;
+        cloud.minDy = cloud.maxDy = 6f;
+        cloud.GenerateNew(null, new Vector2(0f, 100f), new Vector2(200f, 0f));
+        o.transform.position = new Vector3(199f, 50f);
+        EngineLoop.RunFrames(60);
+        Assert.InRange(o.transform.position.x, 25f, 30f);
+        Assert.InRange(o.transform.position.y, 4f, 6f);
+    }
 }

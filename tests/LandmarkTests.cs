@@ -105,6 +105,24 @@ public class LandmarkTests
     }
 
     [Fact]
+    public void TheCarrotsLineStartsTypingAfreshEachTimeTheSongOptionIsSelected()
+    {
+        TestHost.Fresh();
+        IslandScene scene = Visit("ixnenex_carrot");
+        scene.OpenMenu("ixnenex_carrot");
+        BuildingOptionUI song = BuildingInteractionMenu.activeMenu.menuContainer.GetComponentsInChildren<BuildingOptionUI>()
+            .First(o => o.caption.text == T("start_carrot_song"));
+        TextMeshProUGUI line = BuildingInteractionMenu.activeMenu.fillingText.message;
+        song.OnSelect();
+        Assert.True(EngineLoop.RunUntil(() => line.text == T("carrot_let_me_sing"), 300));
+
+        // The line ends in '!', whose pause must not delay the next line's first letter.
+        song.OnSelect();
+        EngineLoop.RunFrames(5);
+        Assert.Equal("L", line.text);
+    }
+
+    [Fact]
     public void TheGiantHandsLoadTenBatteriesOnceInFiveDaysIfTheHoldHasRoom()
     {
         TestHost.Fresh();

@@ -51,7 +51,7 @@ public class MusicTests
     }
 
     [Fact]
-    public void MusicHolderFadesNewMusicInFromSilenceToTheMusicVolume()
+    public void MusicHolderFadesNewMusicInFromSilenceToTheMusicVolumeAndLeavesTheTrackAlreadyPlayingAsItIs()
     {
         TestHost.Fresh();
         MusicHandler music = MenuScenes.Singletons(new Settings { musicVolume = 0.8f });
@@ -65,6 +65,10 @@ public class MusicTests
         EngineLoop.RunFrames(59);
         Assert.InRange(music.musicSource.volume, 0.2f, 0.75f);
         EngineLoop.RunFrames(61);
+        Assert.Equal(0.8f, music.musicSource.volume, 3);
+
+        MusicHolder.instance.PlayMusic(track, 2f);
+        EngineLoop.Frame();
         Assert.Equal(0.8f, music.musicSource.volume, 3);
 
         music.FadeOutMusic();

@@ -57,4 +57,21 @@ public class SaveSlotTests
         menu.BackToMain();
         Assert.True(EngineLoop.RunUntil(Host.MainMenuOpen, 120));
     }
+
+    [Fact]
+    public void TheShipEndsAtTheLastOffsetItIsSentToWhileStillSlidingTowardsAnEarlierOne()
+    {
+        TestHost.Fresh();
+        MainMenuScene scene = MenuScenes.OpenMainMenu();
+        Profile.getInstance().startedFirstGame = true;
+        Transform ship = scene.verticalAdjustableElements[0].transform;
+        Vector3 rest = ship.localPosition;
+        scene.SelectSession();
+        EngineLoop.RunFrames(10);
+        scene.Adjust(1, 2);
+        EngineLoop.RunFrames(60);
+        // The ship bobs by up to half a unit each way around its offset.
+        Assert.InRange(ship.localPosition.x - rest.x, -1f, 1f);
+        Assert.InRange(ship.localPosition.y - rest.y, -11f, -9f);
+    }
 }

@@ -92,7 +92,7 @@ public class ShipBarTests
     }
 
     [Fact]
-    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstant()
+    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstantOrOvertakenByADrop()
     {
         TestHost.Fresh();
         GameSession s = IslandScene.Session();
@@ -120,5 +120,12 @@ public class ShipBarTests
         ship.AddFuel(1, true);
         Assert.Equal(1f, gauge.fillImage.fillAmount);
         Assert.Equal("4.0/4.0", bar.fuelIndicatorExplanation.text);
+
+        // A drop within the delay cancels the fill still pending from the increase before it.
+        ship.RemoveFuel(2);
+        ship.AddFuel(1);
+        ship.RemoveFuel(2);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(0.25f, gauge.fillImage.fillAmount);
     }
 }

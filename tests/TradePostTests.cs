@@ -23,7 +23,7 @@ public class TradePostTests
     private static void Confirm() => Controls().exchangeContainerUIPlayerSelling.ConfirmAction();
 
     [Fact]
-    public void BuyingAtTheTradePostPaysThePriceAndLoadsTheGoodsIntoTheHold()
+    public void BuyingAtTheTradePostPaysThePriceAndLoadsTheGoodsIntoTheHoldWithThePostsCardAtTheHoldersScale()
     {
         TestHost.Fresh();
         IslandScene.Session();
@@ -32,12 +32,15 @@ public class TradePostTests
         TradePostTileStruct post = CapitalPost();
         int stock = post.tileItems.CountAmount("res_wood");
         IslandScene scene = TradeScene.Load();
+        scene.local.genericInfoDisplay.transform.localScale = Vector3.one * 0.5f;
 
         scene.OpenMenu("ixnenex_tradepost");
         scene.Press(TranslationHandler.Translate("start_item_purchase"));
         Assert.True(EngineLoop.RunUntil(() => Panel(post.tileItems) != null, 60));
         TradePostInfoDisplay card = scene.local.genericInfoDisplay.shownInfo.GetComponent<TradePostInfoDisplay>();
         Assert.Equal(TranslationHandler.Translate("ixnenex_tradepost"), card.name.text);
+        // The card is drawn at the holder's scale, not at that scale squared.
+        Assert.Equal(Vector3.one, card.transform.localScale);
 
         Press(post.tileItems, 0, 2);
         Assert.Equal(2, Controls().exchangeContainerUIPlayerBuying.currentContainer.CountAmount("res_wood"));
