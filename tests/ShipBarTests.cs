@@ -92,7 +92,7 @@ public class ShipBarTests
     }
 
     [Fact]
-    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstantAndDrawingMoreThanIsLeftEmptiesTheTank()
+    public void FuelMessagesUpdateTheBarAndTheGaugeWhichFillsAfterADelayUnlessInstantOrOvertakenByADropAndDrawingMoreThanIsLeftEmptiesTheTank()
     {
         TestHost.Fresh();
         GameSession s = IslandScene.Session();
@@ -121,7 +121,12 @@ public class ShipBarTests
         Assert.Equal(1f, gauge.fillImage.fillAmount);
         Assert.Equal("4.0/4.0", bar.fuelIndicatorExplanation.text);
 
-        Assert.True(ship.RemoveFuel(3));
+        // A drop within the delay cancels the fill still pending from the increase before it.
+        Assert.True(ship.RemoveFuel(2));
+        ship.AddFuel(1);
+        ship.RemoveFuel(2);
+        EngineLoop.RunFrames(120);
+        Assert.Equal(0.25f, gauge.fillImage.fillAmount);
         Assert.False(ship.RemoveFuel(2));
         Assert.Equal(("0", 0f), (gauge.displayText.text, gauge.fillImage.fillAmount));
         Assert.Equal("0.0/4.0", bar.fuelIndicatorExplanation.text);
