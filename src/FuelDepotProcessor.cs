@@ -76,10 +76,10 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 
 	public void RefuelAllYouCan ()
 	{
-		AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 		ShipData ship = Profile.getInstance ().activeSession.ships [0];
 		int halfCost = (int)Mathf.Round ((tile as FuelDepotTileStruct).costPerFuel * ship.getFuelNeeded () / 2f);
 		if (halfCost >= Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD)) {
+			AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 			// Integer division before the float conversion, so 10 gold at 3 per fuel buys 3 fuel
 			// for 9 gold and the leftover gold is kept.
 			float fuelAmount = Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD) / (tile as FuelDepotTileStruct).costPerFuel;
@@ -92,10 +92,10 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 
 	public void RefuelHalf ()
 	{
-		AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 		ShipData ship = Profile.getInstance ().activeSession.ships [0];
 		int halfCost = (int)Mathf.Round ((tile as FuelDepotTileStruct).costPerFuel * ship.getFuelNeeded () / 2f);
 		if (halfCost <= Profile.getInstance ().activeSession.resources.GetValue (ResourceHolder.RESOURCE_TYPE.GOLD)) {
+			AchievementWrapper.Complete (AchievementWrapper.AType.FUELED_A_SHIP);
 			Profile.getInstance ().activeSession.resources.ChangeMoneyBy (-halfCost);
 			ship.AddFuel (ship.getFuelNeeded () / 2f, false);
 			PlayRechargeAnim (3);

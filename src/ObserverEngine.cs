@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A string-keyed publish/subscribe bus. Listeners stay until removed, and adding the same
+/// A string-keyed publish/subscribe bus. Listeners are never removed here, and adding the same
 /// listener twice delivers messages to it twice.
 /// </summary>
 public class ObserverEngine : SingletonTemplate<ObserverEngine> {
@@ -14,12 +14,6 @@ public class ObserverEngine : SingletonTemplate<ObserverEngine> {
 			listeners.Add(channel, new List<ObserverListener>());
 		}
 		listeners[channel].Add(listener);
-	}
-
-	public void RemoveListener(string channel, ObserverListener listener) {
-		if (listeners.ContainsKey(channel)) {
-			listeners[channel].Remove(listener);
-		}
 	}
 
 	/// <summary>

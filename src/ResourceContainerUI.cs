@@ -51,7 +51,6 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 	/// </summary>
 	public void Init(string _header, ResourceContainer baseContainer, ResourceLoader _assetList, List<string> _markedItems, int _maxW, ResourceContainerAction onClickCallback, ResourceContainerAction onRightClickCallback, ResourceContainerAction _hoverCallback, NormalButtonCallback _confirmCallback, NormalButtonCallback _cancelCallback, bool _enableButtons, bool isDisplay = false)
 	{
-		SingletonTemplate<ObserverEngine>.instance.RemoveListener(RC_UI_CHANNEL, this);
 		SingletonTemplate<ObserverEngine>.instance.AddListener(RC_UI_CHANNEL, this);
 		header.text = _header;
 		markedList = _markedItems;
