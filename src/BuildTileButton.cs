@@ -29,9 +29,12 @@ public class BuildTileButton : MonoBehaviour
         
         if (reason.reason == BuildingRequirements.CheckResult.reasonType.OK)
         {
-            // Only an OK result makes the button interactable, and it is never reset to false
-            // here, so the prefab's default has to be non-interactable.
+            // Only an OK result makes the button interactable; a pooled button is reset otherwise.
             GetComponent<Button>().interactable = true;
+        }
+        else
+        {
+            GetComponent<Button>().interactable = false;
         }
 
 

@@ -124,11 +124,12 @@ public class BuildingInteractionIcon : MonoBehaviour, ObserverEngine.ObserverLis
 
                 if (quests != null)
                 {
+                    // Off unless a quest below switches it on again this frame.
+                    glow.gameObject.SetActive(false);
                     for (int i = 0; i < quests.Count; i++)
                     {
                         // The guild glows when any quest returns a completion state other than the
-                        // enum default. The glow is never switched off while the quest list is not
-                        // null.
+                        // enum default.
                         if (quests[i].CanComplete(profile) != default(QuestGenerator.Quest.COMPLETION_STATUS))
                         {
                             glow.gameObject.SetActive(true);

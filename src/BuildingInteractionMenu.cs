@@ -164,12 +164,12 @@ public class BuildingInteractionMenu : MonoBehaviour
         // Clears the previous selectable buttons before new ones are added from row 0.
         menu.ClearButtons(true, true);
 
-        // Labels are returned to the pool but otherElements is not emptied, so entries from
-        // earlier refreshes are returned again on later calls.
+        // Labels from the previous refresh are returned to the pool and forgotten.
         for (int i = 0; i < otherElements.Count; i++)
         {
             IxnenexPoolManager.Return(otherElements[i].gameObject);
         }
+        otherElements.Clear();
         List<QuestGenerator.Quest> activeQuests = Profile.getInstance().activeSession.GetQuest(options.tile.islandId, options.tile.tileId);
         if (activeQuests != null)
         {

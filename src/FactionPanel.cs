@@ -91,6 +91,9 @@ public class FactionPanel : MonoBehaviour
 
         img.color = new Color(0, 0, 0, 0);
 
+        // The last toast's bar fill and rank message must not run on into this one.
+        progressBar.DOKill();
+
         // Example: scoreBefore 30 with pointRequirement 120 starts the bar at 0.25.
         progressBar.fillAmount = _rep.scoreBefore / (float)_rep.repLevel.pointRequirement;
 
@@ -185,7 +188,7 @@ public class FactionPanel : MonoBehaviour
         if (currentResult.reachedNewRep)
         {
             // The one second delay lets the 0.75 second bar fill finish before the text swaps.
-            DOTween.Sequence().AppendInterval(1f).AppendCallback(() =>
+            DOTween.Sequence().SetTarget(progressBar).AppendInterval(1f).AppendCallback(() =>
             {
                 progressBar.transform.parent.gameObject.SetActive(false);
                 privilegeText.gameObject.SetActive(true);

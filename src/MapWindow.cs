@@ -144,11 +144,9 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 			mapWindow.DOAnchorPos(basePos, MAP_APPEAR_TIME).SetEase(Ease.OutQuad);
 		} else {
 			mapWindow.anchoredPosition = basePos;
-			// ISLAND_DATA is subscribed only on the instant path, not after the slide-in
-			// animation.
-			SingletonTemplate<ObserverEngine>.instance.AddListener("ISLAND_DATA", this);
 		}
 
+		SingletonTemplate<ObserverEngine>.instance.AddListener("ISLAND_DATA", this);
 		SingletonTemplate<ObserverEngine>.instance.AddListener("IN_GAME_DAY_TIMER", this);
 
 		shipImage.rectTransform.anchoredPosition = Profile.getInstance().activeSession.getPlayerShip().mapPosition;
@@ -158,6 +156,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 		Util.ReturnAllChildren(mapPointContainer.transform);
 		Util.ReturnAllChildren(mapPointOverlayContainer);
 		Util.ReturnAllChildren(fogOverlayContainer);
+		islands.Clear();
 
 		Profile p = Profile.getInstance();
 		fogOfWar.LoadRevealMap(ref p.activeSession.currentMap.revealMap);
@@ -404,7 +403,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 		// Flips the sprite to face the direction of horizontal travel.
 		if(oldX < shipImage.transform.position.x) {
 			shipImage.transform.localScale = Vector2.one * 2;
-		} else {
+		} else if(oldX > shipImage.transform.position.x) {
 			shipImage.transform.localScale = new Vector2(-2, 2);
 		}
 
@@ -443,14 +442,16 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 		IslandMapStruct iClosest = null;
 		towing = true;
 		for(int a = 0; a < gm.islands.Count; a++) {
-			// Only visited islands with a fuel depot qualify; if none qualify iClosest stays null
-			// and the lines below throw.
+			// Only visited islands with a fuel depot qualify; if none qualify the ship goes to the
+			// capital.
 			if(gm.islands[a].visited && gm.islands[a].HasTile("ixnenex_fueldepot")) {
 				if(iClosest == null || Vector2.Distance(iClosest.mapPos, shipImage.rectTransform.anchoredPosition) > Vector2.Distance(shipImage.rectTransform.anchoredPosition, gm.islands[a].mapPos)) {
 					iClosest = gm.islands[a];
 				}
 			}
 		}
+		if(iClosest == null)
+			iClosest = gm.capitalIsland;
 
 		// Paying may push gold below zero, which CheckForLoss turns into a defeat.
 		Profile.getInstance().activeSession.resources.ChangeMoneyBy(-getTowCost());

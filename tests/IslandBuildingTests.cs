@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Reason = BuildingRequirements.CheckResult.reasonType;
 
@@ -66,6 +67,24 @@ public class IslandBuildingTests
         Hold().Add("res_stone", 2, 20);
         lumberjack.OnPress();
         Assert.Equal("ixnenex_lumberjack", island.tiles[5].buildingType);
+    }
+
+    [Fact]
+    public void ABuildingThatCanNoLongerBeBuiltHasADisabledButtonWhenTheMenuOpensAgain()
+    {
+        TestHost.Fresh();
+        IslandMapStruct island = IslandScene.Own(IslandMapStruct.IslandType.Forest);
+        IslandScene scene = OpenBuildMenu();
+        Assert.True(Button(scene, "ixnenex_storage").GetComponent<Button>().interactable);
+        scene.controls.buildTileMenu.Close();
+        Assert.True(IslandScene.MenusClosed());
+
+        island.AddTile(BuildingProcessorFactory.CreateTileStruct("ixnenex_storage", 0, island.islandId));
+        scene.controls.OpenIslandManagement();
+        EngineLoop.RunUntil(() => scene.controls.buildTileMenu.buildingMenu.interactable, 60);
+        Assert.Equal(Reason.ALREADY_PRESENT, Button(scene, "ixnenex_storage").reason.reason);
+        Assert.All(scene.controls.buildTileMenu.buildingButtonContainer.GetComponentsInChildren<BuildTileButton>(),
+            b => Assert.Equal(b.reason.reason == Reason.OK, b.GetComponent<Button>().interactable));
     }
 
     [Fact]

@@ -184,6 +184,47 @@ public class QuestTests
     }
 
     [Fact]
+    public void TheGuildGlowsOnlyWhileAQuestThereCanBeHandedIn()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandTileStruct guild = s.currentMap.capitalIsland.GetFirstTileWithType("ixnenex_tradeguild");
+        s.AddQuest(QuestGenerator.GenerateFetchQuest(guild.islandId, guild.tileId, guild.islandId, guild.tileId, QuestGenerator.COMPLEXITY.BASIC,
+            new[] { new ResourceContainer.StoredItem(ResourceLoader.RES_WOOD, 3) }));
+        ResourceContainer hold = s.getPlayerShip().mainShipContainer;
+        hold.Add(ResourceLoader.RES_WOOD, 3, 20);
+        IslandScene scene = IslandScene.Load(tutorialOver: true);
+        EngineLoop.Frame();
+        GameObject glow = scene.Icon("ixnenex_tradeguild").glow.gameObject;
+        Assert.True(glow.activeInHierarchy);
+
+        hold.RemoveItem(ResourceLoader.RES_WOOD, 3, true);
+        EngineLoop.Frame();
+        Assert.False(glow.activeInHierarchy);
+    }
+
+    [Fact]
+    public void AReputationToastShownRightAfterARankUpShowsItsOwnProgressAndNoRankMessage()
+    {
+        TestHost.Fresh();
+        GameSession s = IslandScene.Session();
+        IslandScene.Load(tutorialOver: true);
+        EngineLoop.Frame();
+        FactionRelationship.Faction faction = s.currentMap.factions.availableFactions["ixnenex_tradeguild"];
+        FactionPanel panel = FactionPanel.activeFactionPanel;
+
+        panel.Show("rank up", 3, faction.IncreaseReputation(faction.relationshipTiers[0].pointRequirement));
+        EngineLoop.RunFrames(30);
+        FactionRelationship.Faction.ReputationIncreaseResult gain = faction.IncreaseReputation(10);
+        panel.Show("gain", 3, gain);
+        EngineLoop.RunFrames(90);
+
+        Assert.True(panel.toastText.gameObject.activeInHierarchy);
+        Assert.False(panel.privilegeText.gameObject.activeInHierarchy);
+        Assert.Equal(10f / gain.repLevel.pointRequirement, panel.progressBar.fillAmount, 3);
+    }
+
+    [Fact]
     public void AMultiStepQuestNamesEachStepsOwnIslandAndIsHandedInAStepAtATime()
     {
         TestHost.Fresh();

@@ -35,6 +35,7 @@ public class WorldMapTests
         Assert.Equal(2f, WeekSeconds(s), 0.05f);
         Assert.Equal(Ship, s.getPlayerShip().mapPosition);
         Assert.False(s.getPlayerShip().docked);
+        Assert.Equal(2f, map.shipImage.transform.localScale.x); // idle, it still faces the way it sailed
     }
 
     [Fact]
@@ -89,6 +90,56 @@ public class WorldMapTests
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 1000));
         Assert.Equal(capital.islandId, s.islandId);
         Assert.True(ship.currentFuel < 0.001f);
+    }
+
+    [Fact]
+    public void WithNoVisitedDepotTheTowTakesTheShipToTheCapital()
+    {
+        TestHost.Fresh();
+        GameSession s = WorldMapScene.NewGame();
+        IslandMapStruct capital = s.currentMap.capitalIsland;
+        capital.tiles.RemoveAll(t => t.buildingType == "ixnenex_fueldepot");
+        s.getPlayerShip().mapPosition = capital.mapPos + new Vector2(100, 0);
+        s.getPlayerShip().currentFuel = 0;
+        MapWindow map = WorldMapScene.Load();
+        EngineLoop.Frame();
+
+        Assert.True(map.towButton.gameObject.activeInHierarchy);
+        map.TowToPort();
+        Assert.Equal(125, s.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "MapScene", 1000));
+        Assert.Equal(capital.islandId, s.islandId);
+    }
+
+    [Fact]
+    public void ShownASecondTimeTheMapStillSailsToTheClickedIslandMarker()
+    {
+        TestHost.Fresh();
+        GameSession s = WorldMapScene.NewGame();
+        MapWindow map = WorldMapScene.Load();
+        EngineLoop.Frame();
+        map.Show(false, true, true);
+        IslandMapStruct island = s.currentMap.islands.Where(i => i != s.currentMap.capitalIsland)
+            .OrderBy(i => Vector2.Distance(i.mapPos, Ship)).First();
+
+        WorldMapScene.Marker(island.islandId).OnClick();
+        Assert.True(EngineLoop.RunUntil(() => Vector2.Distance(Ship, island.mapPos) < 1, 2000));
+    }
+
+    [Fact]
+    public void ShownWithTheSlideInTheMapShowsWhatIslandsProduce()
+    {
+        TestHost.Fresh();
+        GameSession s = WorldMapScene.NewGame();
+        MapWindow map = WorldMapScene.Load();
+        WorldMapScene.controls.enabled = false; // its Start would show the map instantly
+        map.Show(true, false, true);
+        EngineLoop.RunFrames(60);
+
+        s.currentMap.capitalIsland.tiles[0].ProduceResource("res_wood", 3, false);
+        FlyUpText text = EffectDirector.activeDirector.uiEffectHolder.GetComponentInChildren<FlyUpText>();
+        Assert.Equal("+3", text.rText.text);
+        Assert.Equal(WorldMapScene.Marker(s.currentMap.capitalIsland.islandId).transform.position, text.transform.position);
     }
 
     [Fact]
