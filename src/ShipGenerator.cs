@@ -9,82 +9,80 @@ public static class ShipGenerator
 {
     public static ShipData GenerateShip(ShipData.SHIP_TYPE shipType)
     {
-        int cannons = 0;
-        int captainsLog = 0;
-        int crewCapacity = 0;
-        int inventorySpace = 0;
-        int crewToOperate = 0;
-        float armor = 0;
-        float damage = 0;
-        int levelNeeded = 0;
-        int cost = 0;
+        int storageCapacity = 0;
+        int crew = 0;
+        int optimalCrew = 0;
+        int maxCrew = 0;
+        int maintenanceCost = 0;
+        float fuelConsumption = 0;
+        float maxFuel = 0;
+        int addonSlots = 0;
+        int price = 0;
 
         // The enum value scales the bonus part of the cost.
         short multiplier = (short)shipType;
 
-        float hp = 30;
+        float speed = 30;
 
         switch (shipType)
         {
             case ShipData.SHIP_TYPE.VERY_SMOL:
-                cannons = 4;
-                captainsLog = 1;
-                crewCapacity = 2;
-                inventorySpace = 5;
-                armor = 0.5f;
-                damage = 5;
-                cost = 100;
-                levelNeeded = 1;
+                storageCapacity = 4;
+                crew = 1;
+                optimalCrew = 2;
+                maxCrew = 5;
+                fuelConsumption = 0.5f;
+                maxFuel = 5;
+                price = 100;
+                addonSlots = 1;
                 break;
             case ShipData.SHIP_TYPE.SMOL:
-                // Integer Random.Range excludes the upper bound, so SMOL gets 6 to 8 cannons and
-                // 25 to 34 damage.
-                cannons = UnityEngine.Random.Range(6, 9);
-                crewCapacity = 4;
-                inventorySpace = 7;
-                armor = 0.75f;
-                damage = Mathf.Round(UnityEngine.Random.Range(25, 35));
-                levelNeeded = 2;
-                cost = 400;
+                // Integer Random.Range excludes the upper bound, so SMOL gets 6 to 8 storage slots
+                // and 25 to 34 fuel.
+                storageCapacity = UnityEngine.Random.Range(6, 9);
+                optimalCrew = 4;
+                maxCrew = 7;
+                fuelConsumption = 0.75f;
+                maxFuel = Mathf.Round(UnityEngine.Random.Range(25, 35));
+                addonSlots = 2;
+                price = 400;
                 break;
             case ShipData.SHIP_TYPE.MEDIUM:
-                cannons = UnityEngine.Random.Range(10, 12);
-                armor = 1f;
-                damage = Mathf.Round(UnityEngine.Random.Range(100, 111));
-                crewCapacity = 5;
-                inventorySpace = 10;
-                cost = 1300;
-                levelNeeded = 3;
+                storageCapacity = UnityEngine.Random.Range(10, 12);
+                fuelConsumption = 1f;
+                maxFuel = Mathf.Round(UnityEngine.Random.Range(100, 111));
+                optimalCrew = 5;
+                maxCrew = 10;
+                price = 1300;
+                addonSlots = 3;
                 break;
             case ShipData.SHIP_TYPE.LARGE:
-                cannons = UnityEngine.Random.Range(15, 18);
-                armor = 1.25f;
-                damage = Mathf.Round(UnityEngine.Random.Range(250, 276));
-                crewCapacity = 20;
-                inventorySpace = 40;
-                cost = 3000;
-                levelNeeded = 4;
+                storageCapacity = UnityEngine.Random.Range(15, 18);
+                fuelConsumption = 1.25f;
+                maxFuel = Mathf.Round(UnityEngine.Random.Range(250, 276));
+                optimalCrew = 20;
+                maxCrew = 40;
+                price = 3000;
+                addonSlots = 4;
                 break;
             case ShipData.SHIP_TYPE.YUGE:
-                cannons = UnityEngine.Random.Range(20, 25);
-                armor = 1.5f;
-                damage = Mathf.Round(UnityEngine.Random.Range(500, 551));
-                crewCapacity = 50;
-                inventorySpace = 100;
-                cost = 8000;
-                levelNeeded = 5;
+                storageCapacity = UnityEngine.Random.Range(20, 25);
+                fuelConsumption = 1.5f;
+                maxFuel = Mathf.Round(UnityEngine.Random.Range(500, 551));
+                optimalCrew = 50;
+                maxCrew = 100;
+                price = 8000;
+                addonSlots = 5;
                 break;
         }
 
-        // Crew needed comes from cannons and inventory. VERY_SMOL: 4 * 3 + 5 = 17.
-        crewToOperate = cannons * 3 + inventorySpace;
+        // Maintenance comes from storage slots and max crew. VERY_SMOL: 4 * 3 + 5 = 17.
+        maintenanceCost = storageCapacity * 3 + maxCrew;
 
         // Extra cost, for example VERY_SMOL with value m: 100 + (5 + 40) * m.
-        cost += ((int)damage + cannons * 10) * multiplier;
+        price += ((int)maxFuel + storageCapacity * 10) * multiplier;
 
-        ShipData data = new ShipData(shipType, cannons, captainsLog, crewCapacity, inventorySpace, crewToOperate, 0, damage, armor, levelNeeded, cost, hp);
-
-        return data;
+        return new ShipData(shipType, storageCapacity, crew, optimalCrew, maxCrew, maintenanceCost, 0, maxFuel, fuelConsumption, addonSlots, price, speed);
     }
 
 
