@@ -209,11 +209,11 @@ public class IslandMapStruct
     /// Compares against each tile's buildingType, so the argument must be a building identifier
     /// string, not an island type.
     /// </summary>
-    public bool HasTile(string islandIndicator)
+    public bool HasTile(string buildingType)
     {
         for (int i = 0; i < tiles.Count; i++)
         {
-            if (tiles[i].buildingType == islandIndicator)
+            if (tiles[i].buildingType == buildingType)
                 return true;
         }
 

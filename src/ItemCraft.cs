@@ -50,12 +50,12 @@ public class ItemCraft
         int calculatedAmountForRequest = requestedAmount;
         for (int j = 0; j < recipe.requirements.Length; j++)
         {
-            int notRemoved = activeContainer.CountAmount(recipe.requirements[j].key);
+            int available = activeContainer.CountAmount(recipe.requirements[j].key);
             // The batch count shrinks to what each requirement allows; with 7 wood at 3 per batch,
             // at most 2 batches are possible.
-            if (notRemoved < (recipe.requirements[j].amount * calculatedAmountForRequest))
+            if (available < (recipe.requirements[j].amount * calculatedAmountForRequest))
             {
-                calculatedAmountForRequest = notRemoved / recipe.requirements[j].amount;
+                calculatedAmountForRequest = available / recipe.requirements[j].amount;
                 if(calculatedAmountForRequest == 0)
                 {
                     returnable.craftStatus = CRAFT_STATUS.CANT_PLACE_NO_RESOURCES;
@@ -69,8 +69,8 @@ public class ItemCraft
         {
             for (int j = 0; j < recipe.requirements.Length; j++)
             {
-                int notRemoved = activeContainer.RemoveItem(recipe.requirements[j].key, recipe.requirements[j].amount * calculatedAmountForRequest, false);
-                returnable.takenItems.Add(new ResourceContainer.StoredItem(recipe.requirements[j].key, notRemoved));
+                int removed = activeContainer.RemoveItem(recipe.requirements[j].key, recipe.requirements[j].amount * calculatedAmountForRequest, false);
+                returnable.takenItems.Add(new ResourceContainer.StoredItem(recipe.requirements[j].key, removed));
             }
 
             for (int j = 0; j < recipe.results.Length; j++)

@@ -726,7 +726,7 @@ public class QuestGenerator
         int ticketReward = 1;
 
         // Capacity of twice the item count leaves room if an amount spans more than one stack.
-        ResourceContainer resourcereward = new ResourceContainer(requiredItems.Length * 2);
+        ResourceContainer requiredItemContainer = new ResourceContainer(requiredItems.Length * 2);
 
         for (int i = 0; i < requiredItems.Length; i++)
         {
@@ -753,12 +753,10 @@ public class QuestGenerator
                     ticketReward = 3;
                     break;
             }
-            // Despite its name, this container becomes the FetchQuest's required items, not a
-            // reward.
-            resourcereward.Add(requiredItems[i].key, requiredItems[i].amount, ResourceLoader.GetMaxStackSize(requiredItems[i].key));
+            requiredItemContainer.Add(requiredItems[i].key, requiredItems[i].amount, ResourceLoader.GetMaxStackSize(requiredItems[i].key));
         }
 
-        Quest q = new FetchQuest(fromIsland, fromTile, targetIsland, targetTile, goldReward, expReward, ticketReward, resourcereward);
+        Quest q = new FetchQuest(fromIsland, fromTile, targetIsland, targetTile, goldReward, expReward, ticketReward, requiredItemContainer);
         
         return q;
     }

@@ -57,13 +57,13 @@ public class ResourceContainer
         // The capacity is written first, then the stored list length. Slots past the list length,
         // or saved as an empty key or zero amount, load as null placeholders. After loading, the
         // list holds capacity entries, or the saved length if that is larger.
-        int num = reader.ReadInt32();
+        int capacity = reader.ReadInt32();
 
         int totalItems = reader.ReadInt32();
 
         onContainerChanged = new UnityEvent();
         currentItems = new List<StoredItem>();
-        storageCapacity = num;
+        storageCapacity = capacity;
 
         for (int i = 0; i < Math.Max(storageCapacity, totalItems); i++)
         {
@@ -540,24 +540,24 @@ public class ResourceContainer
     /// <summary>
     /// Moves all the items in this container into the given container.
     /// </summary>
-    public void MoveItems(ResourceContainer originalContainer)
+    public void MoveItems(ResourceContainer targetContainer)
     {
-        StoredItem container = null;
+        StoredItem stack = null;
         List<StoredItem> notMoved = new List<StoredItem>();
         do
         {
             // The loop takes whole stacks from this container until it is empty. Whatever does
             // not fit in the target is put back here afterwards.
-            container = RemoveNextItemFromStack(true);
-            if (container != null)
+            stack = RemoveNextItemFromStack(true);
+            if (stack != null)
             { //Put this item stack into the new storage location.
-                container.amount = originalContainer.Add(container.key, container.amount, ResourceLoader.GetMaxStackSize(container.key)).notAdded;
-                if (container.amount > 0)
+                stack.amount = targetContainer.Add(stack.key, stack.amount, ResourceLoader.GetMaxStackSize(stack.key)).notAdded;
+                if (stack.amount > 0)
                 {
-                    notMoved.Add(container);
+                    notMoved.Add(stack);
                 }
             }
-        } while (container != null);
+        } while (stack != null);
         foreach (StoredItem item in notMoved)
         {
             Add(item.key, item.amount, ResourceLoader.GetMaxStackSize(item.key));

@@ -124,23 +124,22 @@ public class TradePostTileStruct : IslandTileStruct
             }
             tradeableItems[idx] = new ItemSaleRecord();
             int valueIdx = 0;
-            bool repeatedValue = false;
-            // Redraws until the picked key differs from those already on this post; the flag name
-            // is inverted, with true meaning the pick is unique.
+            bool uniqueValue = false;
+            // Redraws until the picked key differs from those already on this post.
             do
             {
-                repeatedValue = true;
+                uniqueValue = true;
                 valueIdx = UnityEngine.Random.Range(0, remainingItemsToSell.Count);
                 for (int idx2 = 0; idx2 < idx; idx2++)
                 {
                     if (tradeableItems[idx2].key == remainingItemsToSell[valueIdx])
                     {
-                        repeatedValue = false;
+                        uniqueValue = false;
                         break;
                     }
                 }
             }
-            while (!repeatedValue);
+            while (!uniqueValue);
 
             tradeableItems[idx].key = remainingItemsToSell[valueIdx];
             // The capital's wood always sells at the lowest ratio; wood elsewhere starts from

@@ -17,11 +17,11 @@ public class UnlockableSkill
     /// The skill registers itself in skill_list under its hash and writes that hash to skill_id; a
     /// second skill with the same key string replaces the first entry.
     /// </summary>
-    public UnlockableSkill(string skill_hash, string _name, string _desc, int _dependency, int _max_level, ref Dictionary<int, UnlockableSkill> skill_list, ref int skill_id, int[] _levelEffects = null)
+    public UnlockableSkill(string skill_key, string _name, string _desc, int _dependency, int _max_level, ref Dictionary<int, UnlockableSkill> skill_list, ref int skill_id, int[] _levelEffects = null)
     {
         // A fixed string hash (not string.GetHashCode, which varies per process), so saved ids
         // still match after a reload.
-        hash = GetHashCode(skill_hash);
+        hash = GetHashCode(skill_key);
         skill_id = hash;
         name = _name;
         desc = _desc;
