@@ -101,8 +101,8 @@ public class MajorGameEvents : MonoBehaviour, ObserverEngine.ObserverListener
         else if(message.key == "EXP_GAINED")
         {
             // data[0] must be a bool here or the cast throws.
-            bool isFirstLevelChange = (bool)message.data[0];
-            if (isFirstLevelChange)
+            bool hadLevelUp = (bool)message.data[0];
+            if (hadLevelUp)
             {
                 ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("you_feel_stronger_seek_giants"), false, false);
             }

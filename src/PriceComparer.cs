@@ -42,7 +42,7 @@ public class PriceComparer : MonoBehaviour
     {
         // Counts resource columns; reused as the column index in the price loop below, so it is
         // reset there before each town.
-        int num = 0;
+        int column = 0;
 
         foreach(KeyValuePair<string, PriceDiscovery.PriceInfo> kvp in pd.discoveredPrices)
         {
@@ -60,21 +60,21 @@ public class PriceComparer : MonoBehaviour
             img[1].sprite = ResourceLoader.activeLoader.GetResource(kvp.Key).icon;
 
             RectTransform rt = g.transform as RectTransform;
-            // Columns sit 58 apart from x 172, e.g. the third resource (num 2) lands at 172 + 116
+            // Columns sit 58 apart from x 172, e.g. the third resource (column 2) lands at 172 + 116
             // = 288.
-            rt.anchoredPosition = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * num, BASE_RESOURCE_Y);
+            rt.anchoredPosition = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * column, BASE_RESOURCE_Y);
 
 
-            num++;
+            column++;
         }
 
         // Panel widths track the column count; the 6 trims the trailing gap, e.g. 3 resources give
         // 172 + 174 - 6 = 340.
-        bottomPanel.sizeDelta = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * num - 6, bottomPanel.sizeDelta.y);
-        rightPanel.offsetMin = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * num - 6, 12);
+        bottomPanel.sizeDelta = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * column - 6, bottomPanel.sizeDelta.y);
+        rightPanel.offsetMin = new Vector2(BASE_RESOURCE_X + RESOURCE_GAP * column - 6, 12);
 
         // make all missing resources show up with a "not available" icon
-        for (int i = num; i < TradePostTileStruct.possible_resource_ids.Length; i++)
+        for (int i = column; i < TradePostTileStruct.possible_resource_ids.Length; i++)
         {
             GameObject g = IxnenexPoolManager.Create(missingResourceIconPrefab, Vector3.zero, Quaternion.identity);
             g.transform.SetParent(overlay);
@@ -106,14 +106,14 @@ public class PriceComparer : MonoBehaviour
                 {
 
                     // put a marker that this is where we are if we're at the trade post
-                    GameObject mo = IxnenexPoolManager.Create(activeCityMarkerPrefab, Vector3.zero, Quaternion.identity);
-                    mo.transform.SetParent(overlay);
-                    mo.transform.localScale = Vector3.one;
+                    GameObject marker = IxnenexPoolManager.Create(activeCityMarkerPrefab, Vector3.zero, Quaternion.identity);
+                    marker.transform.SetParent(overlay);
+                    marker.transform.localScale = Vector3.one;
 
-                    RectTransform o = mo.transform as RectTransform;
+                    RectTransform markerRect = marker.transform as RectTransform;
                     // Right-aligns the marker inside the name cell and centres it vertically on
                     // the row.
-                    o.anchoredPosition = new Vector2(BASE_X + rt.sizeDelta.x-o.sizeDelta.x-2, BASE_Y - (rt.sizeDelta.y + 2) * i - o.sizeDelta.y / 2);
+                    markerRect.anchoredPosition = new Vector2(BASE_X + rt.sizeDelta.x-markerRect.sizeDelta.x-2, BASE_Y - (rt.sizeDelta.y + 2) * i - markerRect.sizeDelta.y / 2);
                 }
             }
 
@@ -139,7 +139,7 @@ public class PriceComparer : MonoBehaviour
             }
             
 
-            num = 0;
+            column = 0;
             // init price info for each discovered price
             foreach(KeyValuePair<string, PriceDiscovery.PriceInfo> kvp in pd.discoveredPrices)
             {
@@ -151,7 +151,7 @@ public class PriceComparer : MonoBehaviour
                 rt = gi.transform as RectTransform;
                 // Same 172/58 spacing as the header icons but starting at 168, so price cells sit
                 // 4 left of their column icon.
-                rt.anchoredPosition = new Vector2(168 + 58 * num, BASE_Y-2-30 * i);
+                rt.anchoredPosition = new Vector2(168 + 58 * column, BASE_Y-2-30 * i);
 
                 // find the city's index for this price
                 int index = -1;
@@ -174,7 +174,7 @@ public class PriceComparer : MonoBehaviour
                     gi.GetComponent<Image>().sprite = priceSprites[pd.GetPerceivedPriceIndex(kvp.Key, index)];
                 }
 
-                num++;
+                column++;
             }      
         }
 

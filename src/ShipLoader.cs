@@ -12,29 +12,29 @@ public class ShipLoader : MonoBehaviour
         public string shipSpritePath;
         public Sprite shipSprite;
     }
-    private List<ShipStruct> possibleResources;
+    private List<ShipStruct> possibleShips;
 
-    public void InitResource(ShipStruct r)
+    public void InitShip(ShipStruct ship)
     {
         // The path is relative to a Resources folder and always gets the "ships/" prefix, so
         // shipSpritePath must not repeat it.
-        r.shipSprite = Resources.Load<Sprite>("ships/" + r.shipSpritePath);
+        ship.shipSprite = Resources.Load<Sprite>("ships/" + ship.shipSpritePath);
         // A missing sprite is only logged; shipSprite stays null and callers must cope with that.
-        if (r.shipSprite == null)
+        if (ship.shipSprite == null)
         {
-            Debug.Log("Failed to load ship:" + r.shipSpritePath);
+            Debug.Log("Failed to load ship:" + ship.shipSpritePath);
         }
     }
 
 
     public void InitShips()
     {
-        possibleResources = new List<ShipStruct>();
+        possibleShips = new List<ShipStruct>();
 
         // Sprites are loaded in place on the serialized entries, so they are filled before any
         // Start method runs.
         for (int i = 0; i < defaultShips.Length; i++)
-            InitResource(defaultShips[i]);
+            InitShip(defaultShips[i]);
     }
 
     void Awake()
