@@ -31,7 +31,7 @@ public class FactionRelationship
 
         // Saves before version 3 had no trade guild faction; it is created fresh at level 0 with
         // three tiers.
-        if (saveVer < 3)
+        if (saveVer < Profile.Version.COMMON_GUILD_FACTION)
         {
             string factName = string.Format(TranslationHandler.Translate("guild_faction_name"));
             string factKey = "ixnenex_tradeguild";

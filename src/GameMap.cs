@@ -178,22 +178,22 @@ public class GameMap : ObserverEngine.ObserverListener
     {
         if (message.key == "IN_GAME_TIMER_NEW_DAY")
         {
-            NewDay((int)message.data[0]);
+            NewDay((int)message.data[InGameTimer.TIMER_NEW_DAY_VALUE]);
         }
 
         if (message.key == "IN_GAME_TIMER_NEW_MONTH")
         {
-            NewMonth((int)message.data[0]);
+            NewMonth((int)message.data[InGameTimer.TIMER_NEW_MONTH_VALUE]);
         }
 
         if (message.key == "RESOURCE_PRODUCED")
         {
             // For produced resources the data layout is key at 0, amount at 1, island index at 2
             // and the store flag at 4.
-            bool storeProduce = (bool)message.data[4];
+            bool storeProduce = (bool)message.data[IslandTileStruct.RESOURCE_ADD_TO_STORAGE_KEY];
             if (storeProduce)
             {
-                int target = (int)message.data[2];
+                int target = (int)message.data[IslandTileStruct.RESOURCE_PRODUCED_WHERE_ISLAND_KEY];
                 // An island value of -1 means no target island, so nothing is stored.
                 if (target != -1)
                 {
@@ -213,8 +213,8 @@ public class GameMap : ObserverEngine.ObserverListener
                     // StorageTileStruct.
                     if (store != null)
                     {
-                        string key = (string)message.data[0];
-                        int amount = (int)message.data[1];
+                        string key = (string)message.data[IslandTileStruct.RESOURCE_NAME_KEY];
+                        int amount = (int)message.data[IslandTileStruct.RESOURCE_AMOUNT_KEY];
                         store.inventory.Add(key, amount, ResourceLoader.GetMaxStackSize(key));
                     }
                 }

@@ -79,7 +79,7 @@ public class GameSession
     {
         gameStarted = false;
         priceDiscovery = new PriceDiscovery();
-        timer = new InGameTimer(5, 10);
+        timer = new InGameTimer(InGameTimer.DAYS_IN_A_WEEK, InGameTimer.SECONDS_IN_A_DAY);
         preferences = new SessionPreferences();
 
         ships = new List<ShipData>();
@@ -333,7 +333,7 @@ public class GameSession
 
         markedItems = new List<string>();
         // Marked items exist only from save version 4.
-        if (loadedSaveVer >= 4)
+        if (loadedSaveVer >= Profile.Version.MARKED_ITEM_LIST)
         {
             int markedItemCount = reader.ReadInt32();
             for (int a = 0; a < markedItemCount; a++)
@@ -345,7 +345,7 @@ public class GameSession
         captain = new Captain(reader, loadedSaveVer);
         tutorialStep = (TUTORIAL_STEP)reader.ReadInt32();
         // Version 0 saves skip the tutorial entirely whatever step was stored.
-        if(loadedSaveVer == 0) //In case v1.0 save
+        if(loadedSaveVer == Profile.Version.BASE) //In case v1.0 save
         {
             tutorialStep = TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY;
         }

@@ -85,14 +85,14 @@ public class InGameTimer
     public void SendDayAdvanceMessage()
     {
         ObserverEngine.ObserverMessage message = new ObserverEngine.ObserverMessage(TIMER_DAY_MESSAGE_KEY);
-        message.data[0] = day;
+        message.data[TIMER_NEW_DAY_VALUE] = day;
         SingletonTemplate<ObserverEngine>.instance.SendGameMessage(TIMER_DAY_CHANNEL, message);
     }
 
     public void SendMonthAdvanceMessage()
     {
         ObserverEngine.ObserverMessage message = new ObserverEngine.ObserverMessage(TIMER_MONTH_MESSAGE_KEY);
-        message.data[0] = month;
+        message.data[TIMER_NEW_MONTH_VALUE] = month;
         // Month messages share the day channel; listeners tell them apart by key.
         SingletonTemplate<ObserverEngine>.instance.SendGameMessage(TIMER_DAY_CHANNEL, message);
     }

@@ -101,7 +101,7 @@ public class MajorGameEvents : MonoBehaviour, ObserverEngine.ObserverListener
         else if(message.key == "EXP_GAINED")
         {
             // data[0] must be a bool here or the cast throws.
-            bool hadLevelUp = (bool)message.data[0];
+            bool hadLevelUp = (bool)message.data[ExpGainer.HAD_LEVEL_UP_KEY];
             if (hadLevelUp)
             {
                 ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("you_feel_stronger_seek_giants"), false, false);

@@ -399,7 +399,7 @@ public static class MapGenerator
                             case "ixnenex_tradepost":
                                 // The last argument marks the trade post that sits on the capital
                                 // island.
-                                its = new TradePostTileStruct("ixnenex_tradepost", 0, island.islandId, new ResourceContainer(6), UnityEngine.Random.Range(0, 5), (m.capitalIsland == island));
+                                its = new TradePostTileStruct("ixnenex_tradepost", 0, island.islandId, new ResourceContainer(TradePostTileStruct.CONTAINER_SIZE), UnityEngine.Random.Range(0, 5), (m.capitalIsland == island));
                                 tiles.Add(its);
                                 break;
 

@@ -151,7 +151,7 @@ public class PriceComparer : MonoBehaviour
                 rt = gi.transform as RectTransform;
                 // Same 172/58 spacing as the header icons but starting at 168, so price cells sit
                 // 4 left of their column icon.
-                rt.anchoredPosition = new Vector2(168 + 58 * column, BASE_Y-2-30 * i);
+                rt.anchoredPosition = new Vector2(168 + RESOURCE_GAP * column, BASE_Y-2-30 * i);
 
                 // find the city's index for this price
                 int index = -1;

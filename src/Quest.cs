@@ -125,7 +125,7 @@ public class QuestGenerator
             
             // Saves older than version 6 carry no ticket reward field, so one ticket is assumed
             // and no int is read; reading one there would shift every later field of the quest.
-            if (loadedSaveVer < 6)
+            if (loadedSaveVer < Profile.Version.GUILD_TICKETS)
                 ticketReward = 1;
             else 
                 ticketReward = reader.ReadInt32();
