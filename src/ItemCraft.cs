@@ -97,7 +97,7 @@ public class ItemCraft
         // Undo the trial: produced items are taken out, then consumed items put back.
         for (int j = 0; j < returnable.producedItems.Count; j++)
         {
-            int notRemoved = activeContainer.RemoveItem(returnable.producedItems[j].key, returnable.producedItems[j].amount, false);
+            activeContainer.RemoveItem(returnable.producedItems[j].key, returnable.producedItems[j].amount, false);
         }
         for (int j = 0; j < returnable.takenItems.Count; j++)
         {
@@ -118,11 +118,11 @@ public class ItemCraft
             foreach (ResourceContainer.StoredItem item in relevantRecord.takenItems)
             {
                 // true is passed here where the dry run passed false.
-                int notRemoved = activeContainer.RemoveItem(item.key, item.amount, true);
+                activeContainer.RemoveItem(item.key, item.amount, true);
             }
             foreach (ResourceContainer.StoredItem item in relevantRecord.producedItems)
             {
-                int notAdded = activeContainer.Add(item.key, item.amount, activeLoader.GetStackSize(item.key)).notAdded;
+                activeContainer.Add(item.key, item.amount, activeLoader.GetStackSize(item.key));
             }
         }
 

@@ -167,9 +167,7 @@ public class Profile
 
 	public bool Load()
 	{
-		bool load = false;
-		load = LoadDesktop();
-		return load;
+		return LoadDesktop();
 	}
 
 	private bool hasSaveFile()

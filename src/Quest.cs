@@ -530,7 +530,7 @@ public class QuestGenerator
         GameMap m = Profile.getInstance().activeSession.currentMap;
         int dist = (int)Mathf.Round(Vector2.Distance(m.islands[fromIsland].mapPos, m.islands[targetIsland].mapPos));
 
-        Quest q = new MultiLayerQuest(
+        return new MultiLayerQuest(
             "letter_delivery_quest_name",
             fromIsland,
             fromTile,
@@ -551,8 +551,6 @@ public class QuestGenerator
                     string.Empty) 
             }
         );
-
-       return q;
     }
 
     public static Quest GenerateTravelQuest(int fromIsland, int fromTile, GameSession session)
@@ -597,7 +595,7 @@ public class QuestGenerator
             int dist = (int)Mathf.Round(Vector2.Distance(m.islands[fromIsland].mapPos, islands[0].mapPos));
             // Origin and target are both the start island, so the passenger is brought back where
             // the quest began.
-            Quest q = new MultiLayerQuest(
+            return new MultiLayerQuest(
             "carrot_visit_quest_name",
             fromIsland,
             fromTile,
@@ -623,8 +621,6 @@ public class QuestGenerator
                     fromTile,
                     MultiLayerQuest.INTERMEDIATE_STEP.STEP_TYPE.RETURN_PASSENGER)
             });
-
-            return q;
         }
 
         return null;
@@ -639,7 +635,7 @@ public class QuestGenerator
             GameMap m = session.currentMap;
             int dist = (int)Mathf.Round(Vector2.Distance(m.islands[fromIsland].mapPos, islands[0].mapPos));
 
-            Quest q = new MultiLayerQuest(
+            return new MultiLayerQuest(
             "statue_visit_quest_name",
             fromIsland,
             fromTile,
@@ -665,8 +661,6 @@ public class QuestGenerator
                     fromTile,
                     MultiLayerQuest.INTERMEDIATE_STEP.STEP_TYPE.RETURN_PASSENGER)
             });
-
-            return q;
         }
 
         return null;
@@ -681,7 +675,7 @@ public class QuestGenerator
             GameMap m = session.currentMap;
             int dist = (int)Mathf.Round(Vector2.Distance(m.islands[fromIsland].mapPos, islands[0].mapPos));
             
-            Quest q = new MultiLayerQuest(
+            return new MultiLayerQuest(
             "hand_visit_quest_name",
             fromIsland,
             fromTile,
@@ -707,8 +701,6 @@ public class QuestGenerator
                     fromTile,
                     MultiLayerQuest.INTERMEDIATE_STEP.STEP_TYPE.RETURN_PASSENGER)
             });
-
-            return q;
         }
 
         return null;
@@ -756,8 +748,6 @@ public class QuestGenerator
             requiredItemContainer.Add(requiredItems[i].key, requiredItems[i].amount, ResourceLoader.GetMaxStackSize(requiredItems[i].key));
         }
 
-        Quest q = new FetchQuest(fromIsland, fromTile, targetIsland, targetTile, goldReward, expReward, ticketReward, requiredItemContainer);
-        
-        return q;
+        return new FetchQuest(fromIsland, fromTile, targetIsland, targetTile, goldReward, expReward, ticketReward, requiredItemContainer);
     }
 }

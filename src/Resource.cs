@@ -89,7 +89,7 @@ public class Resource
 
 	public static double Sum(double a, double b)
 	{
-		double sum = (double)(a + b);
+		double sum = a + b;
 		if (double.IsNaN(sum))
 			sum = 0;
 		return sum;
