@@ -57,7 +57,7 @@ public class IronMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 		{
 			if (!Profile.getInstance().activeSession.dailyActionTaken)
 			{
-				float durabilityTaken = DURABILITY_TAKEN * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects());
+				float durabilityTaken = DURABILITY_TAKEN * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects());
 
 				ShipData.ModuleUseResponse useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.IRON_PICKAXES, durabilityTaken);
 				if (useResponse.modulefound)
@@ -66,14 +66,14 @@ public class IronMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 				}
 				else
 				{
-					useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.STEEL_PICKAXES, 0.1f * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects()));
+					useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.STEEL_PICKAXES, 0.1f * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects()));
 					if (useResponse.modulefound)
 					{
 						LocalMapScene.instance.GatherResources(tile.tileId, 0, 3, 1, 1, useResponse);
 					}
 					else
 					{
-						useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.STURDY_PICKAXES, 0.05f * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects()));
+						useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.STURDY_PICKAXES, 0.05f * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects()));
 						if (useResponse.modulefound)
 						{
 							LocalMapScene.instance.GatherResources(tile.tileId, 0, 3, 1, 1, useResponse);
@@ -87,7 +87,7 @@ public class IronMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 	public void GenerateScoutedItems()
 	{
 		scoutedItemContainer = new ResourceContainer(1);
-		scoutedItemContainer.Add(ResourceLoader.RES_IRON, Random.Range(1, 4) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.GATHERER_SKILL_ID].level, ResourceLoader.GetMaxStackSize(ResourceLoader.RES_IRON));
+		scoutedItemContainer.Add(ResourceLoader.RES_IRON, Random.Range(1, 4) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level, ResourceLoader.GetMaxStackSize(ResourceLoader.RES_IRON));
 	}
 
 	private const float DURABILITY_TAKEN = 0.2f;

@@ -272,7 +272,7 @@ public class LocalMapScene : MonoBehaviour {
                             // Integer division keeps only whole units the gold can pay for; the
                             // charge is then recomputed from that count so the leftover gold is
                             // not spent.
-                            int possibleRechargeAmount = (int)(currentGold / newFuelDepotTile.costPerFuel);
+                            int possibleRechargeAmount = currentGold / newFuelDepotTile.costPerFuel;
                             newFuelTotalCost = possibleRechargeAmount * newFuelDepotTile.costPerFuel;
                             
                             Profile.getInstance().activeSession.getPlayerShip().AddFuel(possibleRechargeAmount);

@@ -54,7 +54,7 @@ public class SandIslandProcessor : BuildingProcessor, BuildingProcessor.Building
 		{
 			if (!Profile.getInstance().activeSession.dailyActionTaken)
 			{
-				float durabilityTaken = DURABILITY_TAKEN * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects());
+				float durabilityTaken = DURABILITY_TAKEN * (1 - Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.TOOL_DURABILITY_SKILL_ID].getPercentageBasedOnLevelEffects());
 
 				ShipData.ModuleUseResponse useResponse = Profile.getInstance().activeSession.getPlayerShip().takeModuleDurability(ShipData.SHIP_ADDON.SHOVELS, durabilityTaken);
 				if (useResponse.modulefound)
@@ -68,7 +68,7 @@ public class SandIslandProcessor : BuildingProcessor, BuildingProcessor.Building
 	public void GenerateScoutedItems()
 	{
 		scoutedItemContainer = new ResourceContainer(1);
-		scoutedItemContainer.Add(ResourceLoader.RES_SAND, Random.Range(2, 6) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[(int)GameSkills.GATHERER_SKILL_ID].level, ResourceLoader.GetMaxStackSize(ResourceLoader.RES_SAND));
+		scoutedItemContainer.Add(ResourceLoader.RES_SAND, Random.Range(2, 6) + Profile.getInstance().activeSession.captain.gameSkills.availableSkills[GameSkills.GATHERER_SKILL_ID].level, ResourceLoader.GetMaxStackSize(ResourceLoader.RES_SAND));
 	}
 
 	public static GameObject sandIslandDescriptionPrefab = null;
