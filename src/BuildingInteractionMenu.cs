@@ -236,7 +236,7 @@ public class BuildingInteractionMenu : MonoBehaviour
 
             for (optionIndex = 0; optionIndex < options.options.Count; optionIndex++)
             {
-                AddOption(options.options[optionIndex], new Vector2(BASE_OPTION_X, -96f - (optionIndex * height)), optionIndex);
+                AddOption(options.options[optionIndex], new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex);
             }
 
 
@@ -252,7 +252,7 @@ public class BuildingInteractionMenu : MonoBehaviour
                 {
                     // The level shown is one above the current level, for example level 2 becomes
                     // "level 3".
-                    AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.POWER, string.Format(TranslationHandler.Translate("upgrade_to_level"), TranslationHandler.Translate(options.tile.buildingType), options.tile.buildingLevel + 1), UpgradeBuilding, ShowHoverTooltip), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+                    AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.POWER, string.Format(TranslationHandler.Translate("upgrade_to_level"), TranslationHandler.Translate(options.tile.buildingType), options.tile.buildingLevel + 1), UpgradeBuilding, ShowHoverTooltip), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
                 }
             }
 
@@ -264,12 +264,12 @@ public class BuildingInteractionMenu : MonoBehaviour
             GameSession session = Profile.getInstance().activeSession;
             // The shortfall is peopleToOperate minus peopleAssigned, for example 5 needed and 2
             // assigned shows 3.
-            AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.CANCEL, string.Format(TranslationHandler.Translate("island_needs_x_crew"), options.tile.peopleToOperate - options.tile.peopleAssigned), null, null, true), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+            AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.CANCEL, string.Format(TranslationHandler.Translate("island_needs_x_crew"), options.tile.peopleToOperate - options.tile.peopleAssigned), null, null, true), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
             // The ship always keeps at least one crew member, so sending is offered only when crew
             // is greater than 1.
             if (session.getPlayerShip().crew > 1)
             {
-                AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.RECRUIT, TranslationHandler.Translate("send_one_worker"), SendOneWorker, null), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+                AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.RECRUIT, TranslationHandler.Translate("send_one_worker"), SendOneWorker, null), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
                 if (session.getPlayerShip().crew > 2)
                 {
                     // With more crew than the shortfall the building can be fully staffed;
@@ -277,12 +277,12 @@ public class BuildingInteractionMenu : MonoBehaviour
                     if (session.getPlayerShip().crew > options.tile.getNeededPeopleAmount())
                     {
                         AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.RECRUIT,
-                            TranslationHandler.Translate("send_all_necessary_workers"), SendAllYouCan), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+                            TranslationHandler.Translate("send_all_necessary_workers"), SendAllYouCan), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
                     }
                     else
                     {
                         AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.RECRUIT,
-                            TranslationHandler.Translate("send_all_you_can"), SendAllYouCan), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+                            TranslationHandler.Translate("send_all_you_can"), SendAllYouCan), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
                     }
 
 
@@ -292,7 +292,7 @@ public class BuildingInteractionMenu : MonoBehaviour
             }
             else
             {
-                AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.CANCEL, TranslationHandler.Translate("island_and_ship_need_crew"), null, null, true), new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex++);
+                AddOption(new BuildingProcessor.BuildingOption(BuildingProcessor.BuildingOption.ICON_TYPE.CANCEL, TranslationHandler.Translate("island_and_ship_need_crew"), null, null, true), new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex++);
 
             }
 
@@ -304,7 +304,7 @@ public class BuildingInteractionMenu : MonoBehaviour
             {
                 HideCharacter();
             }),
-            new Vector2(BASE_OPTION_X, -96 - (optionIndex * height)), optionIndex);
+            new Vector2(BASE_OPTION_X, -BASE_OPTION_Y - (optionIndex * height)), optionIndex);
 
 
         header.text = options.welcomeMessage;

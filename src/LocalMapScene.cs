@@ -375,7 +375,7 @@ public class LocalMapScene : MonoBehaviour {
         //Just assuming there's only one building per island for now
         islandRenderer.islandList[0].GetComponentInChildren<BuildingInteractionIcon>().gameObject.SetActive(false);
         // sceneFlags.Add is called with a fixed key each time trading starts.
-        sceneControls.sceneFlags.Add("TRADING", 1);
+        sceneControls.sceneFlags.Add(MarketProcessor.TRADE_FLAG, 1);
     }
     
     public void OpenTrade(int islandTileIndex, int shipIndex)

@@ -283,12 +283,12 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
     /// </summary>
     public void RefreshControlsMenu() {
         Profile p = Profile.getInstance();
-        if (p.activeSession.tutorialStep < (GameSession.TUTORIAL_STEP) 7 ||
-            (p.activeSession.tutorialStep > (GameSession.TUTORIAL_STEP) 9 && p.activeSession.tutorialStep < (GameSession.TUTORIAL_STEP) 13)) {
+        if (p.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.COMPLETE_QUEST ||
+            (p.activeSession.tutorialStep > GameSession.TUTORIAL_STEP.COMPLETE_QUEST_WAITING && p.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY)) {
             bottomActionMenu.Refresh(false, p.activeSession.currentMap.islands[p.activeSession.islandId].ownership);
         }
         else {
-            if (p.activeSession.tutorialStep >= (GameSession.TUTORIAL_STEP)8 && p.activeSession.tutorialStep < (GameSession.TUTORIAL_STEP) 10 && p.activeSession.questList.Count > 0 && p.activeSession.islandId == p.activeSession.questList[0].targetIslandId) {
+            if (p.activeSession.tutorialStep >= GameSession.TUTORIAL_STEP.COMPLETE_QUEST_LANDED && p.activeSession.tutorialStep < GameSession.TUTORIAL_STEP.TASK_SELL && p.activeSession.questList.Count > 0 && p.activeSession.islandId == p.activeSession.questList[0].targetIslandId) {
                 bottomActionMenu.Refresh( 
                     false, 
                     p.activeSession.currentMap.islands[p.activeSession.islandId].ownership);
