@@ -161,7 +161,7 @@ public class IslandRenderer : MonoBehaviour
         }
         sr.material = finalMaterial;
 
-        MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.buildingDoneBuilt, TILE_FLY_IN_TIME, 0.8f, 0.5f);
+        MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.buildingDoneBuilt, 0.75f, 0.8f, 0.5f);
     }
 
     public void AddBridge(bool justBuilt)
