@@ -76,11 +76,11 @@ public class BankProcessor : BuildingProcessor, BuildingProcessor.BuildingIntera
 
         // Floored, so fractions stay invested. Withdrawing all of 7.9 pays 7 and leaves 0.9, which
         // is below the 1 needed to show the withdraw option.
-        int withdrawentary = Mathf.FloorToInt((float)bankTile.investment * percentage);
+        int amountWithdrawn = Mathf.FloorToInt((float)bankTile.investment * percentage);
 
-        p.activeSession.resources.ChangeMoneyBy(withdrawentary);
+        p.activeSession.resources.ChangeMoneyBy(amountWithdrawn);
 
-        bankTile.investment -= withdrawentary;
+        bankTile.investment -= amountWithdrawn;
 
         BuildingInteractionMenu.activeMenu.CloseMenu(() =>
         {

@@ -81,9 +81,9 @@ public static class BuildingProcessorFactory
   }
 
   /// <summary>
-  /// The v parameter is ignored. Every tile is created at level 0.
+  /// The level parameter is ignored. Every tile is created at level 0.
   /// </summary>
-  public static IslandTileStruct CreateTileStruct(string tileName, int v, int islandId)
+  public static IslandTileStruct CreateTileStruct(string tileName, int level, int islandId)
   {
     switch (tileName)
     {

@@ -121,15 +121,15 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 		GameObject depotTilevis = LocalMapScene.instance.islandRenderer.getTileWithType ("ixnenex_fueldepot");
 		for (int i = 0; i < particleAmount; i++) {
 			if (depotTilevis != null) {
-				GameObject obj = IxnenexPoolManager.Create (EffectDirector.activeDirector.flyingFuelPrefab, Vector2.zero, Quaternion.identity);
-				obj.transform.SetParent (EffectDirector.activeDirector.uiEffectHolder.transform);
+				GameObject particle = IxnenexPoolManager.Create (EffectDirector.activeDirector.flyingFuelPrefab, Vector2.zero, Quaternion.identity);
+				particle.transform.SetParent (EffectDirector.activeDirector.uiEffectHolder.transform);
 				// Particles live on a canvas, so the world position of the tile is converted to
 				// screen space.
-				obj.transform.position = Camera.main.WorldToScreenPoint (depotTilevis.transform.position);
-				obj.transform.localScale = Vector3.one;
-				Image img = obj.GetComponent<Image> ();
+				particle.transform.position = Camera.main.WorldToScreenPoint (depotTilevis.transform.position);
+				particle.transform.localScale = Vector3.one;
+				Image img = particle.GetComponent<Image> ();
 				img.color = Color.white;
-				Sequence moveSeq = EffectDirector.SmoothMoveCanvas (obj, EffectDirector.activeDirector.uiFuelPanel.transform.position.x, EffectDirector.activeDirector.uiFuelPanel.transform.position.y, 0.5f);
+				Sequence moveSeq = EffectDirector.SmoothMoveCanvas (particle, EffectDirector.activeDirector.uiFuelPanel.transform.position.x, EffectDirector.activeDirector.uiFuelPanel.transform.position.y, 0.5f);
 				// Each particle starts 0.05 s after the previous one, so they arrive one after
 				// another.
 				DOTween.Sequence ().AppendInterval (0.33333334f + i * 0.05f).Append (moveSeq).OnComplete (() => {
@@ -138,7 +138,7 @@ public class FuelDepotProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 						MusicHandler.currentHandler.PlayAudio (MusicHolder.instance.chargeUpParticleCollisionSound, 0.95f, 1.05f, 0.25f, true);
 						// Returned to the pool only after fading out, so it is not reused while
 						// still visible.
-						IxnenexPoolManager.Return (obj);
+						IxnenexPoolManager.Return (particle);
 					});
 				});
 			}

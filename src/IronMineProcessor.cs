@@ -42,9 +42,9 @@ public class IronMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(ironMineDescriptionPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_iron");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(ironMineDescriptionPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_iron");
+		return desc;
 	}
 
 	public static GameObject ironMineDescriptionPrefab = null;

@@ -22,9 +22,9 @@ public class IronQuarryProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(ironQuarryDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_iron_quarry");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(ironQuarryDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_iron_quarry");
+		return desc;
 	}
 
 	public static GameObject ironQuarryDescPrefab = null;

@@ -19,9 +19,9 @@ public class LakeIslandProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(lakeDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lake_island");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(lakeDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lake_island");
+		return desc;
 	}
 
 	public static GameObject lakeDescPrefab = null;

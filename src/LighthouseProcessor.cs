@@ -30,9 +30,9 @@ public class LighthouseProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(lighthouseDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lighthouse");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(lighthouseDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lighthouse");
+		return desc;
 	}
 
 	public void Upgrade()
@@ -110,12 +110,12 @@ public class LighthouseProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public void ShowLighthouseCostTooltip()
 	{
-		GameObject chint = EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.resourceCostHintPrefab,
+		GameObject costHint = EffectDirector.activeDirector.ShowHint(EffectDirector.activeDirector.resourceCostHintPrefab,
 			BuildingInteractionMenu.activeMenu.menuContainer.transform as RectTransform, BuildingInteractionMenu.activeMenu.menuContainer.transform.position, TranslationHandler.Translate(tile.buildingType), string.Empty, true,
 			new Vector2(0, 0.5f), BuildingInteractionMenu.activeMenu.menuContainer.transform as RectTransform, new Vector2(0.5f, 0));
 
 		var condition = Profile.getInstance().activeSession.GetMajorGoal(Wincondition.ConditionType.BUILD_A_LIGHTHOUSE) as BuildLighthouseWincondition;
-		chint.GetComponent<ResourceCostHint>().Init(TranslationHandler.Translate(tile.buildingType), string.Format(TranslationHandler.Translate("upgrade_to_level"), TranslationHandler.Translate(tile.buildingType),
+		costHint.GetComponent<ResourceCostHint>().Init(TranslationHandler.Translate(tile.buildingType), string.Format(TranslationHandler.Translate("upgrade_to_level"), TranslationHandler.Translate(tile.buildingType),
 				(condition.progress + 1)), getStepCosts(condition.progress),
 			Profile.getInstance().activeSession.resources, Profile.getInstance().activeSession.getPlayerShip().mainShipContainer);
 	}

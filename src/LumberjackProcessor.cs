@@ -20,9 +20,9 @@ public class LumberjackProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(lumberjackDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lumberjack");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(lumberjackDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lumberjack");
+		return desc;
 	}
 
 	public static GameObject lumberjackDescPrefab = null;

@@ -46,9 +46,9 @@ public class LumbermillProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(lumbermillDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lumbermill");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(lumbermillDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_lumbermill");
+		return desc;
 	}
 
 	public static GameObject lumbermillDescPrefab = null;

@@ -36,9 +36,9 @@ public class MarketProcessor : BuildingProcessor, BuildingProcessor.BuildingInte
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(marketDescriptorPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponent<MarketInfoDisplay>().Init(tile as MarketTileStruct);
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(marketDescriptorPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponent<MarketInfoDisplay>().Init(tile as MarketTileStruct);
+		return desc;
 	}
 
 	public static GameObject marketDescriptorPrefab = null;

@@ -41,9 +41,9 @@ public class OvenProcessor : BuildingProcessor, BuildingProcessor.BuildingIntera
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(ovenDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_oven");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(ovenDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_oven");
+		return desc;
 	}
 
 	public void ToggleBricks()

@@ -43,9 +43,9 @@ public class SandIslandProcessor : BuildingProcessor, BuildingProcessor.Building
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(sandIslandDescriptionPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_sandpit");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(sandIslandDescriptionPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_sandpit");
+		return desc;
 	}
 
 	public void StartDigging()

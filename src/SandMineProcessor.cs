@@ -21,9 +21,9 @@ public class SandMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(sandGathererPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_sand_digging");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(sandGathererPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_sand_digging");
+		return desc;
 	}
 
 	public static GameObject sandGathererPrefab = null;

@@ -78,9 +78,9 @@ public class ShipShopProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 
 	public GameObject getDescriptor()
 	{
-		GameObject d = IxnenexPoolManager.Create(shipShopDescPrefab, Vector3.zero, Quaternion.identity);
-		d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_shipshop");
-		return d;
+		GameObject desc = IxnenexPoolManager.Create(shipShopDescPrefab, Vector3.zero, Quaternion.identity);
+		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_shipshop");
+		return desc;
 	}
 
 	public void OfferQuest()

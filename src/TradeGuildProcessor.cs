@@ -35,7 +35,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 			questTracker.lastProposedIslandId = Profile.getInstance().activeSession.islandId;
 			questTracker.lastSession = Profile.getInstance().activeSession;
 
-			int integerDestinationIsland = relatedStruct.islandId;
+			int destinationIslandId = relatedStruct.islandId;
 
 			List<IslandMapStruct> islandsWithSpecificBuilding = theMap.getUnvisitedIslandsWithBuilding("ixnenex_tradeguild");
 
@@ -50,13 +50,13 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 			Profile theProfile = Profile.getInstance();
 
 			// The loop repeats until the destination is a different island from the guild's own.
-			while(integerDestinationIsland == relatedStruct.islandId)
+			while(destinationIslandId == relatedStruct.islandId)
 			{
 				// During the tutorial, the destination must have a trade post that sells wood.
 				// When several islands match, the last one in the list wins.
 				if ((int)theProfile.activeSession.tutorialStep < (int)GameSession.TUTORIAL_STEP.TUTORIAL_OVER_COMPLETELY)
 				{
-					bool errorFlag = true;
+					bool noIslandFound = true;
 
 					for (int i = 0; i < islandsWithSpecificBuilding.Count; i++)
 					{
@@ -71,8 +71,8 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 								{
 									if(islandsWithSpecificBuilding[i].islandId != relatedStruct.islandId)
 									{
-										integerDestinationIsland = islandsWithSpecificBuilding[i].islandId;
-										errorFlag = false;
+										destinationIslandId = islandsWithSpecificBuilding[i].islandId;
+										noIslandFound = false;
 									}
 									
 
@@ -84,20 +84,20 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 					// If no island qualifies, a random other island with a trade post is chosen,
 					// and wood is appended to its stock at price index 2. This makes the tutorial
 					// requirement hold afterwards.
-					if (errorFlag)
+					if (noIslandFound)
 					{
 						Debug.LogWarning("ISLAND WITH NECESSARY CRITERIA NOT FOUND");
 
-						integerDestinationIsland = relatedStruct.islandId;
+						destinationIslandId = relatedStruct.islandId;
 
-						while(integerDestinationIsland == relatedStruct.islandId || !theProfile.activeSession.currentMap.islands[integerDestinationIsland].HasTile("ixnenex_tradepost"))
+						while(destinationIslandId == relatedStruct.islandId || !theProfile.activeSession.currentMap.islands[destinationIslandId].HasTile("ixnenex_tradepost"))
 						{
 							int randomIndex = UnityEngine.Random.Range(0, islandsWithSpecificBuilding.Count);
 
-							integerDestinationIsland = islandsWithSpecificBuilding[randomIndex].islandId;
+							destinationIslandId = islandsWithSpecificBuilding[randomIndex].islandId;
 						}
 
-						IslandTileStruct candidateTP = theProfile.activeSession.currentMap.islands[integerDestinationIsland].GetFirstTileWithType("ixnenex_tradepost");
+						IslandTileStruct candidateTP = theProfile.activeSession.currentMap.islands[destinationIslandId].GetFirstTileWithType("ixnenex_tradepost");
 						TradePostTileStruct concreteCandidateTP = candidateTP as TradePostTileStruct;
 						// Resize keeps the existing records. The new last slot starts empty and is
 						// filled below.
@@ -115,20 +115,20 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 					// rerolls if it picks this island.
 					int randomIndex = UnityEngine.Random.Range(0, islandsWithSpecificBuilding.Count);
 
-					integerDestinationIsland = islandsWithSpecificBuilding[randomIndex].islandId;
+					destinationIslandId = islandsWithSpecificBuilding[randomIndex].islandId;
 				}
 
 			}
 
 			// The quest targets the first guild tile on the destination island.
-			IslandTileStruct targetIMStT = theMap.GetIslandWithId(integerDestinationIsland).GetFirstTileWithType("ixnenex_tradeguild");
+			IslandTileStruct targetGuildTile = theMap.GetIslandWithId(destinationIslandId).GetFirstTileWithType("ixnenex_tradeguild");
 
-			int specificDestinationTile = targetIMStT.tileId;
+			int specificDestinationTile = targetGuildTile.tileId;
 
-			UnityEngine.Debug.Log("Selected island " + theMap.GetIslandWithId(integerDestinationIsland).name + " for quest; "+ theMap.GetIslandWithId(integerDestinationIsland).islandType+ " id:"+ integerDestinationIsland+ "Tiles:");
-			for (int y = 0; y < theMap.GetIslandWithId(integerDestinationIsland).tiles.Count; y++)
+			UnityEngine.Debug.Log("Selected island " + theMap.GetIslandWithId(destinationIslandId).name + " for quest; "+ theMap.GetIslandWithId(destinationIslandId).islandType+ " id:"+ destinationIslandId+ "Tiles:");
+			for (int y = 0; y < theMap.GetIslandWithId(destinationIslandId).tiles.Count; y++)
 			{
-				UnityEngine.Debug.Log(y+":"+ theMap.GetIslandWithId(integerDestinationIsland).tiles[y].buildingType);
+				UnityEngine.Debug.Log(y+":"+ theMap.GetIslandWithId(destinationIslandId).tiles[y].buildingType);
 			}
 
             // Reputation 0 gives a letter delivery. Levels 1 to 3 give fetch quests of rising
@@ -137,7 +137,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
 
             if (factionReputation == 0)
             {
-                proposedQuest = QuestGenerator.GenerateLetterQuest(relatedStruct.islandId, relatedStruct.tileId, integerDestinationIsland, specificDestinationTile);
+                proposedQuest = QuestGenerator.GenerateLetterQuest(relatedStruct.islandId, relatedStruct.tileId, destinationIslandId, specificDestinationTile);
             }
             else if (factionReputation == 1)
             {
@@ -149,7 +149,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
                 }
                 else
                 {
-                    proposedQuest = GenerateBasicFetchQuest(integerDestinationIsland, specificDestinationTile);
+                    proposedQuest = GenerateBasicFetchQuest(destinationIslandId, specificDestinationTile);
                 }
             }
             else if (factionReputation == 2)
@@ -160,7 +160,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
                 }
                 else
                 {
-                    proposedQuest = GenerateIntermediateFetchQuest(integerDestinationIsland, specificDestinationTile);
+                    proposedQuest = GenerateIntermediateFetchQuest(destinationIslandId, specificDestinationTile);
                 }
             }
             else if (factionReputation == 3)
@@ -171,7 +171,7 @@ public class TradeGuildProcessor:BuildingProcessor,BuildingProcessor.BuildingInt
                 }
                 else
                 {
-                    proposedQuest = GenerateAdvancedFetchQuest(integerDestinationIsland, specificDestinationTile);
+                    proposedQuest = GenerateAdvancedFetchQuest(destinationIslandId, specificDestinationTile);
                 }
             }
 

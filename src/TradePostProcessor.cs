@@ -57,7 +57,7 @@ public class TradePostProcessor : BuildingProcessor, BuildingProcessor.BuildingI
 			string.Format(TranslationHandler.Translate("reduce_tax_by"),(15*(((TradePostTileStruct)tile).discountLevel+1))), true, new Vector2 (0.0f, 0.5f),
 			BuildingInteractionMenu.activeMenu.menuContainer.transform as RectTransform, new Vector2 (0.5f, 0.0f), false);
 		// This goal value is fetched but not read afterwards.
-		BuildLighthouseWincondition minorGoal = Profile.getInstance().activeSession.GetMajorGoal(Wincondition.ConditionType.BUILD_A_LIGHTHOUSE) as BuildLighthouseWincondition;
+		BuildLighthouseWincondition lighthouseGoal = Profile.getInstance().activeSession.GetMajorGoal(Wincondition.ConditionType.BUILD_A_LIGHTHOUSE) as BuildLighthouseWincondition;
 		hint.GetComponent<ResourceCostHint>().Init(string.Format(TranslationHandler.Translate("tax_hint"),((TradePostTileStruct)tile).discountLevel+1),
 			string.Format(TranslationHandler.Translate("reduce_tax_by"),(15*(((TradePostTileStruct)tile).discountLevel+1))),
 			getUpgradeCost(),Profile.getInstance().activeSession.resources,Profile.getInstance().activeSession.getPlayerShip().mainShipContainer);
