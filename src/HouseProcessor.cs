@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class HouseProcessor : BuildingProcessor, BuildingProcessor.BuildingInteractor
 {
-	public static GameObject giantDescPrefab=null;
+	public static GameObject houseDescPrefab=null;
 	/// <summary>
 	/// Static, so one proposed quest is shared by every house until a new one is generated.
 	/// </summary>
@@ -17,8 +17,8 @@ public class HouseProcessor : BuildingProcessor, BuildingProcessor.BuildingInter
 
 	public HouseProcessor (IslandTileStruct relatedStruct) : base (relatedStruct)
 	{
-		if (giantDescPrefab == null) {
-			giantDescPrefab = (GameObject)Resources.Load ("buildinginfo/house", typeof(GameObject));
+		if (houseDescPrefab == null) {
+			houseDescPrefab = (GameObject)Resources.Load ("buildinginfo/house", typeof(GameObject));
 		}
 		// A new quest is generated only when the tracker allows it; the island and session are
 		// recorded first.
@@ -124,7 +124,7 @@ public class HouseProcessor : BuildingProcessor, BuildingProcessor.BuildingInter
 
 	public GameObject getDescriptor ()
 	{
-		GameObject desc = IxnenexPoolManager.Create (giantDescPrefab, Vector3.zero, Quaternion.identity);
+		GameObject desc = IxnenexPoolManager.Create (houseDescPrefab, Vector3.zero, Quaternion.identity);
 		desc.GetComponentInChildren<TextMeshProUGUI>().text= TranslationHandler.Translate ("ixnenex_house");
 		return desc;
 	}

@@ -6,9 +6,9 @@ public class SandMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 		: base(relatedStruct)
 	{
 
-		if (sandGathererPrefab == null)
+		if (sandMineDescPrefab == null)
 		{
-			sandGathererPrefab = (GameObject)Resources.Load("buildinginfo/sandMine", typeof(GameObject));
+			sandMineDescPrefab = (GameObject)Resources.Load("buildinginfo/sandMine", typeof(GameObject));
 		}
 	}
 
@@ -21,10 +21,10 @@ public class SandMineProcessor : BuildingProcessor, BuildingProcessor.BuildingIn
 
 	public GameObject getDescriptor()
 	{
-		GameObject desc = IxnenexPoolManager.Create(sandGathererPrefab, Vector3.zero, Quaternion.identity);
+		GameObject desc = IxnenexPoolManager.Create(sandMineDescPrefab, Vector3.zero, Quaternion.identity);
 		desc.GetComponentInChildren<TMPro.TextMeshProUGUI>().text = TranslationHandler.Translate("ixnenex_sand_digging");
 		return desc;
 	}
 
-	public static GameObject sandGathererPrefab = null;
+	public static GameObject sandMineDescPrefab = null;
 }
