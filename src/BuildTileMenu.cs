@@ -72,11 +72,11 @@ public class BuildTileMenu : MonoBehaviour
 
                 // Columns split the width into buttons_per_row + 2 slots and use slots 1..n,
                 // leaving a margin on each side.
-                float xIndex = ((RectTransform)buildingMenu.transform).sizeDelta.x / (buttons_per_row + 2);
+                float columnWidth = ((RectTransform)buildingMenu.transform).sizeDelta.x / (buttons_per_row + 2);
                 newButton.transform.SetParent(buildingButtonContainer);
                 newButton.transform.localScale = Vector3.one;
 
-                ((RectTransform)newButton.image.transform).anchoredPosition = new Vector2(xIndex * ((count % buttons_per_row) +1), -50 - ((count / buttons_per_row) * 70));
+                ((RectTransform)newButton.image.transform).anchoredPosition = new Vector2(columnWidth * ((count % buttons_per_row) +1), -50 - ((count / buttons_per_row) * 70));
 
 
                 Sprite newSprite = null;

@@ -42,8 +42,8 @@ public class CarrotMinigameMenu : MonoBehaviour {
         MenuManager.CloseWithOverlay(this.gameObject, choiceMenu.gameObject, choiceMenu, new Vector2(0, -1500), null, 0.33f, false);
     }
 
-    public void ButtonPress(int num) {
+    public void ButtonPress(int note) {
         // Only valid after Show, which sets carrot.
-        carrot.RegisterInput(num);
+        carrot.RegisterInput(note);
     }
 }

@@ -163,11 +163,11 @@ public class LocalMapScene : MonoBehaviour {
         
         PlayProperSoundtrack();
 
-        GameSession activeSege = Profile.getInstance().activeSession;
+        GameSession activeSession = Profile.getInstance().activeSession;
 
         // When the ship arrives already docked, ShipDocked does not show the docking messages, so
         // they are shown here instead.
-        if (activeSege.getPlayerShip().docked)
+        if (activeSession.getPlayerShip().docked)
         {
             CheckShowNewTradepost();
             CheckShowTutorial();

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class ResourceAssigner : MonoBehaviour
 {
 	public Text resourceText;
-	int val = 0;
+	int assignedAmount = 0;
 
 	// Use this for initialization
 	void Start ()
@@ -22,8 +22,8 @@ public class ResourceAssigner : MonoBehaviour
 	{
 		// Each press adds one unit and sends one pooled walker from the base ship waypoint along
 		// the object named "Path".
-		val += 1;
-		resourceText.text = val.ToString();
+		assignedAmount += 1;
+		resourceText.text = assignedAmount.ToString();
 		GameObject go = IxnenexPoolManager.Create(MapScene.activeScene.humanPrefab, MapScene.activeScene.baseShipWaypoint.transform.position, Quaternion.identity);
 		go.GetComponent<SpriteRenderer>().sortingOrder = MapScene.activeScene.humanOrderingGenerator.RequestNewOrder();
 		go.GetComponent<WaypointFollower>().Init(GameObject.Find("Path").GetComponent<WaypointPath>(), 80.0f, null);

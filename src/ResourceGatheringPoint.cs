@@ -168,20 +168,20 @@ public class ResourceGatheringPoint : MonoBehaviour {
                         // empty-handed, which still counts down crewInUse.
                         if (randomIndex != -1) {
                             var taken = preDefinedGatherContainer.RemoveAt(randomIndex, 1);
-                            var it = new Human.CarriedItem();
-                            it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
-                            it.itemData = taken;
-                            human.GetComponent<Human>().Take(it);
+                            var carried = new Human.CarriedItem();
+                            carried.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
+                            carried.itemData = taken;
+                            human.GetComponent<Human>().Take(carried);
                         }
                     }
                     else {
                         // The upper bound is raised by one because the integer Random.Range
                         // excludes its max; min 2 and max 4 gives 2, 3 or 4.
                         var taken = new ResourceContainer.StoredItem(resource_type, UnityEngine.Random.Range(amountPerPieceMin, amountPerPieceMax+1));
-                        var it = new Human.CarriedItem();
-                        it.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
-                        it.itemData = taken;
-                        human.GetComponent<Human>().Take(it);
+                        var carried = new Human.CarriedItem();
+                        carried.crateObject = IxnenexPoolManager.Create(resourcePrefab, worker.transform.position + new Vector3(0, 3.5f), Quaternion.identity);
+                        carried.itemData = taken;
+                        human.GetComponent<Human>().Take(carried);
                     }
                 });
             }

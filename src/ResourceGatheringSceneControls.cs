@@ -173,14 +173,14 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
 
             // Index of the building near the camera's x (the 40f is passed to GetBuildingAt), or
             // -1 for none. The display is updated only when the index changes, not every frame.
-            int shipPos = LocalMapScene.instance.islandRenderer.GetBuildingAt(Camera.main.transform.position.x, 40f);
-            if (shipPos != currentSelectedBuilding) {
-                if (shipPos == -1) {
-                    currentSelectedBuilding = shipPos;
+            int buildingIndex = LocalMapScene.instance.islandRenderer.GetBuildingAt(Camera.main.transform.position.x, 40f);
+            if (buildingIndex != currentSelectedBuilding) {
+                if (buildingIndex == -1) {
+                    currentSelectedBuilding = buildingIndex;
                     selectedBuildingDisplay.Close();
                 }
                 else {
-                    currentSelectedBuilding = shipPos;
+                    currentSelectedBuilding = buildingIndex;
                     selectedBuildingDisplay.Open(
                         TranslationHandler.Translate(p.activeSession
                             .currentMap.islands[p.activeSession.islandId].tiles[currentSelectedBuilding].buildingType));
@@ -210,8 +210,8 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
     /// rising toward the edge.
     /// </summary>
     private float GetAcceleration() {
-        float val = inputHandler.GetAxis(PlayerInputAxes.GetHMovementAxis());
-        if (Mathf.Abs(val) < 0.33f && SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] == ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD && Application.isFocused) {
+        float axisValue = inputHandler.GetAxis(PlayerInputAxes.GetHMovementAxis());
+        if (Mathf.Abs(axisValue) < 0.33f && SingletonTemplate<ControllerEngine>.instance.activeControllerType[0] == ControllerEngine.CONTROL_TYPE.MOUSE_AND_KEYBOARD && Application.isFocused) {
             Vector2 mousePos = Camera.main.ScreenToViewportPoint(Input.mousePosition);
             bool isMouseOut = mousePos.x < 0 || mousePos.x > 1 || mousePos.y < 0 || mousePos.y > 1;
 
@@ -219,19 +219,19 @@ public class ResourceGatheringSceneControls : MonoBehaviour, ObserverEngine.Obse
                 return 0;
             }
             
-            float mousePosNotFuckingStupidUnityX = inputHandler.controllers.Mouse.screenPosition.x;
-            if (mousePosNotFuckingStupidUnityX < Screen.width / 10) {
+            float mouseScreenX = inputHandler.controllers.Mouse.screenPosition.x;
+            if (mouseScreenX < Screen.width / 10) {
                 // With a 1920-wide screen and the cursor at x = 96, this returns -(1 - 960/1920) =
                 // -0.5. At x = 0 it returns -1.
-                return -(1 - mousePosNotFuckingStupidUnityX * 10/ Screen.width);
-            } else if (mousePosNotFuckingStupidUnityX > Screen.width * 9 / 10f) {
+                return -(1 - mouseScreenX * 10/ Screen.width);
+            } else if (mouseScreenX > Screen.width * 9 / 10f) {
                 // The right strip mirrors the left. With 1920 width and x = 1824, (1824 - 1728) *
                 // 10 / 1920 = 0.5.
-                mousePosNotFuckingStupidUnityX -= Screen.width * 9 / 10f;
-                return mousePosNotFuckingStupidUnityX * 10 / Screen.width;
+                mouseScreenX -= Screen.width * 9 / 10f;
+                return mouseScreenX * 10 / Screen.width;
             }
         }
-        return val;
+        return axisValue;
     }
 
     /// <summary>

@@ -59,35 +59,35 @@ public class ShipModuleUpgradeMenu : MonoBehaviour
         // One extra button after the last slot acts as the exit.
         for (int i = 0; i < activeShip.addonSlotAmount + 1; i++)
         {
-            GameObject g = IxnenexPoolManager.Create(slotPrefab, Vector3.zero, Quaternion.identity);
-            g.transform.SetParent(slotMenu.transform);
+            GameObject slotButton = IxnenexPoolManager.Create(slotPrefab, Vector3.zero, Quaternion.identity);
+            slotButton.transform.SetParent(slotMenu.transform);
 
-            RectTransform rt = g.transform as RectTransform;
+            RectTransform rt = slotButton.transform as RectTransform;
             // Slots sit 86 apart from x 64.
             rt.anchoredPosition = new Vector2(64 + 86 * i, 64);
-            g.transform.localScale = Vector3.one;
+            slotButton.transform.localScale = Vector3.one;
 
             if (i < activeShip.addonSlotAmount)
             {
                 // no addon installed, set null
                 if(activeShip.addonSlots[i].addon != ShipData.SHIP_ADDON.NONE)
                 {
-                    g.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(activeShip.addonSlots[i].addon), activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, activeShip.addonSlots[i].durability);
+                    slotButton.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(activeShip.addonSlots[i].addon), activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, activeShip.addonSlots[i].durability);
                 }
                 else
                 {
-                    g.GetComponent<ExistingPartButton>().Init(null, activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, -1);
+                    slotButton.GetComponent<ExistingPartButton>().Init(null, activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, -1);
                 }
             }
             else
             {
                 // extra button after the slots closes the menu
-                g.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(ShipData.SHIP_ADDON.NONE), activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, -1);
+                slotButton.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(ShipData.SHIP_ADDON.NONE), activeShip, i, ExistingPartButton.OPERATION_MODE.UPGRADE_PANEL, -1);
             }
 
             // Every button reports through ChooseModule; x is the slot column.
-            g.GetComponent<MultirowMenuButton>().buttonPressed = ChooseModule;
-            slotMenu.Add(g.GetComponent<Button>(), 0);
+            slotButton.GetComponent<MultirowMenuButton>().buttonPressed = ChooseModule;
+            slotMenu.Add(slotButton.GetComponent<Button>(), 0);
         }
     }
 
@@ -174,16 +174,16 @@ public class ShipModuleUpgradeMenu : MonoBehaviour
             foreach (ShipData.SHIP_ADDON addon in availableAddons)
             {
                 // for every module that ship is capable of installing, create the upgrade module
-                GameObject g = IxnenexPoolManager.Create(modulePrefab, Vector3.zero, Quaternion.identity);
-                g.transform.SetParent(moduleMenu.transform);
+                GameObject moduleButton = IxnenexPoolManager.Create(modulePrefab, Vector3.zero, Quaternion.identity);
+                moduleButton.transform.SetParent(moduleMenu.transform);
 
-                RectTransform rt = g.transform as RectTransform;
+                RectTransform rt = moduleButton.transform as RectTransform;
                 // Module rows step 44 downward, e.g. the second addon (y 1) sits at -88.
                 rt.anchoredPosition = new Vector2(16, -44 * (y+1));
-                g.transform.localScale = Vector3.one;
+                moduleButton.transform.localScale = Vector3.one;
 
-                moduleMenu.Add(g.GetComponent<Button>(), y);
-                g.GetComponent<UpgradePartButton>().Init(addon, OnUpgradeRequest, UILookup.instance.GetModuleIcon(addon));
+                moduleMenu.Add(moduleButton.GetComponent<Button>(), y);
+                moduleButton.GetComponent<UpgradePartButton>().Init(addon, OnUpgradeRequest, UILookup.instance.GetModuleIcon(addon));
 
                 y++;
             }

@@ -78,10 +78,10 @@ public class SingingCarrot : MonoBehaviour, ObserverEngine.ObserverListener {
             var note = IxnenexPoolManager.Create(notePrefab, LocalMapScene.instance.dockingShip.transform.position + new Vector3(40f, 40f), Quaternion.identity);
             note.GetComponent<FlyingNote>().Init(colorCodes[id], id);
             
-            var currentPLayingChannel = MusicHandler.currentHandler.PlayAudio(playerResponses[id], 1, 1, 1, false, false, true, false, 0.1f);
+            var currentPlayingChannel = MusicHandler.currentHandler.PlayAudio(playerResponses[id], 1, 1, 1, false, false, true, false, 0.1f);
 
             DOTween.Sequence().AppendInterval(PLAYER_NOTE_INTERVAL).AppendCallback(() => {
-                MusicHandler.currentHandler.StopChannel(currentPLayingChannel, 0.1f);
+                MusicHandler.currentHandler.StopChannel(currentPlayingChannel, 0.1f);
             });
 
             lastNoteIndex++;

@@ -16,18 +16,18 @@ public class StaticMobSpawner : MonoBehaviour {
     // Start is called before the first frame update
     void Start() {
         for (int i = 0; i < packAnimalOrHumanPositions.Length; i++) {
-            int v = Random.Range(0, 100);
-            bool pac = false;
+            int roll = Random.Range(0, 100);
+            bool animalSpawned = false;
             // With animalChance at 80 and diminish 20, at most four animals spawn.
-            if (v<animalChance) {
-                var pc = LocalMapScene.instance.crewRenderer.CreatePackAnimal(packAnimalOrHumanPositions[i].transform.position);
+            if (roll<animalChance) {
+                var packAnimal = LocalMapScene.instance.crewRenderer.CreatePackAnimal(packAnimalOrHumanPositions[i].transform.position);
                 if (Random.Range(0, 2) == 0)
-                    pc.transform.localScale = Vector3.one;
-                else pc.transform.localScale = new Vector3(-1f, 1f);
-                pac = true;
+                    packAnimal.transform.localScale = Vector3.one;
+                else packAnimal.transform.localScale = new Vector3(-1f, 1f);
+                animalSpawned = true;
                 animalChance -= animalChanceDiminish;
             }
-            else if(v<humanSpawnChance && !pac) {
+            else if(roll<humanSpawnChance && !animalSpawned) {
 
                 LocalMapScene.instance.crewRenderer.CreateCustomer(null, packAnimalOrHumanPositions[i].transform.position, null);
                 humanSpawnChance -= humanChanceDiminish;
@@ -35,8 +35,8 @@ public class StaticMobSpawner : MonoBehaviour {
         }
        // Shares humanSpawnChance with the loop above, so humans placed there lower the odds here.
        for(int i = 0; i < humanPositions.Length; i++) {
-            int v = Random.Range(0, 100);
-            if (v < humanSpawnChance) {
+            int roll = Random.Range(0, 100);
+            if (roll < humanSpawnChance) {
                 LocalMapScene.instance.crewRenderer.CreateCustomer(null, humanPositions[i].transform.position, null);
                 humanSpawnChance -= humanChanceDiminish;
             }

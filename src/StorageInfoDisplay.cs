@@ -45,21 +45,21 @@ public class StorageInfoDisplay : MonoBehaviour {
             ResourceContainer.StoredItem si = tile.inventory.GetItemAt(i);
             if(si != null)
             {
-                GameObject ga = IxnenexPoolManager.Create(descriptionPrefab, Vector3.zero, Quaternion.identity);
-                ga.GetComponent<InfoDayDisplay>().Set(ResourceLoader.activeLoader.GetResource(si.key).icon);
-                ga.GetComponentInChildren<TextMeshProUGUI>().text = TranslationHandler.Translate(si.amount.ToString());
+                GameObject row = IxnenexPoolManager.Create(descriptionPrefab, Vector3.zero, Quaternion.identity);
+                row.GetComponent<InfoDayDisplay>().Set(ResourceLoader.activeLoader.GetResource(si.key).icon);
+                row.GetComponentInChildren<TextMeshProUGUI>().text = TranslationHandler.Translate(si.amount.ToString());
 
-                ga.transform.SetParent(transform);
-                (ga.transform as RectTransform).anchoredPosition = new Vector2(4 + 135 * (displayed % 2), -(name.rectTransform.sizeDelta.y + (ga.transform as RectTransform).sizeDelta.y * (displayed / 2)));
+                row.transform.SetParent(transform);
+                (row.transform as RectTransform).anchoredPosition = new Vector2(4 + 135 * (displayed % 2), -(name.rectTransform.sizeDelta.y + (row.transform as RectTransform).sizeDelta.y * (displayed / 2)));
                 displayed++;
 
                 // fix for scaling purposes, this breaks the whole song and dance that is actually setting it one way then the other for when you drag the thing around
-                ga.transform.localScale = Vector3.one;
+                row.transform.localScale = Vector3.one;
                 // Each child's scale is reset too, as pooled objects can come back with a changed
                 // scale.
-                for(int s = 0; s < ga.transform.childCount; ++s)
+                for(int s = 0; s < row.transform.childCount; ++s)
                 {
-                    ga.transform.GetChild(s).localScale = Vector3.one;
+                    row.transform.GetChild(s).localScale = Vector3.one;
                 }
             }
         }

@@ -7,7 +7,7 @@ public class TradePendingContainer : MonoBehaviour
 
 	public TextMeshProUGUI display;
 
-	private int val;
+	private int total;
 
 	private float tax;
 
@@ -19,11 +19,11 @@ public class TradePendingContainer : MonoBehaviour
 	{
 		get
 		{
-			if (val < 0)
+			if (total < 0)
 			{
-				return (int)Mathf.Round(val * (1f - tax));
+				return (int)Mathf.Round(total * (1f - tax));
 			}
-			return val;
+			return total;
 		}
 	}
 
@@ -39,19 +39,19 @@ public class TradePendingContainer : MonoBehaviour
 
 	public void Add(int _sum)
 	{
-		val += _sum;
+		total += _sum;
 		display.text = (-sum).ToString();
 	}
 
 	public void Remove(int _sum)
 	{
-		val -= _sum;
+		total -= _sum;
 		display.text = (-sum).ToString();
 	}
 
 	public void Clear()
 	{
-		val = 0;
+		total = 0;
 		display.text = "0";
 	}
 

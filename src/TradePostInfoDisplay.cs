@@ -24,20 +24,20 @@ public class TradePostInfoDisplay : MonoBehaviour {
 
         for(int i = 0; i < tile.tradeableItems.Length; ++i)
         {
-            GameObject ga = IxnenexPoolManager.Create(descriptionPrefab, Vector3.zero, Quaternion.identity);
-            ga.GetComponent<InfoDayDisplay>().Set(ResourceLoader.activeLoader.GetResource(tile.tradeableItems[i].key).icon);
+            GameObject row = IxnenexPoolManager.Create(descriptionPrefab, Vector3.zero, Quaternion.identity);
+            row.GetComponent<InfoDayDisplay>().Set(ResourceLoader.activeLoader.GetResource(tile.tradeableItems[i].key).icon);
             int pdPrice = pd.GetPerceivedPriceIndex(tile.tradeableItems[i].key, tile.tradeableItems[i].priceIndex);
-            ga.GetComponentInChildren<TextMeshProUGUI>().text = TranslationHandler.Translate(getPricingText(pdPrice));
+            row.GetComponentInChildren<TextMeshProUGUI>().text = TranslationHandler.Translate(getPricingText(pdPrice));
             // A "(?)" mark shows that the perceived price index differs from the real one.
             if(pdPrice != tile.tradeableItems[i].priceIndex)
             {
-                TextMeshProUGUI t = ga.GetComponentInChildren<TextMeshProUGUI>();
+                TextMeshProUGUI t = row.GetComponentInChildren<TextMeshProUGUI>();
                 t.text += "(?)";
             }
 
-            ga.transform.SetParent(transform);
-            ga.transform.localScale = Vector2.one;
-            (ga.transform as RectTransform).anchoredPosition = new Vector2(4, -(name.rectTransform.sizeDelta.y + newItemsOn.rectTransform.sizeDelta.y + (ga.transform as RectTransform).sizeDelta.y * i));
+            row.transform.SetParent(transform);
+            row.transform.localScale = Vector2.one;
+            (row.transform as RectTransform).anchoredPosition = new Vector2(4, -(name.rectTransform.sizeDelta.y + newItemsOn.rectTransform.sizeDelta.y + (row.transform as RectTransform).sizeDelta.y * i));
         }
 
     }
