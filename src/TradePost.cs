@@ -27,14 +27,13 @@ public class TradePost : MonoBehaviour {
 
     }
     public int getPrice(string key) {
-        var f = tile.GetPriceRatio(key);
+        var ratio = tile.GetPriceRatio(key);
               
         // A non-positive ratio means the item is not traded here, signalled by -1.
-        if (f > 0) {
-            // Rounded to the nearest coin: base 10 at ratio 1.25 gives 13 after rounding 12.5 to
-            // even 12? Mathf.Round rounds halves to even, so 12.
-            var price = Mathf.Round(ResourceLoader.activeLoader.resourceDictionary[key].basePriceBronzeCoins * f);
-            return (int)price;
+        if (ratio > 0) {
+            // Rounded to the nearest coin, halves to even: base 10 at ratio 1.25 gives 12.5, which
+            // Mathf.Round makes 12.
+            return (int)Mathf.Round(ResourceLoader.activeLoader.resourceDictionary[key].basePriceBronzeCoins * ratio);
         }
         return -1;
     }
