@@ -53,7 +53,7 @@ public class StorageInfoDisplay : MonoBehaviour {
                 (row.transform as RectTransform).anchoredPosition = new Vector2(4 + 135 * (displayed % 2), -(name.rectTransform.sizeDelta.y + (row.transform as RectTransform).sizeDelta.y * (displayed / 2)));
                 displayed++;
 
-                // fix for scaling purposes, this breaks the whole song and dance that is actually setting it one way then the other for when you drag the thing around
+                // Reset for scaling purposes: dragging the thing around sets the scale one way, then the other.
                 row.transform.localScale = Vector3.one;
                 // Each child's scale is reset too, as pooled objects can come back with a changed
                 // scale.
