@@ -163,11 +163,11 @@ public class LocalMapScene : MonoBehaviour {
         
         PlayProperSoundtrack();
 
-        GameSession activeSege = Profile.getInstance().activeSession;
+        GameSession activeSession = Profile.getInstance().activeSession;
 
         // When the ship arrives already docked, ShipDocked does not show the docking messages, so
         // they are shown here instead.
-        if (activeSege.getPlayerShip().docked)
+        if (activeSession.getPlayerShip().docked)
         {
             CheckShowNewTradepost();
             CheckShowTutorial();
@@ -272,7 +272,7 @@ public class LocalMapScene : MonoBehaviour {
                             // Integer division keeps only whole units the gold can pay for; the
                             // charge is then recomputed from that count so the leftover gold is
                             // not spent.
-                            int possibleRechargeAmount = (int)(currentGold / newFuelDepotTile.costPerFuel);
+                            int possibleRechargeAmount = currentGold / newFuelDepotTile.costPerFuel;
                             newFuelTotalCost = possibleRechargeAmount * newFuelDepotTile.costPerFuel;
                             
                             Profile.getInstance().activeSession.getPlayerShip().AddFuel(possibleRechargeAmount);
@@ -375,7 +375,7 @@ public class LocalMapScene : MonoBehaviour {
         //Just assuming there's only one building per island for now
         islandRenderer.islandList[0].GetComponentInChildren<BuildingInteractionIcon>().gameObject.SetActive(false);
         // sceneFlags.Add is called with a fixed key each time trading starts.
-        sceneControls.sceneFlags.Add("TRADING", 1);
+        sceneControls.sceneFlags.Add(MarketProcessor.TRADE_FLAG, 1);
     }
     
     public void OpenTrade(int islandTileIndex, int shipIndex)
