@@ -480,11 +480,11 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 			mult += 0.1f * speedLvl;
 		}
 		if(Profile.getInstance().activeSession.getPlayerShip().hasAddon(ShipData.SHIP_ADDON.SAILS)) {
-			// Each sails addon adds 0.25 to the multiplier; it reuses BUTTON_PRESS_DELAY's value.
-			mult += BUTTON_PRESS_DELAY;
+			// Each sails addon adds 0.25 to the multiplier.
+			mult += 0.25f;
 		}
 		if(Profile.getInstance().activeSession.getPlayerShip().hasAddon(ShipData.SHIP_ADDON.SAILS_2)) {
-			mult += BUTTON_PRESS_DELAY;
+			mult += 0.25f;
 		}
 		return Profile.getInstance().activeSession.getPlayerShip().shipSpeed * Profile.getInstance().activeSession.getPlayerShip().getPerformanceRatio() * mult;
 	}
@@ -709,7 +709,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 			int id = (int)message.data[2];
 			// The y offset is subtracted as a negative, so each repeat message rises 24 scaled
 			// units higher.
-			EffectDirector.activeDirector.CreateFlyingText("+" + ((int)message.data[1]).ToString(), ResourceLoader.activeLoader.GetResource((string)message.data[0]).icon, islands[id].transform.position - new Vector3(0, -24 * mainCanvas.transform.localScale.y * messageYIndex[id]), true, MAP_APPEAR_TIME, null);
+			EffectDirector.activeDirector.CreateFlyingText("+" + ((int)message.data[1]).ToString(), ResourceLoader.activeLoader.GetResource((string)message.data[0]).icon, islands[id].transform.position - new Vector3(0, -24 * mainCanvas.transform.localScale.y * messageYIndex[id]), true, 0.75f, null);
 			messageYIndex[id]++;
 			
 		} else if(message.key == "IN_GAME_TIMER_NEW_DAY") {
