@@ -32,13 +32,13 @@ public class DefeatMenu : MonoBehaviour {
 	}
 
 	public void BackToMenu(){
-		UnityEvent m_MyEvent = new UnityEvent();
+		UnityEvent onFadeDone = new UnityEvent();
 
 		// Game over fades to black and then loads the main menu; otherwise the menu just closes
 		// and play goes on.
 		if (isGameOver) {
 			SingletonTemplate<Fader>.instance.SetColor(Color.black);
-			m_MyEvent.AddListener(() => {
+			onFadeDone.AddListener(() => {
 				// Cleared before the scene load.
 				Profile.getInstance().activeSession.gameStarted = false;
 				LoadingIndicator.Show(TranslationHandler.Translate("loading"), false);
@@ -47,7 +47,7 @@ public class DefeatMenu : MonoBehaviour {
 			});
 
             MusicHandler.currentHandler.FadeOutMusic(0.5f);
-            SingletonTemplate<Fader>.instance.Fade(canvas.transform as RectTransform, 0, 1, 1, true, m_MyEvent);
+            SingletonTemplate<Fader>.instance.Fade(canvas.transform as RectTransform, 0, 1, 1, true, onFadeDone);
 		} else {
 			MenuManager.CloseWithOverlay(this.gameObject, defeatMenuContainer, defeatMenu, new Vector2(0, -1500));
 		}

@@ -128,9 +128,9 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 			shipImage.GetComponent<Revealer>().sight = 60;
 		}
 
-		ShipData sd = Profile.getInstance().activeSession.getPlayerShip();
+		ShipData playerShip = Profile.getInstance().activeSession.getPlayerShip();
 		// Opening the map with an empty tank shows the tow offer at once.
-		if(!sd.hasFuel()) {
+		if(!playerShip.hasFuel()) {
 			TowToPortOffer();
 		}
 	}
@@ -166,36 +166,36 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 				Debug.Log("ISLAND ID:" + p.activeSession.currentMap.islands[a].islandId + " ISLAND TILE?" + p.activeSession.currentMap.islands[a].tiles[2].buildingType);
 			}
 
-			GameObject mp = IxnenexPoolManager.Create(mapPoint, Vector3.zero, Quaternion.identity);
-			mp.transform.SetParent(mapPointContainer.transform);
-			(mp.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x, p.activeSession.currentMap.islands[a].mapPos.y);
+			GameObject marker = IxnenexPoolManager.Create(mapPoint, Vector3.zero, Quaternion.identity);
+			marker.transform.SetParent(mapPointContainer.transform);
+			(marker.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x, p.activeSession.currentMap.islands[a].mapPos.y);
 			// Marker ids are list indices, not islandId; unvisited islands show the None icon to
 			// hide their type.
-			mp.GetComponent<MapIcon>().Init(a, p.activeSession.currentMap.islands[a].name, getIcon(p.activeSession.currentMap.islands[a].visited ? p.activeSession.currentMap.islands[a].islandType : IslandMapStruct.IslandType.None), OnMapPointEntry, OnMapPointLeave, OnMapPointSelected, OnMapPointDeselected, OnIslandClick);
-			islands.Add(mp);
+			marker.GetComponent<MapIcon>().Init(a, p.activeSession.currentMap.islands[a].name, getIcon(p.activeSession.currentMap.islands[a].visited ? p.activeSession.currentMap.islands[a].islandType : IslandMapStruct.IslandType.None), OnMapPointEntry, OnMapPointLeave, OnMapPointSelected, OnMapPointDeselected, OnIslandClick);
+			islands.Add(marker);
 			
 			
 
 			if(p.activeSession.IsQuestTarget(a)) {
-				GameObject mp2 = IxnenexPoolManager.Create(starMarkPrefab, Vector3.zero, Quaternion.identity);
-				mp2.transform.SetParent(fogOverlayContainer);
-				mp2.transform.localScale = Vector3.one;
-				(mp2.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 21);
+				GameObject overlay = IxnenexPoolManager.Create(starMarkPrefab, Vector3.zero, Quaternion.identity);
+				overlay.transform.SetParent(fogOverlayContainer);
+				overlay.transform.localScale = Vector3.one;
+				(overlay.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 21);
 			}
 
 			if(p.activeSession.currentMap.islands[a].ownership == IslandMapStruct.Ownership.ByPlayer) {
-				GameObject mp2 = IxnenexPoolManager.Create(ownedIslandPrefab, Vector3.zero, Quaternion.identity);
-				mp2.transform.SetParent(mapPointOverlayContainer);
-				mp2.transform.localScale = Vector3.one;
-				(mp2.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 32);
+				GameObject overlay = IxnenexPoolManager.Create(ownedIslandPrefab, Vector3.zero, Quaternion.identity);
+				overlay.transform.SetParent(mapPointOverlayContainer);
+				overlay.transform.localScale = Vector3.one;
+				(overlay.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 32);
 			}
 
 			// Compared against islandId, while the quest check above uses the list index a.
 			if(p.activeSession.currentMap.gamemodeSettings.wincondition.GetTargetIslandId(p.activeSession) == p.activeSession.currentMap.islands[a].islandId) {
-				GameObject mp2 = IxnenexPoolManager.Create(mainObjectiveIslandPrefab, Vector3.zero, Quaternion.identity);
-				mp2.transform.SetParent(mapPointOverlayContainer);
-				mp2.transform.localScale = Vector3.one;
-				(mp2.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 32);
+				GameObject overlay = IxnenexPoolManager.Create(mainObjectiveIslandPrefab, Vector3.zero, Quaternion.identity);
+				overlay.transform.SetParent(mapPointOverlayContainer);
+				overlay.transform.localScale = Vector3.one;
+				(overlay.transform as RectTransform).anchoredPosition = new Vector2(p.activeSession.currentMap.islands[a].mapPos.x + 21, p.activeSession.currentMap.islands[a].mapPos.y - 32);
 			}
 		}
 		// One stacking counter per island so repeated flying texts rise instead of overlapping.
@@ -649,9 +649,9 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
             isMovingTo = false;
 			loading = true;
 			SingletonTemplate<Fader>.instance.SetColor(Color.black);
-			UnityEvent me = new UnityEvent();
+			UnityEvent onFaded = new UnityEvent();
 			// Runs after the fade to black; marks the island visited before the scene loads.
-			me.AddListener(() => {
+			onFaded.AddListener(() => {
 				GameSession gs = Profile.getInstance().activeSession;
                 Debug.Log("Active selection index at the time of visit?" + activeSelection);
                 gs.islandId = activeSelection;
@@ -663,7 +663,7 @@ public class MapWindow : MonoBehaviour, MenuManager.Menu, ObserverEngine.Observe
 				SceneManager.LoadScene("MapScene");
 			});
             MusicHandler.currentHandler.FadeOutMusic(0.5f);
-			SingletonTemplate<Fader>.instance.Fade(mainCanvas.transform as RectTransform, 0, 1, 1, true, me);
+			SingletonTemplate<Fader>.instance.Fade(mainCanvas.transform as RectTransform, 0, 1, 1, true, onFaded);
             
 		}
 	}

@@ -62,8 +62,8 @@ public class QuestOfferWindow : MonoBehaviour
 
 					// The effect flies from the quest's origin island on screen to the quest
 					// button, offset 32 px left and up.
-					var go = LocalMapScene.instance.islandRenderer.islandList[proposedQuest.originIslandTile];
-					EffectDirector.activeDirector.TakeQuestEffect(Camera.main.WorldToScreenPoint(go.transform.position), ResourceGatheringSceneControls.instance.bottomActionMenu.questButton.transform.position + new Vector3(-32, 32));
+					var originIsland = LocalMapScene.instance.islandRenderer.islandList[proposedQuest.originIslandTile];
+					EffectDirector.activeDirector.TakeQuestEffect(Camera.main.WorldToScreenPoint(originIsland.transform.position), ResourceGatheringSceneControls.instance.bottomActionMenu.questButton.transform.position + new Vector3(-32, 32));
 				});
 			});
 		}

@@ -138,25 +138,25 @@ public class ShipInfoMenu : MonoBehaviour, ObserverEngine.ObserverListener
 
             for(int i = 0; i < activeShip.addonSlotAmount; i++)
             {
-                GameObject g = IxnenexPoolManager.Create(slotPrefab, Vector3.zero, Quaternion.identity);
-                g.transform.SetParent(transform);
+                GameObject slotObject = IxnenexPoolManager.Create(slotPrefab, Vector3.zero, Quaternion.identity);
+                slotObject.transform.SetParent(transform);
 
-                RectTransform rt2 = g.transform as RectTransform;
+                RectTransform slotTransform = slotObject.transform as RectTransform;
                 // Slots sit 86 apart from x 340.
-                rt2.anchoredPosition = new Vector2(340 + 86 * i, -9);
-                g.transform.localScale = Vector3.one;
+                slotTransform.anchoredPosition = new Vector2(340 + 86 * i, -9);
+                slotObject.transform.localScale = Vector3.one;
 
                 // no addon installed, set null
                 if(activeShip.addonSlots[i].addon != ShipData.SHIP_ADDON.NONE)
                 {
                     Debug.Log("Initializing addon " + activeShip.addonSlots[i].addon);
                     // Durability -1 marks an empty slot.
-                    g.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(activeShip.addonSlots[i].addon), activeShip, i, ExistingPartButton.OPERATION_MODE.SHIP_INFO_PANEL, activeShip.addonSlots[i].durability);
+                    slotObject.GetComponent<ExistingPartButton>().Init(UILookup.instance.GetModuleIcon(activeShip.addonSlots[i].addon), activeShip, i, ExistingPartButton.OPERATION_MODE.SHIP_INFO_PANEL, activeShip.addonSlots[i].durability);
                 }
                 else
                 {
                     Debug.Log("No addon found, making empty spot");
-                    g.GetComponent<ExistingPartButton>().Init(null, activeShip, i, ExistingPartButton.OPERATION_MODE.SHIP_INFO_PANEL, -1);
+                    slotObject.GetComponent<ExistingPartButton>().Init(null, activeShip, i, ExistingPartButton.OPERATION_MODE.SHIP_INFO_PANEL, -1);
                 }
             }
         }
