@@ -58,19 +58,19 @@ public class ContainerControls : MonoBehaviour
 	/// </summary>
 	private ResourceContainerUI OpenContainer(string header, ResourceContainer container, Vector3 canvasPos, ResourceContainerUI.ResourceContainerAction onClick, ResourceContainerUI.ResourceContainerAction onHover, ResourceContainerUI.NormalButtonCallback _confirm, ResourceContainerUI.NormalButtonCallback _cancel, GameObject containerPrefab, bool enableButtons, int maxW = -1)
 	{
-		GameObject gameObject = IxnenexPoolManager.Create(containerPrefab, base.transform.position, Quaternion.identity);
-		gameObject.transform.SetParent(mainCanvas.transform);
-		((RectTransform)gameObject.transform).anchoredPosition = canvasPos;
-		ResourceContainerUI component = gameObject.GetComponent<ResourceContainerUI>();
-		component.Init(header, container, resourceAssets, Profile.getInstance().activeSession.markedItems, maxW, onClick, OnRightClick, onHover, _confirm, _cancel, enableButtons);
+		GameObject panelObject = IxnenexPoolManager.Create(containerPrefab, base.transform.position, Quaternion.identity);
+		panelObject.transform.SetParent(mainCanvas.transform);
+		((RectTransform)panelObject.transform).anchoredPosition = canvasPos;
+		ResourceContainerUI panel = panelObject.GetComponent<ResourceContainerUI>();
+		panel.Init(header, container, resourceAssets, Profile.getInstance().activeSession.markedItems, maxW, onClick, OnRightClick, onHover, _confirm, _cancel, enableButtons);
 		// Pooled panels can still hold border events from an earlier use, so they are cleared here
 		// and callers link panels after opening them.
-		component.containerMenu.onRightBorderReached = null;
-		component.containerMenu.onLeftBorderReached = null;
-		component.containerMenu.onTopBorderReached = null;
-		component.containerMenu.onBottomBorderReached = null;
-		MenuManager.AttemptOpen(component.containerMenu, unique: true);
-		return component;
+		panel.containerMenu.onRightBorderReached = null;
+		panel.containerMenu.onLeftBorderReached = null;
+		panel.containerMenu.onTopBorderReached = null;
+		panel.containerMenu.onBottomBorderReached = null;
+		MenuManager.AttemptOpen(panel.containerMenu, unique: true);
+		return panel;
 	}
 
 	public void CloseContainer(ResourceContainerUI rcui)
@@ -155,12 +155,12 @@ public class ContainerControls : MonoBehaviour
 		ResourceContainer.StoredItem storedItem = tradeContainerShip.RemoveAt(slotNum, amount);
 		if (storedItem != null)
 		{
-			bool flag = tradeContainerIsland.hasItem(storedItem.key);
+			bool alreadyOnSale = tradeContainerIsland.hasItem(storedItem.key);
 			int maxStackSize = resourceAssets.GetResource(storedItem.key).maxStackSize;
 			if (tradeContainerIsland.CanAddItem(storedItem.key, storedItem.amount, maxStackSize))
 			{
 				// Items already on sale here keep their existing price, so no price prompt opens.
-				if (flag)
+				if (alreadyOnSale)
 				{
 					tradeContainerIsland.Add(storedItem.key, storedItem.amount, maxStackSize);
 					return;
@@ -170,10 +170,10 @@ public class ContainerControls : MonoBehaviour
 				// of the stack landed. firstIndex is the slot the price is tied to.
 				if (addRecord.notAdded < storedItem.amount)
 				{
-					PriceSetter component = priceSetter.GetComponent<PriceSetter>();
+					PriceSetter setter = priceSetter.GetComponent<PriceSetter>();
 					// The price setter gets 0.5 and a range from the base price up to twice the
 					// base price.
-					component.Init(0.5f, resourceAssets.resourceDictionary[storedItem.key].basePriceBronzeCoins, resourceAssets.resourceDictionary[storedItem.key].basePriceBronzeCoins * 2, addRecord.firstIndex, resourceAssets.GetResource(storedItem.key).icon, ConfirmPrice, CancelPrice);
+					setter.Init(0.5f, resourceAssets.resourceDictionary[storedItem.key].basePriceBronzeCoins, resourceAssets.resourceDictionary[storedItem.key].basePriceBronzeCoins * 2, addRecord.firstIndex, resourceAssets.GetResource(storedItem.key).icon, ConfirmPrice, CancelPrice);
 				}
 			}
 			else
@@ -234,13 +234,13 @@ public class ContainerControls : MonoBehaviour
 
 	private UnityEvent PrepareNavigationEvent(GamepadMultiRowMenu targetMenu)
 	{
-		UnityEvent obj = new UnityEvent();
+		UnityEvent navigationEvent = new UnityEvent();
 		UnityAction call = delegate
 		{
 			MenuManager.AttemptOpen(targetMenu, unique: true);
 		};
-		obj.AddListener(call);
-		return obj;
+		navigationEvent.AddListener(call);
+		return navigationEvent;
 	}
 
 	public void OpenTradeExchange(ShipData ship, Vector3 shipCanvasPos, TradePost storage, Vector3 exchangeCanvasPos, Vector3 tradeCanvasPos, OnExchangeConfirmed _exchangeConfirmedCallback, OnExchangeConfirmed _exchangeCancelledCallback)
@@ -394,7 +394,7 @@ public class ContainerControls : MonoBehaviour
 
 	public void PublishNewItems(ResourceContainer currentContainer, Vector3 position)
 	{
-		int num = 0;
+		int shownStacks = 0;
 		for (int i = 0; i < currentContainer.storageCapacity; i++)
 		{
 			ResourceContainer.StoredItem itemAt = currentContainer.GetItemAt(i);
@@ -402,15 +402,15 @@ public class ContainerControls : MonoBehaviour
 			{
 				// Each stack that has items gets its own flying text, raised 16 units above the
 				// one before, so the texts do not overlap.
-				EffectDirector.activeDirector.CreateFlyingText("+" + itemAt.amount, ResourceLoader.activeLoader.GetResource(itemAt.key).icon, Camera.main.WorldToScreenPoint(position + new Vector3(0f, 16 * num)), true);
-				num++;
+				EffectDirector.activeDirector.CreateFlyingText("+" + itemAt.amount, ResourceLoader.activeLoader.GetResource(itemAt.key).icon, Camera.main.WorldToScreenPoint(position + new Vector3(0f, 16 * shownStacks)), true);
+				shownStacks++;
 			}
 		}
 	}
 
 	public void ConfirmTradeExchange()
 	{
-		TradePendingContainer component = exchangeContainerUIPlayerSelling.GetComponent<TradePendingContainer>();
+		TradePendingContainer pending = exchangeContainerUIPlayerSelling.GetComponent<TradePendingContainer>();
 		Profile profile = Profile.getInstance();
 		MusicHandler.currentHandler.PlayAudio(MusicHolder.instance.purchaseDoneSound, 1f, 1f, 0.5f, true, false, false, false, 0.1f);
 		// Both checks run before any item moves, so a refusal leaves every container and the gold
@@ -422,7 +422,7 @@ public class ContainerControls : MonoBehaviour
 		}
 		// Only the net sum is compared with gold, so sale proceeds already count toward paying for
 		// bought items.
-		if (component.sum > profile.activeSession.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD))
+		if (pending.sum > profile.activeSession.resources.GetValue(ResourceHolder.RESOURCE_TYPE.GOLD))
 		{
 			ToastPanel.activeToastPanel.Show(TranslationHandler.Translate("cant_afford_to_buy_items"));
 			return;
@@ -433,14 +433,14 @@ public class ContainerControls : MonoBehaviour
 		exchangeContainerUIPlayerSelling.currentContainer.MoveItems(islandUi.currentContainer);
 		PublishNewItems(exchangeContainerUIPlayerBuying.currentContainer, LocalMapScene.instance.dockingShip.transform.position);
 		exchangeContainerUIPlayerBuying.currentContainer.MoveItems(shipUi.currentContainer);
-		// component.sum is the player's net cost: items taken from the merchant add to it and
+		// pending.sum is the player's net cost: items taken from the merchant add to it and
 		// items offered for sale subtract, so a negative sum means the player is paid and coins
 		// fly from the building to the gold panel.
-		if (component.sum < 0)
+		if (pending.sum < 0)
 		{
 			EffectDirector.activeDirector.FlyUpCoins(activeStorage.GetComponentInChildren<BuildingInteractionIcon>().gameObject, EffectDirector.activeDirector.uiGoldPanel, 7, 2f);
 		}
-		else if (component.sum > 0)
+		else if (pending.sum > 0)
 		{
 			// The market-visit tutorial step advances only on a trade where the player pays.
 			if (profile.activeSession.tutorialStep == GameSession.TUTORIAL_STEP.VISIT_MARKET)
@@ -449,11 +449,11 @@ public class ContainerControls : MonoBehaviour
 			}
 			EffectDirector.activeDirector.FlyUpCoins(EffectDirector.activeDirector.uiGoldPanel, activeStorage.GetComponentInChildren<BuildingInteractionIcon>().gameObject, 7, 2f);
 		}
-		if (component.sum != 0)
+		if (pending.sum != 0)
 		{
 			// Gold changes by minus the sum, so a sum of -120 adds 120 gold and a sum of 80 takes
 			// 80. A zero sum skips the call.
-			profile.activeSession.resources.ChangeMoneyBy(-component.sum);
+			profile.activeSession.resources.ChangeMoneyBy(-pending.sum);
 		}
 		exchangeConfirmedCallback(activeStorage, profile.activeSession.getPlayerShip());
 		// The tutorial step moves on once no wood is left in the ship after the exchange.
