@@ -16,7 +16,7 @@ public class ResourceContainerUI : MonoBehaviour, ObserverEngine.ObserverListene
 	public static readonly string RC_UI_CHANNEL = "ResourceContainerUI";
 	public static readonly string RC_UI_REFRESH = "Refresh";
 
-	public delegate void ResourceContainerAction(ResourceContainerUI activeContainer, int x, int y);
+	public delegate void ResourceContainerAction(ResourceContainerUI activeContainer, int slotNum, int amount);
 	public delegate void NormalButtonCallback();
 	private ResourceContainerAction clickCallback;
 	private ResourceContainerAction hoverCallback;
