@@ -102,13 +102,13 @@ public class PauseMenu : MonoBehaviour
 
     public void CloseSettings()
     {
-        BackToMainMenu(settingsMenu.gameObject, settingsMenu.transform.GetChild(0).gameObject, settingsMenu);
+        BackToPauseMenu(settingsMenu.gameObject, settingsMenu.transform.GetChild(0).gameObject, settingsMenu);
     }
 
     /// <summary>
     /// Closes the given menu and reopens the pause menu once the close finishes.
     /// </summary>
-    public void BackToMainMenu(GameObject closedMenuOverlay, GameObject menuContainer, GamepadMultiRowMenu closedMenu)
+    public void BackToPauseMenu(GameObject closedMenuOverlay, GameObject menuContainer, GamepadMultiRowMenu closedMenu)
     {
 
         MenuManager.CloseWithOverlay(closedMenuOverlay, menuContainer, closedMenu, new Vector2(0, -1500), delegate ()
