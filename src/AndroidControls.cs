@@ -14,8 +14,8 @@ public class AndroidControls : MonoBehaviour
         UP,
         DOWN
     }
-    private Vector3 fp;
-    private Vector3 lp;
+    private Vector3 firstPosition;
+    private Vector3 lastPosition;
     private float dragDistance;
     private OnSwipe swipeCallback;
     public delegate void OnSwipe(SwipeDirection direction, float delta);
@@ -34,49 +34,49 @@ public class AndroidControls : MonoBehaviour
         if (ReInput.touch.touchCount == 1)
         {
             UnityEngine.Debug.LogWarning("Touch detected");
-            Touch stouch = ReInput.touch.GetTouch(0);
-            if (stouch.phase == TouchPhase.Began)
+            Touch touch = ReInput.touch.GetTouch(0);
+            if (touch.phase == TouchPhase.Began)
             {
-                fp = stouch.position;
-                lp = stouch.position;
+                firstPosition = touch.position;
+                lastPosition = touch.position;
             }
-            else if (stouch.phase == TouchPhase.Moved)
+            else if (touch.phase == TouchPhase.Moved)
             {
-                lp = stouch.position;
+                lastPosition = touch.position;
             }
-            else if (stouch.phase == TouchPhase.Ended)
+            else if (touch.phase == TouchPhase.Ended)
             {
-                lp = stouch.position;
-                if (Mathf.Abs(lp.x - fp.x) > dragDistance || Mathf.Abs(lp.y - fp.y) > dragDistance)
+                lastPosition = touch.position;
+                if (Mathf.Abs(lastPosition.x - firstPosition.x) > dragDistance || Mathf.Abs(lastPosition.y - firstPosition.y) > dragDistance)
                 {
                     // The larger axis wins; a diagonal 200 right by 180 up reports RIGHT.
-                    if (Mathf.Abs(lp.x - fp.x) > Mathf.Abs(lp.y - fp.y))
+                    if (Mathf.Abs(lastPosition.x - firstPosition.x) > Mathf.Abs(lastPosition.y - firstPosition.y))
                     {
-                        if (lp.x > fp.x)
+                        if (lastPosition.x > firstPosition.x)
                         {
                             if (swipeCallback != null)
-                                swipeCallback(SwipeDirection.RIGHT, lp.x - fp.x);
+                                swipeCallback(SwipeDirection.RIGHT, lastPosition.x - firstPosition.x);
                         }
                         else
                         {
                             Debug.Log("Left Swipe");
                             if (swipeCallback != null)
-                                swipeCallback(SwipeDirection.LEFT, lp.x - fp.x);
+                                swipeCallback(SwipeDirection.LEFT, lastPosition.x - firstPosition.x);
                         }
                     }
                     else
                     {
-                        if (lp.y > fp.y)
+                        if (lastPosition.y > firstPosition.y)
                         {
                             Debug.Log("Up Swipe");
                             if (swipeCallback != null)
-                                swipeCallback(SwipeDirection.UP, lp.y - fp.y);
+                                swipeCallback(SwipeDirection.UP, lastPosition.y - firstPosition.y);
                         }
                         else
                         {
                             Debug.Log("Down Swipe");
                             if (swipeCallback != null)
-                                swipeCallback(SwipeDirection.DOWN, lp.y - fp.y);
+                                swipeCallback(SwipeDirection.DOWN, lastPosition.y - firstPosition.y);
                         }
                     }
                 }//It's a tap as the drag distance is less than 15% of the screen height

@@ -64,11 +64,11 @@ public class EffectDirector : MonoBehaviour {
 
 		activeHint.transform.SetParent (parentElement);
 
-		RectTransform ht = ((RectTransform)hint.transform);
+		RectTransform hintRect = ((RectTransform)hint.transform);
 		// The hint is sized to its first child, which must be a RectTransform.
-		ht.sizeDelta = ((RectTransform)ht.GetChild (0).transform).sizeDelta;
+		hintRect.sizeDelta = ((RectTransform)hintRect.GetChild (0).transform).sizeDelta;
 
-		ht.pivot = pivot;
+		hintRect.pivot = pivot;
 
 		// Moves the hint out from the element by its size times the multipliers, for example (0,
 		// 1) moves it up one full height.

@@ -35,9 +35,9 @@ public class SingletonTemplate<T> : MonoBehaviour where T : MonoBehaviour
 		if (currentInstance == null) {
 			currentInstance = this as T;
 		} else if (this != currentInstance) {
-			GameObject iedO = this.gameObject;
+			GameObject duplicateObject = this.gameObject;
 			Destroy(this);
-			Destroy(iedO);
+			Destroy(duplicateObject);
 
 		}
 	}
