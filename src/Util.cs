@@ -45,9 +45,9 @@ public class Util
 
         /// <summary>
         /// Grows obj from zero scale to one while moving it from origin to the position it had when
-        /// the coroutine started; calls p once finished.
+        /// the coroutine started; calls onDone once finished.
         /// </summary>
-        public static IEnumerator IncreaseOverTimeFromPoint(GameObject obj, float ftime, Vector3 origin, bool unscaledTime, PostExpandCall p = null)
+        public static IEnumerator IncreaseOverTimeFromPoint(GameObject obj, float ftime, Vector3 origin, bool unscaledTime, PostExpandCall onDone = null)
         {
 
             float currentTime = 0;
@@ -76,16 +76,17 @@ public class Util
                 yield return null;
             }
 
-            if (p != null)
+            if (onDone != null)
             {
-                p();
+                onDone();
             }
         }
 
         /// <summary>
-        /// Fades a Graphic between two colors over ftime, in scaled or unscaled time, then calls p.
+        /// Fades a Graphic between two colors over ftime, in scaled or unscaled time, then calls
+        /// onDone.
         /// </summary>
-        public static IEnumerator FadeColor(Graphic obj, float ftime, Color startColor, Color endColor, bool unscaledTime, PostExpandCall p = null)
+        public static IEnumerator FadeColor(Graphic obj, float ftime, Color startColor, Color endColor, bool unscaledTime, PostExpandCall onDone = null)
 		{
 			float currentTime = 0;
 
@@ -105,9 +106,9 @@ public class Util
 			    yield return null;
 			}
 
-		    if (p != null)
+		    if (onDone != null)
 		    {
-                p();
+                onDone();
 		    }
 		}
 
@@ -115,7 +116,7 @@ public class Util
         /// Mirror of IncreaseOverTimeFromPoint: shrinks to zero scale while moving from the current
         /// position to origin; always uses scaled time.
         /// </summary>
-        public static IEnumerator DecreaseOverTimeFromPoint(GameObject obj, float ftime, Vector3 origin, PostExpandCall p = null)
+        public static IEnumerator DecreaseOverTimeFromPoint(GameObject obj, float ftime, Vector3 origin, PostExpandCall onDone = null)
         {
 
             float currentTime = 0;
@@ -123,7 +124,7 @@ public class Util
             Vector3 targetScale = new Vector3(0, 0, 0);
 
             RectTransform r = obj.GetComponent<RectTransform>();
-            Vector3 dest = r.position;
+            Vector3 startPosition = r.position;
 
             while (currentTime / ftime <= 1)
             {
@@ -131,14 +132,14 @@ public class Util
                 currentTime += Time.deltaTime;
 
                 obj.transform.localScale = Vector3.Lerp(startingScale, targetScale, Mathf.SmoothStep(0, 1f, currentTime / ftime));
-                r.position = Vector3.Lerp(dest, origin, Mathf.SmoothStep(0, 1f, currentTime / ftime));
+                r.position = Vector3.Lerp(startPosition, origin, Mathf.SmoothStep(0, 1f, currentTime / ftime));
 
                 yield return null;
             }
 
-            if (p != null)
+            if (onDone != null)
             {
-                p();
+                onDone();
             }
         }
 
@@ -146,7 +147,7 @@ public class Util
         /// Moves obj's RectTransform to target in scaled time; the scale vectors here are never
         /// applied, so scale is left as is.
         /// </summary>
-        public static IEnumerator MoveOverTime(GameObject obj, float ftime, Vector3 target, PostExpandCall p = null)
+        public static IEnumerator MoveOverTime(GameObject obj, float ftime, Vector3 target, PostExpandCall onDone = null)
         {
 
             float currentTime = 0;
@@ -154,20 +155,20 @@ public class Util
             Vector3 targetScale = new Vector3(0, 0, 0);
 
             RectTransform r = obj.GetComponent<RectTransform>();
-            Vector3 dest = r.position;
+            Vector3 startPosition = r.position;
 
             while (currentTime / ftime <= 1)
             {
                 currentTime += Time.deltaTime;
 
-                r.position = Vector3.Lerp(dest, target, Mathf.SmoothStep(0, 1f, currentTime / ftime));
+                r.position = Vector3.Lerp(startPosition, target, Mathf.SmoothStep(0, 1f, currentTime / ftime));
 
                 yield return null;
             }
 
-            if (p != null)
+            if (onDone != null)
             {
-                p();
+                onDone();
             }
         }
 
@@ -274,9 +275,9 @@ public class Util
             // indices in a forward loop.
             for (int i = parent.childCount - 1; i >= 0; i--)
             {
-                Transform go = parent.GetChild(i);
-                go.SetParent(null);
-                IxnenexPoolManager.Return(go.gameObject);
+                Transform child = parent.GetChild(i);
+                child.SetParent(null);
+                IxnenexPoolManager.Return(child.gameObject);
             }
         }
 
@@ -284,12 +285,12 @@ public class Util
         {
             for (int i = parent.childCount - 1; i >= 0; i--)
             {
-                Transform go = parent.GetChild(i);
+                Transform child = parent.GetChild(i);
 
-                if (go.GetComponent<T>() != null)
+                if (child.GetComponent<T>() != null)
                 {
-                    go.SetParent(null);
-                    IxnenexPoolManager.Return(go.gameObject);
+                    child.SetParent(null);
+                    IxnenexPoolManager.Return(child.gameObject);
                 }
             }
         }
