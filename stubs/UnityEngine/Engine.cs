@@ -361,6 +361,6 @@ namespace UnityEngine
         }
 
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
+        internal bool isDone { get; set; }
     }
 }
