@@ -13,10 +13,7 @@ public class AchievementTests
     public void CompletingAnAchievementUnlocksItsSteamAchievementAndWithoutSteamDoesNothing()
     {
         TestHost.Fresh();
-        GameObject loader = new GameObject("ResourceLoader");
-        loader.SetActive(false);
-        Host.LoadResourceTable(loader);
-        loader.SetActive(true);
+        Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         SteamAchievements().Clear();
         Profile p = Profile.getInstance();
         Assert.NotNull(p.steamWrapper);

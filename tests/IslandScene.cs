@@ -69,10 +69,7 @@ public class IslandScene
     {
         if (ResourceLoader.activeLoader == null)
         {
-            GameObject loader = new GameObject("ResourceLoader");
-            loader.SetActive(false);
-            Host.LoadResourceTable(loader);
-            loader.SetActive(true);
+            Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         }
         Profile profile = Profile.getInstance();
         if (profile.activeSession == null) profile.SetSession(0);

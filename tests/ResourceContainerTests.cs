@@ -51,10 +51,7 @@ public class ResourceContainerTests
     public void CanMoveAllItemsFromTriesACopyWithTheTableStackSizesAndMoveItemsEmptiesTheSource()
     {
         TestHost.Fresh();
-        GameObject loader = new GameObject("ResourceLoader");
-        loader.SetActive(false);
-        Host.LoadResourceTable(loader);
-        loader.SetActive(true);
+        Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         ResourceContainer ship = new ResourceContainer(2);
         ship.Add("res_apple", 20, 30);
         ship.Add("res_wood", 20, 20);
@@ -76,10 +73,7 @@ public class ResourceContainerTests
     public void MoveItemsKeepsInTheSourceWhatTheTargetHasNoRoomFor()
     {
         TestHost.Fresh();
-        GameObject loader = new GameObject("ResourceLoader");
-        loader.SetActive(false);
-        Host.LoadResourceTable(loader);
-        loader.SetActive(true);
+        Host.LoadResourceTable(Host.Inactive("ResourceLoader")).gameObject.SetActive(true);
         ResourceContainer ship = new ResourceContainer(1);
         ship.Add("res_apple", 20, 30);
         ResourceContainer bought = new ResourceContainer(2);
